@@ -1,0 +1,9 @@
+namespace ZENLANIX.Auth
+{
+    public enum ApplicationTypeEnum
+    {
+        Unknown,
+        SellaNia,
+        ResourceTracker
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZENLANIX.Auth
+{
+    public enum DisplayedAppIcon
+    {
+        Inspect,
+        TaskTracker,
+        DriverLogin,
+        ZentaTroMobile
+    }
+}

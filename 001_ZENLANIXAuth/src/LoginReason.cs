@@ -1,0 +1,13 @@
+namespace ZENLANIX.Auth
+{
+    /// <summary>
+    /// Starts at 1, so an unset value of 0 is not a valid reason.
+    /// </summary>
+    public enum LoginReason
+    {
+        FirstTime = 1,
+        Back,
+        SignedOut,
+        KickedOut
+    }
+}

@@ -1,0 +1,11 @@
+namespace ZENLANIX.Auth
+{
+    public enum Views
+    {
+        Login,
+        ForgotPassword,
+        ChangePassword,
+        Terms,
+        SupportLogin
+    }
+}

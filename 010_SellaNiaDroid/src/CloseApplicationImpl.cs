@@ -1,0 +1,28 @@
+using ZENLANIX.Auth.Core.Account;
+using SellaNia.Services;
+
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Support.V4.App;
+using Android.Util;
+using Android.Widget;
+using Plugin.CurrentActivity;
+using Java.Net;
+
+
+namespace SellaNia.Droid
+{
+    public class CloseApplicationImpl : ICloseApplication
+    {
+        /// <summary>
+        /// Moves the task to the background rather than finishing it, so the activity and process
+        /// stay alive. Forms.Context must be an Activity or the cast throws.
+        /// </summary>
+        public void CloseApplication()
+        {
+            var activity = (Activity)Xamarin.Forms.Forms.Context;
+            activity.MoveTaskToBack(true);
+        }        
+    }
+}

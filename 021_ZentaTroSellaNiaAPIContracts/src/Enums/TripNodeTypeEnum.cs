@@ -1,0 +1,12 @@
+namespace ZentaTro.SellaNia.API.Contracts.Enums
+{
+    /// <summary>
+    /// Implicit values from 0, so StartNode is the default; reordering changes the numbers.
+    /// </summary>
+    public enum TripNodeTypeEnum
+    {
+        StartNode,
+        EndNode,
+        IntermediaryNode
+    }
+}
