@@ -22,6 +22,16 @@ namespace ZentaTro.SellaNia.API.Contracts
     }
 
     /// <summary>
+    /// One geocoding match, named as in the Google Geocoding JSON.
+    /// </summary>
+    public class Result
+    {
+        public List<AddressComponent> address_components { get; set; }
+        public string formatted_address { get; set; }
+        public Geometry geometry { get; set; }
+    }
+
+    /// <summary>
     /// These classes lack DataContract, so their public properties are serialized by name.
     /// </summary>
     public class AddressComponent
