@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's Android.Content.Context: the app's private data folder is
-// $SELLANIA_DATA_DIR when set, else SellaNia under the user's local application data.
+// $SELLANIA_DATA_DIR when set, else SellaNia under the user's local application data; the
+// app-private files Android keeps there are plain files in that folder.
 using System;
 using System.IO;
 
@@ -17,6 +18,23 @@ namespace Android.Content
                 Directory.CreateDirectory(dir);
                 return new Java.IO.File(dir);
             }
+        }
+
+        /// <summary>Opens the app-private file <paramref name="name"/> for writing, replacing its content.</summary>
+        public Stream OpenFileOutput(string name, FileCreationMode mode)
+        {
+            return new FileStream(PrivateFilePath(name), FileMode.Create, FileAccess.Write);
+        }
+
+        /// <summary>Opens the app-private file <paramref name="name"/> for reading; a missing file throws.</summary>
+        public Stream OpenFileInput(string name) => new FileStream(PrivateFilePath(name), FileMode.Open, FileAccess.Read);
+
+        string PrivateFilePath(string name)
+        {
+            // As on Android, a private file name is a plain name, never a path.
+            if (name.IndexOfAny(new[] { '/', '\\' }) >= 0)
+                throw new ArgumentException("File " + name + " contains a path separator");
+            return Path.Combine(FilesDir.AbsolutePath, name);
         }
     }
 }
