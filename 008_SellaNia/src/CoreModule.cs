@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Reflection;
 using Autofac;
-using SellaNia.GooleMaps.Clustering.Repository;
 using SellaNia.Services;
 using SellaNia.Services.Impl;
 using SellaNia.Services.MapData.Services.Impl;
