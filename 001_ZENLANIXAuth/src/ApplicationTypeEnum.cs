@@ -4,6 +4,8 @@ namespace ZENLANIX.Auth
     {
         Unknown,
         SellaNia,
-        ResourceTracker
+        ResourceTracker,
+        Fleetpanion = SellaNia,
+        Fleetfocus = ResourceTracker
     }
 }

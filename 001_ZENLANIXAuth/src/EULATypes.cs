@@ -15,6 +15,11 @@ namespace ZENLANIX.Auth
         Here = 1 << 2,
         TalvoZo = 1 << 3,
         Vision = 1 << 4,
-        Other = 1 << 5
+        Other = 1 << 5,
+        Default = ZentaTro,
+        GoogleMaps = Google,
+        HereMaps = Here,
+        Brirenix = 1 << 6,
+        Taltario = 1 << 7
     }
 }

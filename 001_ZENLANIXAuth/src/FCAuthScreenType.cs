@@ -6,9 +6,9 @@ namespace ZENLANIX.Auth
         /// Numbering starts at 1, so default(FcAuthScreenType) is 0 and matches no named screen.
         /// </summary>
         Login = 1,
-        Forgot,
+        ForgotPassword,
         ChangePassword,
-        TermsPage,
+        Terms,
         Unknown,
         SupportLogin
     }

@@ -3,7 +3,8 @@ using System;
 namespace ZENLANIX.Auth
 {
     /// <summary>
-    /// Bit flags; All is 15 and must be widened when a new flag is added.
+    /// Bit flags; All is 31 and must be widened when a new flag is added. ChangePassword is the
+    /// name the app gives the password link, so it is the same flag as ForgotPassword.
     /// </summary>
     [Flags]
     public enum FeatureFlags
@@ -12,6 +13,9 @@ namespace ZENLANIX.Auth
         RememberMe = 1 << 1, //2
         ForgotPassword = 1 << 2, //4
         GetStarted = 1 << 3, //8
-        All = SignUp | RememberMe | ForgotPassword | GetStarted
+        Help = 1 << 4, //16
+        ChangePassword = ForgotPassword,
+        Default = 0,
+        All = SignUp | RememberMe | ForgotPassword | GetStarted | Help
     }
 }

@@ -8,6 +8,15 @@ namespace ZENLANIX.Auth
         FirstTime = 1,
         Back,
         SignedOut,
-        KickedOut
+        KickedOut,
+        UserLoggedOut,
+        OAuthRefreshFailed,
+        BackFromRegistration,
+        EmailMismatch,
+        Logout,
+        SignInNeeded,
+        SessionExpired,
+        FirstTimeLogin,
+        Cancel
     }
 }

@@ -1,6 +1,7 @@
 using ZentaTro.Security.Token.Models;
 using ZentaTro.Services.Authentication.Models;
 using ZENLANIX.Auth.Api.Client.BridgeV9ToV10Class;
+using AuthenticationModel = ZENLANIX.Auth.Api.Client.BridgeV9ToV10Class.AuthenticationModel;
 
 namespace ZENLANIX.Auth
 {

@@ -6,7 +6,7 @@ namespace ZENLANIX.Auth
     /// </summary>
     public class ValidateResult
     {
-        public ValidateResult(string errorMessage)
+        public ValidateResult(string errorMessage = null)
         {
             ErrorMessage = errorMessage;
         }

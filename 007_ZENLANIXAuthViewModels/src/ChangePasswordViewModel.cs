@@ -10,7 +10,6 @@ using ZENLANIX.Auth.Api.Client.Contracts;
 using ZENLANIX.Auth.Localization;
 using ZENLANIX.Auth.ViewModels.Infrastructure;
 using Plugin.DeviceInfo;
-using Plugin.DeviceInfo.Abstractions;
 using Refit;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
@@ -202,7 +201,7 @@ namespace ZENLANIX.Auth.ViewModels
                     // Reached only when ChangePassword completed without throwing; sign-in uses
                     // the new password.
                     services.Dialogs.Toast(Strings.PasswordChangeSuccessful);
-                    await DoAuth(Email, NewPassword, rememberMe: DefaultSettings.RememberMe, isPasswordjustChanged:true, isFromLogInPage: IsFromLoginScreen);
+                    await DoAuth(Email, NewPassword, rememberMe: DefaultSettings.RememberMe, isOnChangePassword: true, isFromLoginScreen: IsFromLoginScreen);
                 }, canExecute: this.WhenAny(
                     x => x.IsEmailError,
                     x => x.IsOldPasswordError,

@@ -166,6 +166,10 @@ namespace ZENLANIX.Auth.ViewModels
                 case LoginReason.UserLoggedOut:
                 case LoginReason.OAuthRefreshFailed:
                 case LoginReason.BackFromRegistration:
+                case LoginReason.SignInNeeded:
+                case LoginReason.SessionExpired:
+                case LoginReason.Logout:
+                case LoginReason.Cancel:
                     SetEmailField(DefaultSettings.LastEmail);
                     break;
                 case LoginReason.EmailMismatch:
@@ -250,7 +254,7 @@ namespace ZENLANIX.Auth.ViewModels
         private async Task DoAuthAsync()
         {
             // Remember Me is applied only when the feature is enabled.
-            await DoAuth(Email, Password, IsRememberMeAvailable && RememberMe, isOAuthStart: false);
+            await DoAuth(Email, Password, IsRememberMeAvailable && RememberMe, isFromLoginScreen: true);
             Password = string.Empty;
         }
 

@@ -11,6 +11,7 @@ using Plugin.DeviceInfo;
 using ReactiveUI;
 using ReactiveUI.Legacy;
 using ReactiveUI.Fody.Helpers;
+using BridgeV9ToV10Class = ZENLANIX.Auth.Api.Client.BridgeV9ToV10Class;
 
 namespace ZENLANIX.Auth.ViewModels
 {
@@ -91,7 +92,7 @@ namespace ZENLANIX.Auth.ViewModels
             {
                 // The parameter must be a GUID string; any other value throws from the Guid
                 // constructor.
-                await StartImpersonation(new Guid(x), _authDetail, ClientID);
+                await StartImpersonation(new Guid(x), _authDetail, ClientID, DefaultSettings.RememberMe);
             });
 
             LogoutSupport = ReactiveCommand.CreateFromTask(async () =>

@@ -10,7 +10,7 @@ namespace ZENLANIX.Auth.ViewModels
     /// Registers the shared auth services as singletons and every screen as a new instance per
     /// resolve.
     /// </summary>
-    public class ViewModelsModule : Module
+    public class ViewModelsModule : Autofac.Module
     {
         protected override void Load(ContainerBuilder builder)
         {

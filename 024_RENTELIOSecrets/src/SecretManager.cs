@@ -5,11 +5,9 @@ namespace RENTELIO.Secrets
     using System.Text;
     using System.Security;
     using Android.Content;
-    using Android.OS;
     using Java.Security;
     using Javax.Crypto;
     using Javax.Crypto.Spec;
-    using Java.Util;
     using Android.App;
 
     public class SecretManager : ISecretManager
@@ -111,6 +109,9 @@ namespace RENTELIO.Secrets
         {
             var salt = new byte[128 / 8];
             byte[] wrappedKeyByte = null;
+
+            // Lowercased as in StoreSecret, which derives the key from the lowercased name.
+            key = key.ToLower();
 
             try
             {

@@ -10,8 +10,13 @@ namespace ZENLANIX.Auth.Update
     {
         BadRequest = -1,
         NotSupported = -2,
+        VersionsUnknown = -3,
+        DoesNotSupportUpdate = NotSupported,
         Needed = 1,
-        NotNeeded = 2
+        NotNeeded = 2,
+        OpenStoreApp = 3,
+        AppNeedsToBeUpdated = Needed,
+        UpdateNotRequired = NotNeeded
     }
 
     public interface IUpdateSupportService

@@ -10,7 +10,6 @@ using ZENLANIX.Auth.Api.Client.BridgeV9ToV10Class;
 using ZENLANIX.Auth.Localization;
 using ZENLANIX.Auth.Settings;
 using Plugin.DeviceInfo;
-using ZENLANIX.Auth.Api.Client.Constants;
 using System.Collections.Generic;
 using System.Linq;
 using ZentaTro.Services.Authentication.Models;
@@ -393,86 +392,34 @@ namespace ZENLANIX.Auth.ViewModels.Infrastructure
         }
 
         /// <summary>
-        /// Finishes sign-in after consent. Leaving either consent screen unaccepted exits early and
-        /// stores nothing.
+        /// Finishes sign-in: records the domain and the remembered email, then hands the user to
+        /// the app, first through the terms screens for any terms this user has not accepted. A
+        /// password change goes straight to PasswordChanged.
         /// </summary>
         private async Task PassUserAsync(UserData userData, bool remember, bool isOnChangePassword,
             bool isFromLoginScreen)
         {
             this.IsAuthFailed = false;
 
-            // Licence acceptance is tracked per email and skipped entirely during a password
-            // change; an email with a stored false value is asked again.
-            if (!isOnChangePassword)
+            // Stored first: the app's terms list is chosen by the domain.
+            this.DefaultSettings.LastDomain = userData.ActiveProduct.Domain;
+
+            // The login screen fills its email field from LastEmail; an empty value forgets it.
+            this.DefaultSettings.LastEmail = remember ? userData.AuthData.Email : string.Empty;
+
+            // Licence acceptance is skipped entirely during a password change.
+            if (isOnChangePassword)
             {
-                if (this.DefaultSettings.UserEulaDictionary.ContainsKey(userData.AuthModel.Email))
-                {
-                    if (!this.DefaultSettings.UserEulaDictionary[userData.AuthModel.Email])
-                    {
-                        bool accepted =
-                            await this.Services.Navigator.Push<EulaViewModel, bool>(new EulaViewModelNavArgs(
-                                eulaType: EulaType.EULA,
-                                productUrl: userData.ActiveProduct.ProductUrl, userData.AuthModel.PreferredLanguage));
-                        if (!accepted)
-                        {
-                            return;
-                        }
-                        else
-                        {
-                            this.DefaultSettings.UserEulaDictionary[userData.AuthModel.Email] = true;
-                        }
-                    }
-                }
-                else
-                {
-                    bool accepted =
-                        await this.Services.Navigator.Push<EulaViewModel, bool>(new EulaViewModelNavArgs(
-                            eulaType: EulaType.EULA,
-                            productUrl: userData.ActiveProduct.ProductUrl, userData.AuthModel.PreferredLanguage));
-                    if (!accepted)
-                    {
-                        return;
-                    }
-
-                    this.DefaultSettings.UserEulaDictionary[userData.AuthModel.Email] = true;
-                }
-            }
-
-
-            // The privacy policy is asked for on every sign-in, including during a password
-            // change.
-            bool privacyPolicyAccepted =
-                await this.Services.Navigator.Push<EulaViewModel, bool>(new EulaViewModelNavArgs(
-                    eulaType: EulaType.PrivacyPolicy,
-                    productUrl: userData.ActiveProduct.ProductUrl, userData.AuthModel.PreferredLanguage));
-            if (!privacyPolicyAccepted)
-            {
+                this.Services.AuthTriggers.PasswordChanged.OnNext(userData);
                 return;
             }
 
-            this.DefaultSettings.ShouldApplicationValidateAccessToken =
-                this.AuthManager.SaveAccessTokenLocally.Invoke();
-
-            this.DefaultSettings.LastDomain = userData.ActiveProduct.Domain;
-
-            // Both settings stores are written together so they always hold the same remembered
-            // login; null clears it.
-            if (remember)
-            {
-                this.DefaultSettings.RememberedLogin = userData;
-                this.DefaultLocalSettings.RememberedLogin = userData;
-            }
+            // The terms screens sign the user in once the last one is accepted.
+            var acceptedTerms = this.DefaultLocalSettings.TermsOfServicesAccepted;
+            if (this.AuthManager.TermsTextList().Any(x => !acceptedTerms.Contains((int)x.EULAType)))
+                await this.Services.Navigator.Push<TermsViewModel>(new TermsViewModelNavArgs(userData, 0));
             else
-            {
-                this.DefaultSettings.RememberedLogin = null;
-                this.DefaultLocalSettings.RememberedLogin = null;
-            }
-            this.DefaultSettings.CurrentLogin = userData;
-            this.DefaultLocalSettings.CurrentLogin = userData;
-            // From the login screen the caller handles navigation; otherwise the stack is popped
-            // back to the root.
-            if (!isFromLoginScreen)
-                await this.Services.Navigator.PopToRoot();
+                this.Services.AuthTriggers.UserSignedIn.OnNext(userData);
         }
 
         protected bool IsInternetConnected()

@@ -233,7 +233,7 @@ namespace ZENLANIX.Auth.ViewModels.Services.Impl
             // cancellation.
             await _userDialogs.AlertAsync(_stringsService.PleaseUpdateAppRequired, _stringsService.UpdateAppMessage, _stringsService.Update, GetCancelToken());
             _appStoreLink.OpenAppStorePage(_authManager.AndroidPackageId, _authManager.ItunesAppStoreId);
-            return UpdateAppStatus.OpenStoreApp;
+            return UpdateAppStatus.AppNeedsToBeUpdated;
         }
 
         private async Task<UpdateAppStatus> AskForSuggestedUpdateAsync()
