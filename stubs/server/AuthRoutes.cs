@@ -1,5 +1,6 @@
 // Stand-in server: the auth API that ZENLANIX.Auth.Api.Client's AuthClient calls, per data center.
 using Newtonsoft.Json.Linq;
+using ZENLANIX.Auth.Api.Client.Contracts;
 using ZentaTro.Services.Authentication.Models;
 
 namespace SellaNia.Server
@@ -128,7 +129,7 @@ namespace SellaNia.Server
                     var client = store.Client(clientId);
                     if (client == null || client.DataCenter != Dc(c) || !MaySee(store, userId, clientId))
                         return Http.Status(404, "ClientNotFound");
-                    return Http.Json(new { CompanyDetails = new { client.CompanyName } });
+                    return Http.Json(new ClientDetails { CompanyDetails = new CompanyDetails { CompanyName = client.CompanyName } });
                 }
             });
 
@@ -140,13 +141,13 @@ namespace SellaNia.Server
                     var client = store.Client(clientId);
                     if (client == null || client.DataCenter != Dc(c))
                         return Http.Status(404, "ClientNotFound");
-                    if (type is "Resource" or "resource" or "1")
+                    if (type == ((int)ClientUserTypeEnum.Resource).ToString() || string.Equals(type, nameof(ClientUserTypeEnum.Resource), StringComparison.OrdinalIgnoreCase))
                         return Http.Json(store.Resources.Where(r => r.ClientId == clientId)
-                            .Select(r => new { Id = r.ResourceId, Name = r.Description, Email = r.Email ?? "", CanBeImpersonated = false }).ToList());
+                            .Select(r => new ClientUser { Id = r.ResourceId, Name = r.Description, Email = r.Email ?? "", CanBeImpersonated = false }).ToList());
                     var app = productId ?? Guid.Empty;
                     return Http.Json(store.Users
                         .Where(u => u.Accounts.Any(a => a.ClientId == clientId && (app == Guid.Empty || store.Grants(a, app))))
-                        .Select(u => new { Id = u.UserId, Name = $"{u.FirstName} {u.LastName}", u.Email, CanBeImpersonated = !IsLocked(u) && !u.IsSupport })
+                        .Select(u => new ClientUser { Id = u.UserId, Name = $"{u.FirstName} {u.LastName}", Email = u.Email, CanBeImpersonated = !IsLocked(u) && !u.IsSupport })
                         .ToList());
                 }
             });
@@ -199,19 +200,17 @@ namespace SellaNia.Server
         /// <summary>The first rule of the password policy that the password breaks, or null.</summary>
         static string PolicyViolation(Store store, User user, string password)
         {
-            var p = (JObject)store.PasswordPolicy["CompositionPolicy"];
-            bool rule(string name) => (bool?)p[name] ?? false;
-            if (password.Length < (int)p["MinLength"]) return "MinLength";
-            if (password.Length > (int)p["MaxLength"]) return "MaxLength";
-            if (rule("RequireNumericChar") && !password.Any(char.IsDigit)) return "RequireNumericChar";
-            if (rule("RequireUppercaseChar") && !password.Any(char.IsUpper)) return "RequireUppercaseChar";
-            if (rule("RequireLowercaseChar") && !password.Any(char.IsLower)) return "RequireLowercaseChar";
-            if (rule("RequirePunctuationChar") && !password.Any(char.IsPunctuation)) return "RequirePunctuationChar";
-            if (!rule("AllowSpaces") && password.Any(char.IsWhiteSpace)) return "AllowSpaces";
-            if (!rule("AllowNonAscii") && password.Any(ch => ch > 127)) return "AllowNonAscii";
-            var regExp = (string)p["RegExp"];
-            if (!string.IsNullOrEmpty(regExp) && !System.Text.RegularExpressions.Regex.IsMatch(password, regExp)) return "RegExp";
-            if (rule("ShouldNotMatchUserId") && string.Equals(password, user.Email, StringComparison.OrdinalIgnoreCase)) return "ShouldNotMatchUserId";
+            var p = store.PasswordPolicy.CompositionPolicy;
+            if (password.Length < p.MinLength) return nameof(p.MinLength);
+            if (password.Length > p.MaxLength) return nameof(p.MaxLength);
+            if (p.RequireNumericChar && !password.Any(char.IsDigit)) return nameof(p.RequireNumericChar);
+            if (p.RequireUppercaseChar && !password.Any(char.IsUpper)) return nameof(p.RequireUppercaseChar);
+            if (p.RequireLowercaseChar && !password.Any(char.IsLower)) return nameof(p.RequireLowercaseChar);
+            if (p.RequirePunctuationChar && !password.Any(char.IsPunctuation)) return nameof(p.RequirePunctuationChar);
+            if (!p.AllowSpaces && password.Any(char.IsWhiteSpace)) return nameof(p.AllowSpaces);
+            if (!p.AllowNonAscii && password.Any(ch => ch > 127)) return nameof(p.AllowNonAscii);
+            if (!string.IsNullOrEmpty(p.RegExp) && !System.Text.RegularExpressions.Regex.IsMatch(password, p.RegExp)) return nameof(p.RegExp);
+            if (p.ShouldNotMatchUserId && string.Equals(password, user.Email, StringComparison.OrdinalIgnoreCase)) return nameof(p.ShouldNotMatchUserId);
             return null;
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in server: the in-memory store, read from seed.json at start and changed by the app's calls.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using ZENLANIX.Auth.Api.Client.Contracts;
 using ZentaTro.SellaNia.API.Contracts;
 using ZentaTro.SellaNia.API.Contracts.Enums;
 
@@ -17,7 +18,7 @@ namespace SellaNia.Server
         public Dictionary<string, Guid> Applications;
         public List<string> ExpressAccountApplications;
         public int AppTokenMinutes, RefreshTokenDays, AuthCodeMinutes, LockoutAttempts, LockoutMinutes, PasswordHistory;
-        public JObject PasswordPolicy;
+        public PasswordPolicyModel PasswordPolicy;
         public List<string> DataCenters;
         public List<Place> Places;
         public List<Client> Clients;

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reflection;
@@ -14,13 +12,12 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Autofac;
 using Mj.AppStoreLink;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Plugin.DeviceInfo;
 using ReactiveUI;
 using RENTELIO.Secrets;
 using Xunit;
 using ZENLANIX.Auth;
+using ZENLANIX.Auth.Api.Client;
 using ZENLANIX.Auth.Http;
 using ZentaTro.Services.Authentication.Models;
 using ZENLANIX.Auth.Localization;
@@ -32,21 +29,30 @@ using ZENLANIX.Auth.ViewModels;
 
 namespace SellaNia.Tests
 {
-    /// <summary>Sign-in from the login screen, with the auth API answered by a listener on 127.0.0.1.</summary>
+    /// <summary>
+    /// Sign-in from the login screen against the server stand-in (stubs/server) at
+    /// SELLANIA_SERVER, which .ci/run starts; its seed has the user below in North America only.
+    /// </summary>
     [Collection(TestDataDir.Collection)]
     public class SignInTests
     {
+        /// <summary>The seed's SellaNia application id and one of its users with one client account.</summary>
+        static readonly Guid ApplicationId = new Guid("b6f5d3a2-6c41-4e0b-9d7a-3f1e2c8b5a10");
+        const string Email = "omar@northwind.example", Password = "Omar2024!";
+
+        static string Server => Environment.GetEnvironmentVariable("SELLANIA_SERVER")
+            ?? throw new InvalidOperationException("Start stubs/server and set SELLANIA_SERVER (.ci/run does both).");
+
         [Fact]
         public async Task SignInGoesThroughTheTermsOnceAndTheLoginScreenRemembersTheEmail()
         {
             TestDataDir.Ensure();
-            using (var server = new FakeAuthServer())
-            using (var container = BuildContainer(server.BaseUrl, out var dialogs, out var navigator))
+            using (var container = BuildContainer(out var dialogs, out var navigator))
             {
                 var manager = container.Resolve<IAuthManager>();
                 var signedIn = new List<UserData>();
                 manager.WhenUserSignedIn().Subscribe(signedIn.Add);
-                var email = "driver." + Guid.NewGuid().ToString("N").Substring(0, 12) + "@example.com";
+                var email = Email;
 
                 var login = container.Resolve<LoginViewModel>();
                 login.Init(new LoginViewModelNavArgs(LoginReason.SignInNeeded));
@@ -60,7 +66,7 @@ namespace SellaNia.Tests
                 Assert.Equal(container.Resolve<IFCAuthStrings>().UserEnteredIncorrectCredentialBody, dialogs.Shown.Last().Message);
 
                 // The first sign-in shows each term, and accepting the last one signs the user in.
-                login.Password = FakeAuthServer.Password;
+                login.Password = Password;
                 await ((ReactiveCommand<Unit, Unit>)login.Login).Execute();
                 for (var index = 0; index < 2; index++)
                 {
@@ -70,17 +76,19 @@ namespace SellaNia.Tests
                     terms.Init(args);
                     await ((ReactiveCommand<Unit, Unit>)terms.Accept).Execute();
                 }
+                // Of the four data centers asked, only North America knows the user.
                 var user = Assert.Single(signedIn);
                 Assert.Equal(email, user.AuthData.Email);
-                Assert.Equal("42", user.AppModel.ClientId);
-                Assert.Equal("fleet.example", container.Resolve<IDefaultSettings>().LastDomain);
+                Assert.Equal("10021", user.AppModel.ClientId);
+                Assert.Equal("sellania", container.Resolve<IDefaultSettings>().LastDomain);
+                Assert.Equal("North America", container.Resolve<IDefaultSettings>().ActiveDataCenter?.Key);
 
                 // The terms are accepted now, so the next sign-in goes straight to the app.
                 var pushes = navigator.Pushed.Count;
                 var again = container.Resolve<LoginViewModel>();
                 again.Init(new LoginViewModelNavArgs(LoginReason.SessionExpired));
                 Assert.Equal(email, again.Email);
-                again.Password = FakeAuthServer.Password;
+                again.Password = Password;
                 await ((ReactiveCommand<Unit, Unit>)again.Login).Execute();
                 Assert.Equal(2, signedIn.Count);
                 Assert.Equal(pushes, navigator.Pushed.Count);
@@ -90,24 +98,27 @@ namespace SellaNia.Tests
         [Fact]
         public async Task ExpiredApplicationTokenIsRefreshedBeforeTheRequestAndARefusedRefreshAsksForSignIn()
         {
-            using (var server = new FakeAuthServer())
-            {
-                var models = new List<ApplicationModel>();
-                var expired = DateTimeOffset.UtcNow.AddSeconds(-5).ToUnixTimeSeconds() + ".old";
+            var dataCenter = Server + "/na";
+            var client = new AuthClient(dataCenter);
+            var auth = await client.Authenticate(Email, Password);
+            var issued = await client.GetApplicationToken(auth.UserId, ApplicationId, "10021", auth.Email, auth.AuthenticationCode);
+            var expired = DateTimeOffset.UtcNow.AddSeconds(-5).ToUnixTimeSeconds() + ".old";
+            var models = new List<ApplicationModel>();
 
-                var handler = new AuthHttpClientHandler(server.BaseUrl, new ApplicationModel { ApplicationToken = expired, RefreshToken = "refresh-1" }, models.Add);
-                var sent = await new HttpClient(handler).GetStringAsync(server.BaseUrl + "/echo/apptoken");
-                Assert.EndsWith(".renewed", Assert.Single(models).ApplicationToken);
-                Assert.Equal(JsonConvert.SerializeObject(models[0].ApplicationToken), sent);
+            // The server takes the call only with the tokens the refresh gave.
+            var handler = new AuthHttpClientHandler(dataCenter, new ApplicationModel { ApplicationToken = expired, RefreshToken = issued.RefreshToken }, models.Add);
+            var answer = await new HttpClient(handler).GetAsync(dataCenter + "/SellaNia/v19/user/branchLocation");
+            Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+            Assert.False(AppTokenHelper.IsTokenExpired(Assert.Single(models).ApplicationToken));
 
-                handler = new AuthHttpClientHandler(server.BaseUrl, new ApplicationModel { ApplicationToken = expired, RefreshToken = "revoked" }, models.Add);
-                var refused = await new HttpClient(handler).GetAsync(server.BaseUrl + "/echo/apptoken");
-                Assert.Equal(HttpStatusCode.Unauthorized, refused.StatusCode);
-                Assert.Null(models.Last());
-            }
+            // The refresh retired the old refresh token, so a second use of it is refused.
+            handler = new AuthHttpClientHandler(dataCenter, new ApplicationModel { ApplicationToken = expired, RefreshToken = issued.RefreshToken }, models.Add);
+            var refused = await new HttpClient(handler).GetAsync(dataCenter + "/SellaNia/v19/user/branchLocation");
+            Assert.Equal(HttpStatusCode.Unauthorized, refused.StatusCode);
+            Assert.Null(models.Last());
         }
 
-        static Autofac.IContainer BuildContainer(string dataCenterUrl, out RecordedUserDialogs dialogs, out RecordingNavigator navigator)
+        static Autofac.IContainer BuildContainer(out RecordedUserDialogs dialogs, out RecordingNavigator navigator)
         {
             var builder = new ContainerBuilder();
             builder.RegisterModule<ViewModelsModule>();
@@ -118,7 +129,7 @@ namespace SellaNia.Tests
             navigator = new RecordingNavigator();
             builder.RegisterInstance(dialogs).As<IUserDialogs>();
             builder.RegisterInstance(navigator).As<IFCAuthNavigator>();
-            builder.RegisterInstance(new TestEnvironment(dataCenterUrl)).As<IAppEnvironment>();
+            builder.RegisterInstance(new TestEnvironment(Server)).As<IAppEnvironment>();
             builder.RegisterInstance(SecretService.SecretManager).As<ISecretManager>();
             builder.RegisterInstance(CrossDevice.Network).As<INetwork>();
             builder.RegisterInstance(new AppStoreLink()).As<IAppStoreLink>();
@@ -130,7 +141,7 @@ namespace SellaNia.Tests
             container.Resolve<IFCAuthLocalization>().Bind(container.Resolve<IFCAuthStrings>(), null, CultureInfo.GetCultureInfo("en-US"), true);
             var manager = container.Resolve<IAuthManager>();
             manager.Features = FeatureFlags.RememberMe;
-            manager.ApplicationId = FakeAuthServer.ApplicationId;
+            manager.ApplicationId = ApplicationId;
             manager.TermsTextList = () => new List<TermsOfServiceModel>
             {
                 new TermsOfServiceModel("EULA", EULATypes.Default),
@@ -139,13 +150,15 @@ namespace SellaNia.Tests
             return container;
         }
 
+        /// <summary>The production data centers, each at its prefix on the server stand-in.</summary>
         class TestEnvironment : IAppEnvironment
         {
             public const string Name = "Loopback";
 
-            public TestEnvironment(string url)
+            public TestEnvironment(string server)
             {
-                DataCenters = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("North America", url) };
+                DataCenters = new[] { ("North America", "na"), ("Australia", "au"), ("Europe", "eu"), ("Mexico", "mx") }
+                    .Select(d => new KeyValuePair<string, string>(d.Item1, $"{server}/{d.Item2}")).ToList();
             }
 
             public string Description => Name;
@@ -179,73 +192,5 @@ namespace SellaNia.Tests
             protected override object Invoke(MethodInfo targetMethod, object[] args)
                 => targetMethod.ReturnType.IsValueType ? Activator.CreateInstance(targetMethod.ReturnType) : null;
         }
-    }
-
-    /// <summary>
-    /// The auth routes of a sign-in and of a token refresh, for any email with the one password,
-    /// under /na like the server stand-in's North America data center; /na/echo/apptoken answers
-    /// the AppToken header it got.
-    /// </summary>
-    sealed class FakeAuthServer : IDisposable
-    {
-        public const string Password = "Pa55word!";
-        public static readonly Guid ApplicationId = Guid.NewGuid();
-        readonly HttpListener _listener = new HttpListener();
-
-        public FakeAuthServer()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            BaseUrl = $"http://127.0.0.1:{port}/na";
-            _listener.Prefixes.Add(BaseUrl + "/");
-            _listener.Start();
-            Task.Run(Serve);
-        }
-
-        public string BaseUrl { get; }
-
-        async Task Serve()
-        {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = await _listener.GetContextAsync(); }
-                catch (Exception) { return; }
-
-                var body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                var request = body.Length > 0 ? JObject.Parse(body) : new JObject();
-                object answer = null;
-                switch (context.Request.Url.AbsolutePath)
-                {
-                    case "/na/auth/authenticate" when (string)request["Password"] == Password:
-                        answer = new { UserId = Guid.NewGuid(), AuthenticationCode = "code", Email = (string)request["Email"] };
-                        break;
-                    case "/na/auth/users/applications":
-                        answer = new[] { new { ProductId = ApplicationId, ClientId = "42", Domain = "fleet.example" } };
-                        break;
-                    // The refresh client sends camelCase names (Refit's default serializer).
-                    case "/na/auth/applicationtoken/refresh" when (string)request.GetValue("RefreshToken", StringComparison.OrdinalIgnoreCase) == "refresh-1":
-                        answer = new { ApplicationToken = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds() + ".renewed", RefreshToken = "refresh-2" };
-                        break;
-                    case "/na/echo/apptoken":
-                        answer = context.Request.Headers["AppToken"];
-                        break;
-                    case "/na/auth/applicationtoken":
-                        var expiry = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds();
-                        answer = new { ApplicationId, ClientId = (string)request["ClientId"], Email = (string)request["Email"], ApplicationToken = expiry + ".token" };
-                        break;
-                }
-
-                context.Response.StatusCode = answer == null ? 401 : 200;
-                var bytes = System.Text.Encoding.UTF8.GetBytes(answer == null ? "{}" : JsonConvert.SerializeObject(answer));
-                context.Response.ContentType = "application/json";
-                await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
-                context.Response.Close();
-            }
-        }
-
-        public void Dispose() => _listener.Close();
     }
 }
