@@ -1,0 +1,17 @@
+// Stand-in for Xamarin.Forms.GoogleMaps' Position: a point on the earth in degrees.
+namespace Xamarin.Forms.GoogleMaps
+{
+    /// <summary>A latitude and longitude in degrees; two positions with the same values are equal.</summary>
+    public struct Position
+    {
+        public Position(double latitude, double longitude)
+        {
+            Latitude = latitude;
+            Longitude = longitude;
+        }
+
+        public double Latitude { get; }
+
+        public double Longitude { get; }
+    }
+}
