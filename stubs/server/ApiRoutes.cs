@@ -103,7 +103,8 @@ namespace SellaNia.Server
 
             Get("/featureFlag/getFeatureFlagByTenantAndKey", (c, s) =>
             {
-                var client = store.Clients.FirstOrDefault(x => x.TenantId.ToString() == Q(c, "tenantId") && x.DataCenter == s.DataCenter);
+                var tenant = Guid.TryParse(Q(c, "tenantId"), out var id) ? id : Guid.Empty;
+                var client = store.Clients.FirstOrDefault(x => x.TenantId == tenant && x.DataCenter == s.DataCenter);
                 return Http.Json(client != null && client.FeatureFlags.TryGetValue(Q(c, "key"), out var on) && on);
             });
 
