@@ -45,7 +45,7 @@ namespace SellaNia.Identity.Impl
         public UserDetailDto UserDetail { get; set; }
 
         /// <inheritdoc />
-        public void SignIn(string email, ApplicationModel appModel, AuthenticationModel authData, bool rememberMe, bool isImpersonatedUser)
+        public void SignIn(string email, ApplicationModel appModel, SellaNia.Settings.AuthenticationModel authData, bool rememberMe, bool isImpersonatedUser)
         {
             //update user settings
             UserSettings.Email = email;

@@ -18,5 +18,9 @@ namespace SellaNia.Settings
         /// this contract.
         /// </summary>
         Dictionary<Guid, int> MapRefreshRateInterval { get; set; }
+        /// <summary>
+        /// Locations the user searched for, per user id, most recent kept by the search screen.
+        /// </summary>
+        Dictionary<Guid, List<ZentaTro.SellaNia.API.Contracts.Location>> SearchedLocations { get; set; }
     }
 }

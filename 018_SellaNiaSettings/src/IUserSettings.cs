@@ -1,5 +1,9 @@
 using System;
 using System.ComponentModel;
+using SellaNia.Maps;
+using ZentaTro.SellaNia.API.Contracts;
+using ZentaTro.Security.Token.Models;
+using ZentaTro.Services.Authentication.Models;
 
 namespace SellaNia.Settings
 {
@@ -10,6 +14,33 @@ namespace SellaNia.Settings
     public interface IUserSettings : INotifyPropertyChanged
     {
         string Email { get; set; }
+
+        /// <summary>
+        /// The signed-in user's sign-in data, application model and its decoded application
+        /// token; UserImpl sets and clears them on sign-in and sign-out.
+        /// </summary>
+        AuthenticationModel AuthData { get; set; }
+
+        ApplicationModel AppModel { get; set; }
+
+        ApplicationToken AppToken { get; set; }
+
+        /// <summary>
+        /// Where the map opens: the bounds the server gives, else this position (the device's,
+        /// else the branch's).
+        /// </summary>
+        MapBoundsDto InitialMapBounds { get; set; }
+
+        GpsPosition InitialPosition { get; set; }
+
+        GpsPosition BranchLocation { get; set; }
+
+        /// <summary>
+        /// The map's last visible area, stored on each map update.
+        /// </summary>
+        ViewPort LatestViewPort { get; set; }
+
+        UserDetailDto UserDetail { get; set; }
 
         bool RememberMe { get; set; }
 

@@ -21,6 +21,10 @@ namespace SellaNia.Settings.Impl
 
         /// <inheritdoc/>
         [Reactive]
+        public bool IsCaldeZa { get; set; }
+
+        /// <inheritdoc/>
+        [Reactive]
         public bool IsFcExpress { get; set; }
 
         /// <inheritdoc/>
