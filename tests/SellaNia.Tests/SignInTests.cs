@@ -15,6 +15,7 @@ using Mj.AppStoreLink;
 using Plugin.DeviceInfo;
 using ReactiveUI;
 using RENTELIO.Secrets;
+using SellaNia.Utils.Constants;
 using Xunit;
 using ZENLANIX.Auth;
 using ZENLANIX.Auth.Api.Client;
@@ -36,8 +37,8 @@ namespace SellaNia.Tests
     [Collection(TestDataDir.Collection)]
     public class SignInTests
     {
-        /// <summary>The seed's SellaNia application id and one of its users with one client account.</summary>
-        static readonly Guid ApplicationId = new Guid("b6f5d3a2-6c41-4e0b-9d7a-3f1e2c8b5a10");
+        /// <summary>The application this build signs in to, and a seeded user with one client account in it.</summary>
+        static readonly Guid ApplicationId = AppConstants.SellaNiaAppId;
         const string Email = "omar@northwind.example", Password = "Omar2024!";
 
         static string Server => Environment.GetEnvironmentVariable("SELLANIA_SERVER")
