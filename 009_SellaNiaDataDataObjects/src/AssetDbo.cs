@@ -1,14 +1,16 @@
 using ZentaTro.SellaNia.API.Contracts.Enums;
 using System;
+using Realms;
 
 namespace SellaNia.Data.DataObjects
 {
     /// <summary>
     /// Flat data object for one tracked vehicle, combining position, status, address, odometer and
-    /// its map-item fields in a single record.
+    /// its map-item fields in a single record. Kept in the local store by ID.
     /// </summary>
-    public class AssetDbo
+    public class AssetDbo : RealmObject
     {
+        [PrimaryKey]
         public Guid ID { get; set; } = Guid.Empty;
         /// <summary>
         /// Null coordinates mean no position is known yet, which is different from a real fix at

@@ -10,19 +10,6 @@ using ZentaTro.SellaNia.API.Contracts;
 
 namespace SellaNia.Repositories;
 
-public interface IAssetPoiWebRepository
-{
-    Task<byte[]> GetMapItemIconByImageInfo(string imageInfo);
-
-    Task<List<PolygonMapItemDbo>> GetPolygonPoiMapItemList();
-
-    Task<byte[]> GetImage50(string imageName);
-
-    Task<(List<AssetDto>, bool)> GetAllMapAssetListAsync();
-
-    Task<List<PoiDto>> GetAllMapPoiListAsync();
-}
-
 public partial class AssetPoiWebRepository : BaseWebRepository, IAssetPoiWebRepository
 {
     /// <summary>

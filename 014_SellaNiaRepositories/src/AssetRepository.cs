@@ -77,31 +77,33 @@ namespace SellaNia.Repositories
             {
                 // The asset must already exist; Find returns null for an unknown id and the next
                 // line then throws.
-                var obj = r.Find<AssetDbo>(asset.AssetId);
-                // The breadcrumb id is always copied; the other fields only when the objects
+                var obj = r.Find<AssetDbo>(asset.ID);
+                // The last report time is always copied; the other fields only when the objects
                 // differ.
-                obj.LastServerBreadcrumbId = asset.LastServerBreadcrumbId;
+                obj.LastUpdated = asset.LastUpdated;
 
                 if (!obj.Equals(asset))
                 {
-                    obj.DriverFirstName = asset.DriverFirstName;
-                    obj.DriverLastName = asset.DriverLastName;
-                    obj.ExtendedProperty1 = asset.ExtendedProperty1;
-                    obj.ExtendedProperty2 = asset.ExtendedProperty2;
-                    obj.ExtendedProperty3 = asset.ExtendedProperty3;
-                    obj.LastServerBreadcrumbSpeed = asset.LastServerBreadcrumbSpeed;
-                    obj.LicencePlate = asset.LicencePlate;
-                    obj.Name = asset.Name;
-                    obj.SerialNumber = asset.SerialNumber;
-                    obj.DeviceId = asset.DeviceId;
-                    obj.VehicleBodyType = asset.VehicleBodyType;
-                    obj.VehicleMakeName = asset.VehicleMakeName;
-                    obj.VehicleModelCode = asset.VehicleModelCode;
-                    obj.VehicleModelName = asset.VehicleModelName;
-                    obj.LastUpdateUtc = asset.LastUpdateUtc;
-                    obj.AssetImageUrl = asset.AssetImageUrl;
-                    obj.LastServerBreadcrumbLatitude = asset.LastServerBreadcrumbLatitude;
-                    obj.LastServerBreadcrumbLongitude = asset.LastServerBreadcrumbLongitude;
+                    obj.Description = asset.Description;
+                    obj.ResourceId = asset.ResourceId;
+                    obj.ResourceDescription = asset.ResourceDescription;
+                    obj.Status = asset.Status;
+                    obj.SpeedMI = asset.SpeedMI;
+                    obj.Direction = asset.Direction;
+                    obj.TypeDescription = asset.TypeDescription;
+                    obj.DeviceType = asset.DeviceType;
+                    obj.Odometer = asset.Odometer;
+                    obj.GPSOdometer = asset.GPSOdometer;
+                    obj.IsOdometerMetric = asset.IsOdometerMetric;
+                    obj.OperatingHours = asset.OperatingHours;
+                    obj.Street = asset.Street;
+                    obj.City = asset.City;
+                    obj.Province = asset.Province;
+                    obj.Country = asset.Country;
+                    obj.ImageName = asset.ImageName;
+                    obj.ImageData = asset.ImageData;
+                    obj.LastKnownLatitude = asset.LastKnownLatitude;
+                    obj.LastKnownLongitude = asset.LastKnownLongitude;
                 }
             });
         }

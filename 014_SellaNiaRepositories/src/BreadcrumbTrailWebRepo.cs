@@ -45,7 +45,7 @@ public class BreadcrumbTrailWebRepo : BaseWebRepository, IBreadcrumbTrailWebRepo
             return new RequestResultList<BreadcrumbSnapshotDto>
             {
                 EleCount = page.totalCount,
-                Items = page.items
+                Data = page.items
             };
         }
         catch (Exception e)

@@ -1,5 +1,4 @@
 using ZentaTro.SellaNia.API.Contracts;
-using ZentaTro.SellaNia.API.Contracts.User;
 using Refit;
 using System.Collections.Generic;
 using System.Net.Http;

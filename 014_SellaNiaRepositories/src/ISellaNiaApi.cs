@@ -2,7 +2,6 @@ using SellaNia.Models;
 using SellaNia.Utils;
 using ZentaTro.SellaNia.API.Contracts;
 using ZentaTro.SellaNia.API.Contracts.Enums;
-using ZentaTro.SellaNia.API.Contracts.User;
 using Refit;
 using System;
 using System.Collections.Generic;

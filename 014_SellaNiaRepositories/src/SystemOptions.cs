@@ -1,6 +1,5 @@
 using System;
 using SellaNia.Utils;
-using SellaNia.Utils.Extensions;
 
 namespace SellaNia.Repositories
 {

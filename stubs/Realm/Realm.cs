@@ -7,6 +7,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 
 namespace Realms
@@ -60,15 +61,43 @@ namespace Realms
         }
 
         /// <summary>
-        /// Adds the object to the realm in the open write transaction. The objects have no primary
-        /// key, so update changes nothing; adding an object already in the realm is a no-op.
+        /// The object of type T whose [PrimaryKey] property equals <paramref name="primaryKey"/>,
+        /// or null. Inside a write transaction, changes made to the returned object are saved when
+        /// the transaction commits.
+        /// </summary>
+        public T Find<T>(object primaryKey) where T : RealmObject
+        {
+            var key = PrimaryKey(typeof(T)) ?? throw new InvalidOperationException(typeof(T).Name + " has no primary key.");
+            var rows = _transaction != null ? Changing(typeof(T)) : (IEnumerable<RealmObject>)Table(typeof(T)).Rows;
+            return (T)rows.FirstOrDefault(r => Equals(key.GetValue(r), primaryKey));
+        }
+
+        /// <summary>
+        /// Adds the object to the realm in the open write transaction; adding an object already in
+        /// the realm is a no-op. When its type has a primary key and an object with the same key is
+        /// stored, update replaces that object, and without update the add fails.
         /// </summary>
         public T Add<T>(T obj, bool update = false) where T : RealmObject
         {
             var rows = Changing(obj.GetType());
-            if (!rows.Any(r => ReferenceEquals(r, obj)))
+            if (rows.Any(r => ReferenceEquals(r, obj)))
+                return obj;
+            var key = PrimaryKey(obj.GetType());
+            var index = key == null ? -1 : rows.FindIndex(r => Equals(key.GetValue(r), key.GetValue(obj)));
+            if (index < 0)
                 rows.Add(obj);
+            else if (update)
+                rows[index] = obj;
+            else
+                throw new InvalidOperationException($"An object of type {obj.GetType().Name} with primary key {key.GetValue(obj)} is already stored.");
             return obj;
+        }
+
+        /// <summary>Adds each object as Add(obj, update) does.</summary>
+        public void Add<T>(IEnumerable<T> objs, bool update = false) where T : RealmObject
+        {
+            foreach (var obj in objs)
+                Add(obj, update);
         }
 
         /// <summary>Removes an object read from this realm, in the open write transaction.</summary>
@@ -112,6 +141,9 @@ namespace Realms
                 _changed[type] = rows = new List<RealmObject>(Table(type).Rows);
             return rows;
         }
+
+        static PropertyInfo PrimaryKey(Type type) =>
+            type.GetProperties().FirstOrDefault(p => p.GetCustomAttribute<PrimaryKeyAttribute>() != null);
 
         RealmTable Table(Type type)
         {

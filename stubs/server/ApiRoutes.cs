@@ -222,7 +222,8 @@ namespace SellaNia.Server
                 trips.ForEach(t => t.TripType = change.TripType);
                 return trips.Count == 0 ? Http.Status(404, "TripNotFound") : Http.Json(trips.Count);
             });
-            // The asset's reported positions in the window, newest first, eleNr per page from page 0.
+            // The asset's reported positions in the window, newest first, eleNr per page from page 0,
+            // as a page: {items, totalCount} (the count over all pages).
             Get("/breadcrumb", (c, s) =>
             {
                 var asset = AssetOf(s, Guid.TryParse(Q(c, "assetId"), out var id) ? id : null);
@@ -233,8 +234,8 @@ namespace SellaNia.Server
                 var crumbs = asset.Trips.Where(t => t.Start <= Store.Now).SelectMany(t => t.Nodes.Select((n, i) => (t, n, i)))
                     .Where(x => x.n.Time >= from && x.n.Time <= to && x.n.Time <= Store.Now)
                     .OrderByDescending(x => x.n.Time).ThenByDescending(x => x.n.SnapshotId)
-                    .Select(x => ToBreadcrumb(store, asset, x.t, x.i));
-                return Http.Json(Page(crumbs, c));
+                    .Select(x => ToBreadcrumb(store, asset, x.t, x.i)).ToList();
+                return Http.Json(new { items = Page(crumbs, c), totalCount = crumbs.Count });
             });
 
             // Provisioning

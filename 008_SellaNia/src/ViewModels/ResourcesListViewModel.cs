@@ -21,6 +21,7 @@ using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Xamarin.Forms;
 using ResourceContactInfo= ZentaTro.SellaNia.API.Contracts.ResourceContactInfo;
+using WorkStatusEnum = ZentaTro.SellaNia.API.Contracts.Enums.WorkStatusEnum;
 
 namespace SellaNia.ViewModels
 {

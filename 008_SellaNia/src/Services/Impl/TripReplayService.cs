@@ -77,7 +77,7 @@ namespace SellaNia.Services.Impl
             return tripReplay;
         }
 
-        private void GetSnapshotIconUrl(Snapshot ss, AssetTripDetails tripReplay, List<string> violations, ref TripNodeDto node)
+        private void GetSnapshotIconUrl(ZentaTro.SellaNia.API.Contracts.Snapshot ss, AssetTripDetails tripReplay, List<string> violations, ref TripNodeDto node)
         {
             // Icon priority is crash, then start, then end, then several violations, then a single
             // violation, then stopped, then heading.

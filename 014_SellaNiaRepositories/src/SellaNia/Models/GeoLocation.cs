@@ -1,4 +1,3 @@
-using SellaNia.Utils.Extensions;
 using ZentaTro.SellaNia.API.Contracts.Enums;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;

@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Refit;
+using SellaNia.Data;
+using SellaNia.Data.DataObjects;
+using SellaNia.Data.Providers;
+using SellaNia.Repositories;
+using SellaNia.Utils.Constants;
+using SellaNia.Utils.LoggerBase;
+using Xunit;
+using ZENLANIX.Auth.Api.Client;
+using ZentaTro.SellaNia.API.Contracts;
+using ZentaTro.SellaNia.API.Contracts.Enums;
+
+namespace SellaNia.Tests
+{
+    [Collection(TestDataDir.Collection)]
+    public class RepositoriesTests
+    {
+        static string Server => Environment.GetEnvironmentVariable("SELLANIA_SERVER")
+            ?? throw new InvalidOperationException("Start stubs/server and set SELLANIA_SERVER (.ci/run does both).");
+
+        /// <summary>The session's HTTP client, as the app's online session hands it to the repositories.</summary>
+        sealed class Session : IOnlineSession
+        {
+            public HttpClient SellaNiaApiHttpClient { get; set; }
+        }
+
+        static void Eventually(Func<bool> condition)
+        {
+            for (var i = 0; i < 100 && !condition(); i++)
+                Task.Delay(50).Wait();
+            Assert.True(condition());
+        }
+
+        [Fact]
+        public void TheMapsAssetsAreKeptLocallyAndUpdatedByTheListAndTheDetails()
+        {
+            TestDataDir.Ensure();
+            var repository = new AssetRepository(new LocalSettings(), new AppLoggerProxy());
+            AssetDbo Asset(Guid id, string description, double latitude) =>
+                new AssetDbo { ID = id, Description = description, LastKnownLatitude = latitude, LastKnownLongitude = -73.6, Status = AssetStatusEnum.Online };
+            var truck = Guid.NewGuid();
+            var van = Guid.NewGuid();
+            var car = Guid.NewGuid();
+
+            repository.InitializeAssets(new List<AssetDbo> { Asset(truck, "Truck 12", 45.1), Asset(van, "Van 3", 45.2) });
+            Assert.Equal(new[] { "Truck 12", "Van 3" }, repository.GetAssets().Select(a => a.Description).OrderBy(d => d));
+            Assert.True(repository.Exists(van));
+            Assert.False(repository.Exists(car));
+
+            // A newer map list updates the assets it holds and adds new ones; the others stay.
+            repository.SaveAll(new List<AssetDbo> { Asset(truck, "Truck 12", 46.5), Asset(car, "Car 1", 44.0) });
+            Eventually(() => repository.Exists(car) && repository.GetAsset(truck).LastKnownLatitude == 46.5);
+            Assert.Equal(3, repository.GetAssets().Count());
+
+            // The details fetched for a selected asset update its stored record.
+            var details = Asset(van, "Van 3", 45.3);
+            details.Status = AssetStatusEnum.Parked;
+            details.Street = "1 Main St";
+            details.Odometer = 84210;
+            repository.SaveOrUpdate(details);
+            Eventually(() => repository.GetAsset(van).Street == "1 Main St");
+            var stored = repository.GetAsset(van);
+            Assert.Equal((AssetStatusEnum.Parked, 84210L, 45.3), (stored.Status, stored.Odometer, stored.LastKnownLatitude.Value));
+
+            // What was stored is there for the next start.
+            var restarted = new AssetRepository(new LocalSettings(), new AppLoggerProxy());
+            Assert.Equal("1 Main St", restarted.GetAsset(van).Street);
+
+            restarted.InitializeAssets(new List<AssetDbo>());
+            Assert.Empty(restarted.GetAssets());
+        }
+
+        [Fact]
+        public async Task BreadcrumbsComeInPagesAndAChangedFilterCancelsTheRequestInProgress()
+        {
+            var dataCenter = Server + "/na";
+            var auth = new AuthClient(dataCenter);
+            var user = await auth.Authenticate("omar@northwind.example", "Omar2024!");
+            var app = await auth.GetApplicationToken(user.UserId, AppConstants.SellaNiaAppId, "10021", user.Email, user.AuthenticationCode);
+            var client = new HttpClient { BaseAddress = new Uri(dataCenter + "/SellaNia/v19") };
+            client.DefaultRequestHeaders.Add("AppToken", app.ApplicationToken);
+            client.DefaultRequestHeaders.Add("GlobalToken", app.GlobalToken);
+            var api = RestService.For<ISellaNiaApi>(client);
+            var repository = new BreadcrumbTrailWebRepo(api, new AppLoggerProxy(), new Session { SellaNiaApiHttpClient = client });
+
+            var assets = JsonConvert.DeserializeObject<List<AssetDto>>(await (await api.GetAllMapAssetListAsync()).Content.ReadAsStringAsync());
+            var end = DateTime.Now;
+            var start = end.AddDays(-7);
+            var assetId = Guid.Empty;
+            var first = default(ZentaTro.SellaNia.API.Contracts.BreadcrumbSnapshotDto[]);
+            foreach (var asset in assets)
+            {
+                var page = await repository.GetAllBreadcrumSnapshotsAsync(asset.AssetId, start, end, 5, 0);
+                if (page.Data.Count == 5 && page.EleCount > 5)
+                {
+                    assetId = asset.AssetId;
+                    first = page.Data.ToArray();
+                    break;
+                }
+            }
+            Assert.NotEqual(Guid.Empty, assetId);
+
+            var second = await repository.GetAllBreadcrumSnapshotsAsync(assetId, start, end, 5, 1);
+            Assert.NotEmpty(second.Data);
+            Assert.Empty(second.Data.Select(s => s.SnapshotID).Intersect(first.Select(s => s.SnapshotID)));
+            Assert.True(first.Last().LocalTimestamp >= second.Data.First().LocalTimestamp);
+
+            var pending = repository.GetAllBreadcrumSnapshotsAsync(assetId, start, end, 5, 0);
+            repository.CancelSellaNiaHttpClientRequest();
+            // Refit hands the cancellation on inside its request exception.
+            var cancelled = await Assert.ThrowsAnyAsync<Exception>(() => pending);
+            Assert.IsAssignableFrom<OperationCanceledException>(cancelled as OperationCanceledException ?? cancelled.InnerException);
+        }
+    }
+}
