@@ -139,7 +139,7 @@ namespace SellaNia.Tests
             return container;
         }
 
-        class TestEnvironment : IAppEnvironment
+        internal class TestEnvironment : IAppEnvironment
         {
             public const string Name = "Loopback";
 
@@ -166,7 +166,7 @@ namespace SellaNia.Tests
             public object ResolvePage<TViewModel>(object args = null) where TViewModel : INotifyPropertyChanged => null;
         }
 
-        class ForegroundApp : IAppStateService
+        internal class ForegroundApp : IAppStateService
         {
             public bool IsAppInForeground { get; set; } = true;
             public bool IsIOS => false;
