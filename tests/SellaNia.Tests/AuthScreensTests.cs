@@ -8,6 +8,7 @@ using Acr.UserDialogs;
 using Android.App;
 using Android.OS;
 using Autofac;
+using SellaNia.Utils.Constants;
 using Xamarin.Forms;
 using Xunit;
 using ZENLANIX.Auth;
@@ -24,7 +25,7 @@ namespace SellaNia.Tests
     /// The sign-in screens as a user taps them: their pages, the Forms navigator and the view
     /// models, in a container built as AuthModule and AuthFormsNavigationModule build it, on the
     /// headless Forms platform's main thread, signing in against the server stand-in
-    /// ($SELLANIA_SERVER, its North America data center).
+    /// ($SELLANIA_SERVER, its production data centers).
     /// </summary>
     [Collection(TestDataDir.Collection)]
     public class AuthScreensTests
@@ -78,12 +79,12 @@ namespace SellaNia.Tests
             var signedIn = new List<UserData>();
             screens.Manager.WhenUserSignedIn().Subscribe(signedIn.Add);
 
-            await screens.SignIn("omar@northwind.example", "Omar2024!");
+            await screens.SignIn("jack@harbour.example", "Harbour2024!");
             screens.Current<TermsPage>().FindByName<Button>("DeclineButton").SendClicked();
             var login = screens.Current<LoginPage>();
             Assert.Single(login.Navigation.NavigationStack);
 
-            await screens.SignIn("omar@northwind.example", "Omar2024!");
+            await screens.SignIn("jack@harbour.example", "Harbour2024!");
             foreach (var index in new[] { 0, 1 })
             {
                 var terms = screens.Current<TermsPage>();
@@ -91,7 +92,7 @@ namespace SellaNia.Tests
                 terms.FindByName<Button>("AcceptButton").SendClicked();
                 await Until(() => screens.CurrentPage != terms || signedIn.Count > 0);
             }
-            Assert.Equal("omar@northwind.example", Assert.Single(signedIn).AuthData.Email);
+            Assert.Equal("jack@harbour.example", Assert.Single(signedIn).AuthData.Email);
         });
 
         [Fact]
@@ -133,7 +134,6 @@ namespace SellaNia.Tests
         /// </summary>
         sealed class Screens
         {
-            public static readonly Guid ProductId = new Guid("b6f5d3a2-6c41-4e0b-9d7a-3f1e2c8b5a10");
             readonly RecordedUserDialogs _dialogs = new RecordedUserDialogs();
             int _seen;
 
@@ -146,7 +146,7 @@ namespace SellaNia.Tests
                 builder.RegisterModule<AuthModule>();
                 builder.RegisterModule<AuthFormsNavigationModule>();
                 builder.RegisterInstance(_dialogs).As<IUserDialogs>();
-                builder.RegisterInstance(new SignInTests.TestEnvironment(server.TrimEnd('/') + "/na")).As<IAppEnvironment>();
+                builder.RegisterInstance(new SignInTests.TestEnvironment(server)).As<IAppEnvironment>();
                 builder.RegisterInstance(new SignInTests.ForegroundApp()).As<IAppStateService>();
                 builder.RegisterInstance(DispatchProxy.Create<IAuthTheme, GreyTheme>()).As<IAuthTheme>();
                 var container = builder.Build();
@@ -158,7 +158,7 @@ namespace SellaNia.Tests
                 Strings = container.Resolve<IFCAuthStrings>();
                 Manager = container.Resolve<IAuthManager>();
                 Manager.Features = FeatureFlags.ChangePassword | FeatureFlags.RememberMe;
-                Manager.ApplicationId = ProductId;
+                Manager.ApplicationId = AppConstants.SellaNiaAppId;
                 Manager.TermsTextList = () => new List<TermsOfServiceModel>
                 {
                     new TermsOfServiceModel("EULA", EULATypes.Default),
