@@ -152,7 +152,7 @@ namespace SellaNia.Tests
         }
 
         /// <summary>The production data centers, each at its prefix on the server stand-in.</summary>
-        class TestEnvironment : IAppEnvironment
+        internal class TestEnvironment : IAppEnvironment
         {
             public const string Name = "Loopback";
 
@@ -180,7 +180,7 @@ namespace SellaNia.Tests
             public object ResolvePage<TViewModel>(object args = null) where TViewModel : INotifyPropertyChanged => null;
         }
 
-        class ForegroundApp : IAppStateService
+        internal class ForegroundApp : IAppStateService
         {
             public bool IsAppInForeground { get; set; } = true;
             public bool IsIOS => false;
