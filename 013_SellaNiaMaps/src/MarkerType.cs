@@ -10,7 +10,9 @@ namespace SellaNia.Maps
 		Asset = 2,
 		PointPOI = 4,
 		ShapePOI = 5,
-		LocationPin = 6
+		LocationPin = 6,
+		// The names the view models and the map control use for the same values.
+		CLUSTER = Cluster, ASSET = Asset, POI = PointPOI, Poi = PointPOI, BUFFER = ShapePOI, LOCATION_PIN = LocationPin
 	}
 
 }

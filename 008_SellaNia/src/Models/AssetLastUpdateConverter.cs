@@ -2,7 +2,6 @@ using SellaNia.Localization;
 using System;
 using System.Globalization;
 using Xamarin.Forms;
-using SellaNia.Utils.ExceptionCheck;
 
 namespace SellaNia.Models
 {

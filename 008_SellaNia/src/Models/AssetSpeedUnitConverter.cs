@@ -1,6 +1,5 @@
 using SellaNia.Localization;
 using SellaNia.Settings;
-using SellaNia.Utils.ExceptionCheck;
 using System;
 using System.Globalization;
 using Xamarin.Forms;

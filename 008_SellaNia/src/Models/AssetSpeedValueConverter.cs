@@ -1,7 +1,6 @@
 using ZENLANIX;
 using SellaNia.Localization;
 using SellaNia.Settings;
-using SellaNia.Utils.ExceptionCheck;
 using System;
 using System.Globalization;
 using Xamarin.Forms;

@@ -9,8 +9,6 @@ using SellaNia.Services.MapData;
 using SellaNia.Services.Navigation;
 using SellaNia.Services.Impl;
 using SellaNia.Settings;
-using RENTELIO.Secrets.Interface;
-using Plugin.DeviceInfo.Abstractions;
 using SellaNia.StateServices;
 using SellaNia.Utils;
 using SellaNia.Themes;

@@ -9,7 +9,6 @@ using SellaNia.Data;
 using SellaNia.Data.DataObjects;
 using SellaNia.Models;
 using SellaNia.Services;
-using SellaNia.Utils.Logs;
 using SellaNia.Utils.UtilsHelpers;
 using SellaNia.Utils.UtilsServices;
 using SellaNia.ViewModels.Infrastructure;

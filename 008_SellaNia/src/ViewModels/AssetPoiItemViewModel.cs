@@ -1,5 +1,4 @@
 using System;
-using SellaNia.Models.AssetPois;
 using ZentaTro.SellaNia.API.Contracts;
 using SellaNia.Utils.Enums;
 using Xamarin.Forms;

@@ -1,3 +1,4 @@
+using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Xamarin.Forms;
 
@@ -6,7 +7,7 @@ namespace SellaNia.ViewModels
     /// <summary>
     /// Breadcrumb Item View Model
     /// </summary>
-    public class BreadcrumbItemViewModel
+    public class BreadcrumbItemViewModel : ReactiveObject
     {
         /// <summary>
         /// Gets or sets the date text.

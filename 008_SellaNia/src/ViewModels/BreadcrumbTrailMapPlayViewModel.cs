@@ -1,12 +1,9 @@
 using Acr.UserDialogs;
 using Autofac;
-using SellaNia.Extentions;
-using SellaNia.Localization.Resources;
 using SellaNia.Maps;
 using SellaNia.Models;
 using SellaNia.Services;
 using SellaNia.Services.Navigation;
-using SellaNia.Services.Navigation.Core;
 using SellaNia.Settings;
 using SellaNia.Utils.UtilsHelpers;
 using SellaNia.ViewModels.Infrastructure;
@@ -94,6 +91,21 @@ namespace SellaNia.ViewModels
 
         [Reactive]
         public MapType MapType { get; set; }
+
+        /// <summary>
+        /// Pins are drawn at their icon's size, and the selected one half as large again, as on the
+        /// trip replay page.
+        /// </summary>
+        public BreadcrumbTrailMapPlayViewModel(ICoreServices services, AppDialogServices appDialogServices) : base(services)
+        {
+            _services = services;
+            _appDialogServices = appDialogServices;
+            DEFAULT_PIN_ICON_SCALE = 1;
+            SELECTED_PIN_ICON_SCALE = 1.5;
+
+            SetupCommands();
+            SetupObservables();
+        }
 
         public void Init(BreadcrumbTrailNavArgs args)
         {

@@ -42,6 +42,8 @@ namespace SellaNia.ViewModels
             /// PoIs
             /// </summary>
             Pois = 2,
+            // The names the map page uses.
+            Asset = Assets, POI = Pois,
         };
 
         private ClusterTabType _lastTabSelected;

@@ -6,6 +6,7 @@ using ZentaTro.SellaNia.API.Contracts;
 using ZentaTro.SellaNia.API.Contracts.Enums;
 using ZentaTro.Security.Token.Models;
 using ZentaTro.Services.Authentication.Models;
+using AuthenticationModel = ZentaTro.Services.Authentication.Models.AuthenticationModel;
 using SellaNia.Repositories;
 using SellaNia.Settings;
 using Newtonsoft.Json;

@@ -7,6 +7,7 @@ using SellaNia.Services;
 using SellaNia.Settings;
 using SellaNia.Utils;
 using SellaNia.Utils.Constants;
+using NavigationUtils = SellaNia.Utils.NavigationUtils;
 using SellaNia.ViewModels.Infrastructure;
 
 namespace SellaNia.ViewModels

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Acr.UserDialogs;
 using SellaNia.Models;
 using SellaNia.Repositories;
-using SellaNia.Resx;
 using SellaNia.Services;
 using SellaNia.StateServices;
 using SellaNia.Utils;
@@ -22,6 +21,7 @@ using ReactiveUI.Fody.Helpers;
 using Xamarin.Forms;
 using ResourceContactInfo= ZentaTro.SellaNia.API.Contracts.ResourceContactInfo;
 using WorkStatusEnum = ZentaTro.SellaNia.API.Contracts.Enums.WorkStatusEnum;
+using UtilsHelpers = SellaNia.Utils.UtilsHelpers;
 
 namespace SellaNia.ViewModels
 {

@@ -1,7 +1,6 @@
 using Autofac;
 using ZENLANIX.Auth.Settings;
 using SellaNia.Identity;
-using SellaNia.Py.Services;
 using SellaNia.Services;
 using SellaNia.Utils.UtilsHelpers;
 using SellaNia.ViewModels.Infrastructure;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
 using DK.SlidingPanel.Interface;
-using FC.Core.Extensions;
 using ZentaTro.SellaNia.API.Contracts;
 using ZentaTro.SellaNia.API.Contracts.Enums;
 using SellaNia.Localization;
@@ -32,7 +31,7 @@ using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms.GoogleMaps;
 using UtilsHelpers = SellaNia.Utils.UtilsHelpers;
-using Distance = FC.Distance;
+using Distance = ZENLANIX.Distance;
 
 namespace SellaNia.ViewModels
 {
@@ -224,6 +223,22 @@ namespace SellaNia.ViewModels
         public string RefreshSecondsTitle => $" ({Strings.Seconds})";
 
         public bool IsMetric => UserSettings.IsMetric;
+
+        /// <summary>
+        /// One map view model serves the app (it is registered as a single instance), so its
+        /// commands and subscriptions are set up once, here.
+        /// </summary>
+        public TrackingMapViewModel(ICoreServices services, ICommonStateService commonStateService, INetwork network,
+            UtilsHelpers.AppDialogServices appDialogServices) : base(services)
+        {
+            _services = services;
+            _commonStateService = commonStateService;
+            _network = network;
+            _appDialogServices = appDialogServices;
+
+            SetupCommands();
+            SetupObservables();
+        }
 
         void InitSlidingPanel()
         {

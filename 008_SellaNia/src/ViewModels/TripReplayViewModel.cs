@@ -9,7 +9,6 @@ using SellaNia.Localization;
 using SellaNia.Maps;
 using SellaNia.Models;
 using SellaNia.Services;
-using SellaNia.Utils.Extensions;
 using SellaNia.Utils.UtilsHelpers;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
@@ -82,6 +81,14 @@ namespace SellaNia.ViewModels
 
         [Reactive]
         public Xamarin.Forms.GoogleMaps.MapType MapType { get; set; }
+
+        public TripReplayViewModel(ICoreServices services) : base(services)
+        {
+            _services = services;
+
+            SetupCommands();
+            SetupObservables();
+        }
 
         /// <summary>
         /// Initialize the view model data.

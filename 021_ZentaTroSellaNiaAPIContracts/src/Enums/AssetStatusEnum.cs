@@ -13,6 +13,9 @@ namespace ZentaTro.SellaNia.API.Contracts.Enums
         Panic,
         Crash,
         Satellite,
-        Private
+        Private,
+        // The names the asset details use: the same statuses, and an offline state of its own.
+        OnlineLifeCycle = Online, ParkedLifeCycle = Parked, CrashEvent = Crash, PanicEvent = Panic,
+        SatelliteOnlyLifeCycle = Satellite, PrivateTrip = Private, OfflineLifeCycle = 8
     }
 }

@@ -15,5 +15,7 @@ namespace ZentaTro.SellaNia.API.Contracts.Enums
         HarshBraking = 8,
         Cornering = 9,
         RapidAcceleration = 10,
+        // The names the breadcrumb screens use; a private snapshot is the one that is not business.
+        HarshBreaking = HarshBraking, Idling = Idle, PrivateTrip = Private, NotBusiness = Private,
     }
 }

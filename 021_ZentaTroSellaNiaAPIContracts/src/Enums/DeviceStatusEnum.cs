@@ -11,6 +11,8 @@ namespace ZentaTro.SellaNia.API.Contracts.Enums
         Error = 3,
         Removed = 4,
         Updated = 5,
-        NoChange = 6
+        NoChange = 6,
+        // The names the add-device screen uses.
+        DeviceAlreadyExists = Duplicate, DeviceNotValid = Error
     }
 }

@@ -5,6 +5,8 @@ namespace ZentaTro.SellaNia.API.Contracts.Enums
     /// </summary>
     public enum RedirectPageEnum
     {
-        Dashboard = 1
+        Dashboard = 1,
+        // The names the dashboard and its task ask for: both open the dashboard page.
+        TrackAssets = Dashboard, CarePackPage = Dashboard
     }
 }

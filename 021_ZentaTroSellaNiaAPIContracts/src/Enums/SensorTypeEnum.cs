@@ -54,6 +54,16 @@ namespace ZentaTro.SellaNia.API.Contracts.Enums
         /// <summary>
         /// Standalone value, apart from the 0 to 42 range.
         /// </summary>
-        FuelLevel = 200
+        FuelLevel = 200,
+        // The names the sensor list uses: three for existing types, the others types of their own.
+        Badge = Code, ECMRPM = RPM, Trip = TripTypeIndicator,
+        XLD_Ignition = 43, Harsh = 44, HarshVibration = 45, PermissibleSpeed = 46,
+        ECMSpeedCruise = 47, ECMSpeedPTO = 48, ECMSpeedAccel = 49, ECMRPMPTO = 50,
+        ECMRPMDecel = 51, ECMRPMCruise = 52, OBD2EngineRPM = 53, OBD2ThrottlePosition = 54,
+        OBD2BarometricPressure = 55, OBD2CoolantTemperature = 56, OBD2OilTemperature = 57,
+        OBD2AirIntakeTemperature = 58, OBD2OilLevel = 59, OBD2FuelRate = 60, OBD2FuelLevel = 61,
+        OBD2FuelPressure = 62, OBD2Load = 63, OBD2AWO = 64, OBD2SCRDEF_Level = 65,
+        OBD2SCRTemperature = 66, OBD2SCR_Quality = 67, OBD2Voltage = 68, OBD2OdometerEngine = 69,
+        OBD2EngineHours = 70, OBD2OtherFault = 71, Pressure = 72
     }
 }

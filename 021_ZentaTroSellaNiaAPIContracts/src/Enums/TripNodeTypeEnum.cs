@@ -7,6 +7,8 @@ namespace ZentaTro.SellaNia.API.Contracts.Enums
     {
         StartNode,
         EndNode,
-        IntermediaryNode
+        IntermediaryNode,
+        // The names the trip replay uses.
+        Start = StartNode, End = EndNode, Way = IntermediaryNode
     }
 }

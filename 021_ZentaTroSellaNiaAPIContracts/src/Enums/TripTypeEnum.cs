@@ -6,6 +6,8 @@ namespace ZentaTro.SellaNia.API.Contracts.Enums
     public enum TripTypeEnum
     {
         Business,
-        Private
+        Private,
+        // The names the trip lists use: a business trip, and two kinds of their own.
+        BUSINESS_TRIP = Business, TAGGED_TRIP = 2, Idle = 3
     }
 }

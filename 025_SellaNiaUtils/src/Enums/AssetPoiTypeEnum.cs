@@ -9,6 +9,8 @@ namespace SellaNia.Utils.Enums
         Asset,
         Poi,
         Other,
-        AddPoiType
+        AddPoiType,
+        // The names the map view model uses.
+        ASSET = Asset, POI = Poi
     }
 }

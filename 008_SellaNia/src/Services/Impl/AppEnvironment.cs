@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ZENLANIX.Auth.Settings;
 using ZentaTro.Services.Authentication.Models;
-using ZentaTro.Services.Authentication.Models.Credentials.Responses;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;

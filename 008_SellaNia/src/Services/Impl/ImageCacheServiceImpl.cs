@@ -1,5 +1,4 @@
 using Plugin.DeviceInfo;
-using SellaNia.Exceptions;
 using SellaNia.Utils;
 using PCLStorage;
 using System;

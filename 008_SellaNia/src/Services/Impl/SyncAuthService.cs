@@ -1,8 +1,8 @@
 using ZENLANIX.Auth;
 using ZENLANIX.Auth.Api.Client;
+using BridgeV9ToV10Class = ZENLANIX.Auth.Api.Client.BridgeV9ToV10Class;
 using ZENLANIX.Auth.Settings;
 using SellaNia.Data.DataObjects;
-using SellaNia.Exceptions;
 using SellaNia.Identity;
 using SellaNia.Repositories;
 using SellaNia.Settings;

@@ -38,7 +38,7 @@ namespace SellaNia.Utils.Converters
                 ImageInfo = asset.ImageName,
                 ImageStream= asset.ImageData,
                 LastUpdated = asset.LastUpdated,
-                MapItemType = (int)MapItemType.Asset
+                MapItemType = (int)MapItemTypeDbo.Asset
             };
         }
         ///<summary>

@@ -37,7 +37,7 @@ namespace SellaNia.Utils.Converters
                 ImageInfo = poi.ImageName,
                 ImageStream = poi.ImageData,
                 LastUpdated = poi.LastUpdatedServer,
-                MapItemType = MapItemType.Poi
+                MapItemType = (int)MapItemTypeDbo.Poi
             };
         }
         /// <summary>

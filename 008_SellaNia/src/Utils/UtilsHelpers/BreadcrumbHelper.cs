@@ -62,7 +62,7 @@ namespace SellaNia.Utils.UtilsHelpers
 				{
 					return $"0 {strings.Km}";
 				}
-				var kmConverted = (currentDistanceInMeters / 1000);
+				var kmConverted = (currentDistanceInMeters / 1000d);
 				return $"{FormatterHelper.GetDecimalValue(kmConverted, 2)}{strings.Km}";
 			}
 			else

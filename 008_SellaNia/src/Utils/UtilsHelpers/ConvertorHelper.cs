@@ -7,7 +7,7 @@ namespace SellaNia.Utils.UtilsHelpers
         /// example, 10 km/L with a factor of 1 gives 10 L/100km. Zero input throws
         /// DivideByZeroException.
         /// </summary>
-        public static decimal ConvertFuelEconomyValue(decimal value, bool isDefaultDistanceMetric, decimal fuelConsumptionMultiplierFactor)
+        public static decimal ConvertFuelEconomyValue(this decimal value, bool isDefaultDistanceMetric, decimal fuelConsumptionMultiplierFactor)
         {
             if (!isDefaultDistanceMetric)
             {

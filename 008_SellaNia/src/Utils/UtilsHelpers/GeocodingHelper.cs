@@ -1,5 +1,6 @@
 using ZentaTro.SellaNia.API.Contracts;
 using GeocodeSharp.Google;
+using AddressComponent = GeocodeSharp.Google.AddressComponent;
 using Plugin.Geolocator.Abstractions;
 using System;
 using System.Linq;

@@ -3,7 +3,6 @@ using ZENLANIX.Auth.Api.Client;
 using ZENLANIX.Auth.Repositories;
 using ZENLANIX.Auth.Repositories.Impl;
 using ZENLANIX.Auth.ViewModels;
-using ZENLANIX.Core;
 using SellaNia.Identity;
 using SellaNia.Maps;
 using SellaNia.Repositories;

@@ -1,6 +1,7 @@
 using SellaNia.Repositories;
 using SellaNia.Settings;
 using ZentaTro.Services.Authentication.Models;
+using AuthenticationModel = ZentaTro.Services.Authentication.Models.AuthenticationModel;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Crashes;
 using Plugin.Connectivity;
