@@ -419,6 +419,10 @@ namespace SellaNia.Server
         {
             string f(string name) => ((string)a?.GetValue(name, StringComparison.OrdinalIgnoreCase))?.Trim() ?? "";
             var country = f("Country").ToUpperInvariant();
+            // The app's country list is keyed by three-letter codes (CAN, USA): checked in their two-letter form.
+            if (country.Length == 3)
+                country = CultureInfo.GetCultures(CultureTypes.SpecificCultures).Select(c => new RegionInfo(c.Name))
+                    .FirstOrDefault(r => r.ThreeLetterISORegionName == country)?.TwoLetterISORegionName ?? "";
             if (f("Street") == "" || f("City") == "" || f("PostalCode") == "" || country.Length != 2)
                 return false;
             try { _ = new RegionInfo(country); } catch (ArgumentException) { return false; }

@@ -23,16 +23,16 @@ namespace SellaNia.ViewModels
         private ICoreServices _services { get; set; }
         private AppDialogServices _appDialogServices { get; set; }
 
-        public DevicesListViewModel(ICoreServices services) : base(services)
+        public DevicesListViewModel(ICoreServices services, AppDialogServices appDialogServices) : base(services)
         {
             _services = services; 
+            _appDialogServices = appDialogServices;
             AddDeviceCommand = ReactiveCommand.Create(async () =>
             {
                 // A user may have at most five devices, so the add flow is blocked at that count;
                 // DevicesList is null until the first load finishes.
                 if (DevicesList.Count >= 5)
                 {
-                    // _appDialogServices is never assigned in this class, so null is passed here.
                     UserDialogsHelper.ShowAlert(services.Dialogs, Strings.DevicesLimitMsg, _appDialogServices);
                     return;
                 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ZENLANIX.Auth.Settings;
 using ZentaTro.Services.Authentication.Models;
@@ -17,7 +18,18 @@ namespace SellaNia.Services.Impl
         public AppEnvironment(string description, List<KeyValuePair<string, string>> dataCenters)
         {
             Description = description;
-            DataCenters = dataCenters;
+            DataCenters = dataCenters.ConvertAll(dc => new KeyValuePair<string, string>(dc.Key, OnServer(dc.Value)));
+        }
+
+        /// <summary>
+        /// With the environment variable SELLANIA_SERVER set (e.g. http://127.0.0.1:5080), a
+        /// data-center URL https://na.hosting.example becomes {SELLANIA_SERVER}/na, where the
+        /// server stand-in serves that data center; unset, the URL stays as written.
+        /// </summary>
+        static string OnServer(string url)
+        {
+            var server = Environment.GetEnvironmentVariable("SELLANIA_SERVER");
+            return string.IsNullOrEmpty(server) ? url : $"{server.TrimEnd('/')}/{new Uri(url).Host.Split('.')[0]}";
         }
 
         public string Description { get; set; }

@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using Autofac;
+using Autofac.Builder;
+using Autofac.Core;
+using ReactiveUI;
+using SellaNia.Localization.Impl;
+using SellaNia.Models;
+using SellaNia.Repositories;
+using SellaNia.Services;
+using SellaNia.Services.MapData;
+using SellaNia.Services.Navigation;
+using SellaNia.Settings.Impl;
+using SellaNia.Themes;
+using SellaNia.ViewModels;
+using Xunit;
+using ZENLANIX.Auth;
+using ZENLANIX.Auth.XamarinForms;
+using MapType = Xamarin.Forms.GoogleMaps.MapType;
+
+namespace SellaNia.Tests
+{
+    /// <summary>
+    /// 008's view models, services and tasks in a container built as PlatformModule builds it, from
+    /// the modules in the build so far, on the app's main thread.
+    /// </summary>
+    [Collection(TestDataDir.Collection)]
+    public class CoreModuleTests
+    {
+        /// <summary>
+        /// What PlatformModule registers from parts not yet in the build, each answered by an
+        /// empty stand-in: 015's repositories (the 014 interfaces), 017's map data provider, 020's
+        /// navigator, alerts and themes, 010's image service and base URL. Strike a line when its
+        /// part comes in.
+        /// </summary>
+        static readonly Type[] NotYetInTheBuild =
+        {
+            typeof(IRedirectPageWebRepo), typeof(ILastCrashInfoRepository), typeof(IProvisioningWebRepoImpl), typeof(IUserWebRepo),
+            typeof(ISystemOptionsWebRepo), typeof(IUserRepo), typeof(IAssetPoiWebRepository), typeof(IAssetPoiDetailWebRepo),
+            typeof(IBreadcrumbTrailWebRepo), typeof(ISyncWebRepo), typeof(IResourceWebRepo), typeof(ICcmWebRepository),
+            typeof(ITripReplayWebRepo), typeof(IAssetRepository), typeof(IPoiRepository), typeof(ISensorRepository),
+            typeof(IGoogleMapsWebRepository), typeof(IUserDetailRepository), typeof(IPatchMapsWebRepo), typeof(IFeatureFlageRepository),
+            typeof(ILocalPasswordRepository), typeof(IGeoserviceWebRepoImpl),
+            typeof(IMapDataProvider),
+            typeof(IViewModelNavigator), typeof(IUIAlertService), typeof(ITheme), typeof(IAuthTheme),
+            typeof(ImageService), typeof(IBaseUrl)
+        };
+
+        /// <summary>Item view models their parent screen creates with the item's data; the container never builds them.</summary>
+        static readonly Type[] NewedByTheirParent = { typeof(AssetViewModel), typeof(PoiViewModel), typeof(ClusterViewModel), typeof(ClusterViewModelArgs) };
+
+        [Fact]
+        public Task EveryViewModelServiceAndTaskCoreModuleRegistersResolves() => MainThread.Run(async () =>
+        {
+            var container = Build();
+            var failures = new List<string>();
+            foreach (var registration in container.ComponentRegistry.Registrations
+                         .Where(r => r.Activator.LimitType.Assembly == typeof(CoreModule).Assembly && !NewedByTheirParent.Contains(r.Activator.LimitType)))
+            {
+                // Every implementation of the service, so that a service registered twice
+                // (App Center's real and empty ones) is built both ways.
+                var service = registration.Services.OfType<TypedService>().First().ServiceType;
+                try
+                {
+                    container.Resolve(typeof(IEnumerable<>).MakeGenericType(service));
+                }
+                catch (DependencyResolutionException e)
+                {
+                    failures.Add($"{registration.Activator.LimitType.Name}: {e.InnerException?.Message ?? e.Message}");
+                }
+            }
+            Assert.True(failures.Count == 0, string.Join("\n", failures));
+            await Task.CompletedTask;
+        });
+
+        [Fact]
+        public Task ReplayScreensSwitchTheMapTypeAndShowSpeedsInTheUsersUnits() => MainThread.Run(async () =>
+        {
+            var container = Build();
+            var tripReplay = container.Resolve<TripReplayViewModel>();
+            var breadcrumbPlay = container.Resolve<BreadcrumbTrailMapPlayViewModel>();
+
+            tripReplay.SelectMapCommand.Execute("ROADMAP");
+            breadcrumbPlay.SelectMapCommand.Execute("ROADMAP");
+            Assert.Equal((MapType.Street, MapType.Street), (tripReplay.MapType, breadcrumbPlay.MapType));
+            tripReplay.SelectMapCommand.Execute("HYBRID");
+            Assert.Equal(MapType.Hybrid, tripReplay.MapType);
+
+            // The speed labels of both pages, as the pages build their converters: 100 km/h.
+            var settings = tripReplay.UserSettings;
+            var value = new AssetSpeedValueConverter(tripReplay.Strings, settings);
+            var unit = new AssetSpeedUnitConverter(tripReplay.Strings, settings);
+            Assert.False(string.IsNullOrEmpty(tripReplay.Strings.MilePerHour));
+            try
+            {
+                settings.IsMetric = false;
+                Assert.Equal(("62", tripReplay.Strings.MilePerHour), (value.Convert(100, typeof(string), null, CultureInfo.InvariantCulture), unit.Convert(null, typeof(string), null, CultureInfo.InvariantCulture)));
+                settings.IsMetric = true;
+                Assert.Equal(("100", tripReplay.Strings.KilometerPerHour), (value.Convert(100, typeof(string), null, CultureInfo.InvariantCulture), unit.Convert(null, typeof(string), null, CultureInfo.InvariantCulture)));
+            }
+            finally
+            {
+                settings.IsMetric = true;
+            }
+            await Task.CompletedTask;
+        });
+
+        [Fact]
+        public Task ASixthDeviceIsRefusedWithTheLimitMessage() => MainThread.Run(async () =>
+        {
+            var container = Build();
+            var devices = container.Resolve<DevicesListViewModel>();
+            devices.DevicesList = new System.Collections.ObjectModel.ObservableCollection<DeviceItemViewModel>(
+                Enumerable.Range(0, 5).Select(_ => new DeviceItemViewModel(devices.Services)));
+
+            await await ((ReactiveCommand<Unit, Task>)devices.AddDeviceCommand).Execute();
+
+            var shown = ((RecordedUserDialogs)container.Resolve<IUserDialogs>()).Shown.Last();
+            Assert.Equal(devices.Strings.DevicesLimitMsg, shown.Message);
+        });
+
+        /// <summary>The container of CoreModule and the modules beside it in PlatformModule that are in the build.</summary>
+        internal static IContainer Build()
+        {
+            TestDataDir.Ensure();
+            var builder = new ContainerBuilder();
+            builder.RegisterModule<CoreModule>();
+            builder.RegisterModule<LocalizationModule>();
+            builder.RegisterModule<SettingsModule>();
+            builder.RegisterModule<SellaNia.Identity.Impl.UserModule>();
+            builder.RegisterModule<AuthModule>();
+            builder.RegisterModule<AuthFormsNavigationModule>();
+            foreach (var type in NotYetInTheBuild)
+                builder.Register(_ => DispatchProxy.Create(type, typeof(EmptyAnswers))).As(type).SingleInstance();
+            return builder.Build();
+        }
+
+        /// <summary>
+        /// Answers every call with an empty value: a finished task, an observable that never
+        /// emits, or the type's default.
+        /// </summary>
+        public class EmptyAnswers : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                var type = method.ReturnType;
+                if (type == typeof(Task))
+                    return Task.CompletedTask;
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
+                    return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(type.GenericTypeArguments).Invoke(null, new[] { Default(type.GenericTypeArguments[0]) });
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IObservable<>))
+                    return typeof(Observable).GetMethods().First(m => m.Name == nameof(Observable.Never) && m.GetParameters().Length == 0).MakeGenericMethod(type.GenericTypeArguments).Invoke(null, null);
+                return Default(type);
+            }
+
+            static object Default(Type type) => type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+        }
+    }
+}
