@@ -6,6 +6,25 @@ namespace SellaNia.Droid {
 	/// <summary>Auto-generated class from resources</summary>
 	public partial class Resource {
 
+        public partial class Layout
+        {
+
+                        // aapt resource value: 0x7F020000
+            public const int Tabbar = 2130837504;
+
+                        // aapt resource value: 0x7F020001
+            public const int Toolbar = 2130837505;
+
+            static Layout()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+
+            private Layout()
+            {
+            }
+        }
+
         public partial class Styleable
         {
 

@@ -1,6 +1,6 @@
 // Stand-in for the Plugin.Permissions package (not served here). No user answers a prompt here:
 // every permission is granted when the environment variable SELLANIA_PERMISSIONS is "granted",
-// and denied otherwise (asking changes nothing).
+// and denied otherwise (asking changes nothing, and the activity's answers are not needed).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +22,11 @@ namespace Plugin.Permissions
 
         public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions) =>
             Task.FromResult(permissions.Distinct().ToDictionary(p => p, p => Status()));
+
+        /// <summary>The activity hands on the user's answers here; no request waits for them.</summary>
+        public void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
+        {
+        }
 
         static PermissionStatus Status() =>
             string.Equals(Environment.GetEnvironmentVariable("SELLANIA_PERMISSIONS"), "granted", StringComparison.OrdinalIgnoreCase)

@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.Content.Context: the app's private data folder is
 // $SELLANIA_DATA_DIR when set, else SellaNia under the user's local application data; the
-// app-private files Android keeps there are plain files in that folder.
+// app-private files Android keeps there are plain files in that folder. Activities start through
+// the activity stack; the app's assets are read from the Assets folder beside the program.
 using System;
 using System.IO;
 
@@ -28,6 +29,12 @@ namespace Android.Content
 
         /// <summary>Opens the app-private file <paramref name="name"/> for reading; a missing file throws.</summary>
         public Stream OpenFileInput(string name) => new FileStream(PrivateFilePath(name), FileMode.Open, FileAccess.Read);
+
+        /// <summary>The files the app ships as its assets.</summary>
+        public Android.Content.Res.AssetManager Assets { get; } = new Android.Content.Res.AssetManager();
+
+        /// <summary>Starts the activity the intent names, once the main thread gets to it.</summary>
+        public virtual void StartActivity(Intent intent) => Android.App.ActivityStack.Start(intent);
 
         string PrivateFilePath(string name)
         {
