@@ -1,14 +1,16 @@
 // Stand-in server: the SellaNia API (014's ISellaNiaApi) under /{dc}/SellaNia/v19.
 using System.Globalization;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 using ZentaTro.SellaNia.API.Contracts;
 using ZentaTro.SellaNia.API.Contracts.Enums;
+using SellaNia.Utils.HttpClientCommon;
+using R = SellaNia.Repositories;
 
 namespace SellaNia.Server
 {
     /// <summary>
-    /// Answers from the store for the session's client. Where the app reads a bare JSON array,
+    /// Answers from the store for the session's client, in 014's and 021's shapes (R = 014's
+    /// SellaNia.Repositories, whose names partly repeat 021's). Where the app reads a bare JSON array,
     /// the answer is one; every object the app dereferences (addresses, work information, map
     /// bounds, sensors) is filled.
     /// </summary>
@@ -26,24 +28,22 @@ namespace SellaNia.Server
             api.MapGet("/prov/isFcUser/{email}", (string email) =>
             {
                 lock (store)
-                    return Http.Json(new { IsFCUser = store.Users.Any(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase)) });
+                    return Http.Json(new R.UserAccountStatus { IsFCUser = store.Users.Any(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase)) });
             });
 
             // A device is valid for provisioning when the catalog knows it and no client has it yet.
             api.MapGet("/prov/isValidDevice/{deviceId}", (string deviceId) =>
             {
                 lock (store)
-                    return Http.Json(new { DeviceId = deviceId, IsValidDevice = store.Devices.Any(d => d.DeviceId == deviceId && d.ClientId == null) });
+                    return Http.Json(new R.DeviceValidity { DeviceId = deviceId, IsValidDevice = store.Devices.Any(d => d.DeviceId == deviceId && d.ClientId == null) });
             });
 
             // Sign-up: a new client with its first user and device(s). The user's first password
             // goes out by mail (written to the server's output) and must be changed on first use.
             api.MapPost("/prov/createExpressAccount", async (HttpContext c, ILogger<Store> log) =>
             {
-                var body = await Http.Body<JObject>(c.Request);
-                var newUser = body?.GetValue("User", StringComparison.OrdinalIgnoreCase)?.ToObject<AccountUser>();
-                var deviceIds = (body?.GetValue("Devices", StringComparison.OrdinalIgnoreCase) as JArray ?? new JArray())
-                    .Select(d => (string)((JObject)d).GetValue("DeviceId", StringComparison.OrdinalIgnoreCase)).ToList();
+                var body = await Http.Body<R.AccountCreationParameters>(c.Request);
+                var newUser = body?.User;
                 lock (store)
                 {
                     if (string.IsNullOrWhiteSpace(newUser?.Email) || store.Users.Any(u => string.Equals(u.Email, newUser.Email, StringComparison.OrdinalIgnoreCase)))
@@ -72,12 +72,13 @@ namespace SellaNia.Server
                     });
                     store.Users.Add(user);
                     log.LogInformation("Welcome mail to {Email}: first password {Password}", user.Email, user.Password);
-                    var devices = deviceIds.Select(id => new { DeviceId = id, Status = AddDevice(store, id, clientId) }).ToList();
-                    return Http.Json(new
+                    var devices = (body.Devices ?? new List<R.DeviceProvisioningDetail>())
+                        .Select(d => new R.DeviceStatus { DeviceId = d.DeviceId, Status = AddDevice(store, d.DeviceId, clientId) }).ToList();
+                    return Http.Json(new R.AccountCreationResponse
                     {
                         ClientId = clientId,
                         Devices = devices,
-                        Status = devices.All(d => d.Status == DeviceStatusEnum.Success) ? 1 : 2 // AccountCreationStatusEnum: Success, DevicesNotProvisioned
+                        Status = devices.All(d => d.Status == DeviceStatusEnum.Success) ? R.AccountCreationStatusEnum.Success : R.AccountCreationStatusEnum.DevicesNotProvisioned
                     });
                 }
             });
@@ -108,7 +109,7 @@ namespace SellaNia.Server
                 return Http.Json(client != null && client.FeatureFlags.TryGetValue(Q(c, "key"), out var on) && on);
             });
 
-            Send<JObject>("PUT", "/geoService/isAddressValid", (c, s, address) => Http.Json(IsAddressValid(address)));
+            Send<R.FCAddress>("PUT", "/geoService/isAddressValid", (c, s, address) => Http.Json(IsAddressValid(address)));
 
             // Assets
             Get("/asset/detail/{assetId}", (c, s) =>
@@ -235,7 +236,7 @@ namespace SellaNia.Server
                     .Where(x => x.n.Time >= from && x.n.Time <= to && x.n.Time <= Store.Now)
                     .OrderByDescending(x => x.n.Time).ThenByDescending(x => x.n.SnapshotId)
                     .Select(x => ToBreadcrumb(store, asset, x.t, x.i)).ToList();
-                return Http.Json(new { items = Page(crumbs, c), totalCount = crumbs.Count });
+                return Http.Json(new Page<BreadcrumbSnapshotDto> { items = Page(crumbs, c), totalCount = crumbs.Count });
             });
 
             // Provisioning
@@ -321,7 +322,7 @@ namespace SellaNia.Server
                 return Http.Json(s.Account.MapSettings);
             });
             Get("/user/branchOptions", (c, s) => Http.Json(store.Client(s.ClientId).BranchOptions));
-            Get("/user/branchLocation", (c, s) => Http.Json(store.Client(s.ClientId).Branch));
+            Get("/user/branchLocation", (c, s) => Http.Json(new SellaNia.Models.GeoLocation { Latitude = store.Client(s.ClientId).Branch.Latitude, Longitude = store.Client(s.ClientId).Branch.Longitude }));
             Get("/sync/initial", (c, s) => Q(c, "userId") != s.Account.ApplicationUserId.ToString()
                 ? Http.Status(404, "UserNotFound")
                 : Http.Json(new InitialStateDto
@@ -335,14 +336,14 @@ namespace SellaNia.Server
             Get("/systemoptions", (c, s) =>
             {
                 var client = store.Client(s.ClientId);
-                return Http.Json(new
+                return Http.Json(new R.SystemOptions
                 {
                     SystemOptionsId = client.TenantId,
-                    client.CompanyName,
+                    CompanyName = client.CompanyName,
                     ClientId = int.Parse(client.ClientId, CultureInfo.InvariantCulture),
-                    client.ShowLSD,
-                    client.ShowPatchMaps,
-                    client.SupportEmail
+                    ShowLSD = client.ShowLSD,
+                    ShowPatchMaps = client.ShowPatchMaps,
+                    SupportEmail = client.SupportEmail
                 });
             });
 
@@ -389,8 +390,8 @@ namespace SellaNia.Server
             NorthEst = new GpsPosition { Latitude = assets.Select(a => a.Latitude).DefaultIfEmpty().Max(), Longitude = assets.Select(a => a.Longitude).DefaultIfEmpty().Max() }
         };
 
-        static List<DeviceProvisioningDto> Devices(Store store, string clientId) => store.Devices.Where(d => d.ClientId == clientId)
-            .Select(d => new DeviceProvisioningDto { DeviceId = d.DeviceId, Status = DeviceStatusEnum.Success }).ToList();
+        static List<R.DeviceProvisioningDetail> Devices(Store store, string clientId) => store.Devices.Where(d => d.ClientId == clientId)
+            .Select(d => new R.DeviceProvisioningDetail { DeviceId = d.DeviceId, Status = DeviceStatusEnum.Success }).ToList();
 
         /// <summary>Gives a catalog device to the client with a new asset for it; a powered device reports at once.</summary>
         static DeviceStatusEnum AddDevice(Store store, string deviceId, string clientId)
@@ -415,11 +416,11 @@ namespace SellaNia.Server
         /// Street, city, postal code and a known country code are required; the postal code must
         /// have the country's form where it is known.
         /// </summary>
-        static bool IsAddressValid(JObject a)
+        static bool IsAddressValid(R.FCAddress a)
         {
-            string f(string name) => ((string)a?.GetValue(name, StringComparison.OrdinalIgnoreCase))?.Trim() ?? "";
-            var country = f("Country").ToUpperInvariant();
-            if (f("Street") == "" || f("City") == "" || f("PostalCode") == "" || country.Length != 2)
+            var country = a?.Country?.Trim().ToUpperInvariant() ?? "";
+            var postalCode = a?.PostalCode?.Trim() ?? "";
+            if (string.IsNullOrWhiteSpace(a?.Street) || string.IsNullOrWhiteSpace(a.City) || postalCode == "" || country.Length != 2)
                 return false;
             try { _ = new RegionInfo(country); } catch (ArgumentException) { return false; }
             var form = country switch
@@ -427,7 +428,7 @@ namespace SellaNia.Server
                 "US" => @"^\d{5}(-\d{4})?$", "CA" => @"^[A-Za-z]\d[A-Za-z] ?\d[A-Za-z]\d$", "MX" or "DE" or "FR" or "ES" or "IT" => @"^\d{5}$",
                 "AU" or "NZ" => @"^\d{4}$", "GB" => @"^[A-Za-z]{1,2}\d[A-Za-z\d]? ?\d[A-Za-z]{2}$", _ => ".+"
             };
-            return Regex.IsMatch(f("PostalCode"), form);
+            return Regex.IsMatch(postalCode, form);
         }
 
         static bool Matches(string filter, params string[] fields) =>
@@ -446,12 +447,12 @@ namespace SellaNia.Server
 
         static DateTime Local(DateTime d) => DateTime.SpecifyKind(d.Kind == DateTimeKind.Utc ? d.ToLocalTime() : d, DateTimeKind.Unspecified);
 
-        static object ToResult(Resource r) => new
+        static R.ResourceContactInfoResult ToResult(Resource r) => new R.ResourceContactInfoResult
         {
-            r.ResourceId,
-            r.Description,
-            PersonalInformation = new { r.Email, r.Phone, r.Picture },
-            WorkInformation = new { r.WorkStatus, r.WorkStatusTimeStamp, CommunicationMethod = 1 } // CommunicationMethodEnum.Handheld
+            ResourceId = r.ResourceId,
+            Description = r.Description,
+            PersonalInformation = new R.ResourcePersonalInformation { Email = r.Email, Phone = r.Phone, Picture = r.Picture },
+            WorkInformation = new R.ResourceWorkInformation { WorkStatus = (R.WorkStatusEnum)r.WorkStatus, WorkStatusTimeStamp = r.WorkStatusTimeStamp, CommunicationMethod = R.CommunicationMethodEnum.Handheld }
         };
 
         /// <summary>The colour of an asset's marker says its status.</summary>
@@ -488,12 +489,19 @@ namespace SellaNia.Server
             DeviceType = a.DeviceType
         };
 
-        static SnapshotCoreInfo Point(Store store, Node n) => new SnapshotCoreInfo
+        static R.FCAddress Address(Store store, Node n)
         {
-            Address = store.NearestPlace(n.Latitude, n.Longitude).ToAddress(),
-            BranchTimeStamp = n.Time,
-            LocalTimeStamp = n.Time,
-            SnapshotRefId = n.RefId.ToString()
+            var p = store.NearestPlace(n.Latitude, n.Longitude);
+            return new R.FCAddress
+            {
+                Street = p.StreetLine, Street2 = "", City = p.City, Province = p.Province, ProvinceCode = p.ProvinceCode,
+                Country = p.Country, CountryCode = p.CountryCode, PostalCode = p.PostalCode
+            };
+        }
+
+        static R.SnapshotCoreInfo Point(Store store, Node n) => new R.SnapshotCoreInfo
+        {
+            Address = Address(store, n), BranchTimeStamp = n.Time, LocalTimeStamp = n.Time, SnapshotRefId = n.RefId
         };
 
         static bool Has(Node n, BreadcrumSnapshotStatusEnum v) => n.Violations.Contains(v);
@@ -503,7 +511,7 @@ namespace SellaNia.Server
         /// where the vehicle went, idling where it stood with the engine on, fuel from the asset's
         /// consumption (per 100 km and per idle hour), and the violations counted.
         /// </summary>
-        static AssetTrip ToTrip(Store store, Asset asset, Trip trip, bool withSnapshots)
+        static R.AssetTripListItem ToTrip(Store store, Asset asset, Trip trip, bool withSnapshots)
         {
             var nodes = trip.Nodes;
             double meters = 0, moving = 0, idle = 0;
@@ -517,7 +525,7 @@ namespace SellaNia.Server
             var liters = meters / 1000 * asset.FuelLitersPer100Km / 100 + idle / 3600 * asset.IdleLitersPerHour;
             int count(BreadcrumSnapshotStatusEnum v) => nodes.Count(n => Has(n, v));
             double distanceSoFar = 0;
-            return new AssetTrip
+            return new R.AssetTripListItem
             {
                 TripId = trip.TripId,
                 AssetId = asset.AssetId,
@@ -545,12 +553,11 @@ namespace SellaNia.Server
                 {
                     if (i > 0) distanceSoFar += Geo.Meters(nodes[i - 1].Latitude, nodes[i - 1].Longitude, n.Latitude, n.Longitude);
                     var next = nodes[Math.Min(i + 1, nodes.Count - 1)];
-                    var core = Point(store, n);
-                    return new Snapshot
+                    return new R.Snapshot
                     {
-                        Address = core.Address, BranchTimeStamp = core.BranchTimeStamp, LocalTimeStamp = core.LocalTimeStamp, SnapshotRefId = core.SnapshotRefId,
+                        Address = Address(store, n), BranchTimeStamp = n.Time, LocalTimeStamp = n.Time, SnapshotRefId = n.RefId,
                         TimeStamp = DateTime.SpecifyKind(n.Time, DateTimeKind.Local).ToUniversalTime(),
-                        GPSPosition = new GpsPosition { Latitude = n.Latitude, Longitude = n.Longitude },
+                        GPSPosition = new R.GpsPosition { Latitude = n.Latitude, Longitude = n.Longitude },
                         Direction = (float)Geo.Bearing(n.Latitude, n.Longitude, next.Latitude, next.Longitude),
                         Distance = (float)distanceSoFar,
                         Speed = n.Speed,

@@ -3,6 +3,7 @@
 using System.Net;
 using System.Text;
 using Newtonsoft.Json.Linq;
+using SellaNia.Repositories;
 
 namespace SellaNia.Server
 {
@@ -17,15 +18,15 @@ namespace SellaNia.Server
                 if (clientId != s.ClientId)
                     return Http.Status(403, "OtherClient");
                 lock (store)
-                    return Http.Json(store.Shapes.Where(x => x.ClientId == s.ClientId).Select(x => new
+                    return Http.Json(store.Shapes.Where(x => x.ClientId == s.ClientId).Select(x => new PolygonMapItemResult
                     {
-                        x.GeofenceId,
-                        x.Description,
-                        x.FillColor,
-                        x.StrokeColor,
-                        x.Thickness,
-                        x.GeoData,
-                        Locations = Coordinates(x.GeoData).Select(p => new { X = p.X, Y = p.Y }).ToList(),
+                        GeofenceId = x.GeofenceId,
+                        Description = x.Description,
+                        FillColor = new FCFillColor { aColor = x.FillColor.a, rColor = x.FillColor.r, gColor = x.FillColor.g, bColor = x.FillColor.b },
+                        StrokeColor = new FCStrokeColor { aColor = x.StrokeColor.a, rColor = x.StrokeColor.r, gColor = x.StrokeColor.g, bColor = x.StrokeColor.b },
+                        Thickness = x.Thickness,
+                        GeoData = x.GeoData,
+                        Locations = Coordinates(x.GeoData).Select(p => new FCLocation { X = p.X, Y = p.Y }).ToList(),
                         LastUpdatedTimeStamp = x.LastUpdated
                     }).ToList());
             });
