@@ -37,7 +37,7 @@ namespace SellaNia.Tests
             var login = screens.Current<LoginPage>();
             var button = login.FindByName<Button>("LoginButton");
             Assert.False(button.IsEnabled);
-            login.FindByName<Entry>("EmailEntry").Text = "locked@northwind.example";
+            login.FindByName<Entry>("EmailEntry").Text = "locked@northwind.test";
             Assert.False(button.IsEnabled);
             login.FindByName<Entry>("PasswordEntry").Text = "Locked2024!";
             Assert.True(button.IsEnabled);
@@ -79,12 +79,12 @@ namespace SellaNia.Tests
             var signedIn = new List<UserData>();
             screens.Manager.WhenUserSignedIn().Subscribe(signedIn.Add);
 
-            await screens.SignIn("jack@harbour.example", "Harbour2024!");
+            await screens.SignIn("jack@harbour.test", "Harbour2024!");
             screens.Current<TermsPage>().FindByName<Button>("DeclineButton").SendClicked();
             var login = screens.Current<LoginPage>();
             Assert.Single(login.Navigation.NavigationStack);
 
-            await screens.SignIn("jack@harbour.example", "Harbour2024!");
+            await screens.SignIn("jack@harbour.test", "Harbour2024!");
             foreach (var index in new[] { 0, 1 })
             {
                 var terms = screens.Current<TermsPage>();
@@ -92,7 +92,7 @@ namespace SellaNia.Tests
                 terms.FindByName<Button>("AcceptButton").SendClicked();
                 await Until(() => screens.CurrentPage != terms || signedIn.Count > 0);
             }
-            Assert.Equal("jack@harbour.example", Assert.Single(signedIn).AuthData.Email);
+            Assert.Equal("jack@harbour.test", Assert.Single(signedIn).AuthData.Email);
         });
 
         [Fact]
@@ -109,10 +109,10 @@ namespace SellaNia.Tests
             var rows = support.FindByName<StackLayout>("UserRows");
             await Until(() => rows.Children.Count > 0);
 
-            var omar = rows.Children.Single(x => ((ClientUser)x.BindingContext).Email == "omar@northwind.example");
+            var omar = rows.Children.Single(x => ((ClientUser)x.BindingContext).Email == "omar@northwind.test");
             ((Grid)omar).Children.OfType<Button>().Single().SendClicked();
             await Until(() => impersonated.Count == 1);
-            Assert.Equal("omar@northwind.example", impersonated[0].AuthData.Email);
+            Assert.Equal("omar@northwind.test", impersonated[0].AuthData.Email);
             Assert.Equal("10021", impersonated[0].AppModel.ClientId);
         });
 

@@ -45,7 +45,7 @@ namespace SellaNia.Tests
             user.SignedIn += (s, e) => signedIn++;
             user.SignedOut += (s, reason) => signedOut = reason;
 
-            var email = "dana-" + Guid.NewGuid().ToString("N") + "@northwind.example";
+            var email = "dana-" + Guid.NewGuid().ToString("N") + "@northwind.test";
             var appModel = new ApplicationModel { ApplicationId = AppConstants.SellaNiaAppId, ClientId = "10021", Email = email };
             user.SignIn(email, appModel, new SellaNia.Settings.AuthenticationModel { Email = email }, true);
 

@@ -81,7 +81,7 @@ namespace SellaNia.Tests
         {
             var dataCenter = Server + "/na";
             var auth = new AuthClient(dataCenter);
-            var user = await auth.Authenticate("omar@northwind.example", "Omar2024!");
+            var user = await auth.Authenticate("omar@northwind.test", "Omar2024!");
             var app = await auth.GetApplicationToken(user.UserId, AppConstants.SellaNiaAppId, "10021", user.Email, user.AuthenticationCode);
             var client = new HttpClient { BaseAddress = new Uri(dataCenter + "/SellaNia/v19") };
             client.DefaultRequestHeaders.Add("AppToken", app.ApplicationToken);

@@ -39,7 +39,7 @@ namespace SellaNia.Tests
     {
         /// <summary>The application this build signs in to, and a seeded user with one client account in it.</summary>
         static readonly Guid ApplicationId = AppConstants.SellaNiaAppId;
-        const string Email = "omar@northwind.example", Password = "Omar2024!";
+        const string Email = "omar@northwind.test", Password = "Omar2024!";
 
         static string Server => Environment.GetEnvironmentVariable("SELLANIA_SERVER")
             ?? throw new InvalidOperationException("Start stubs/server and set SELLANIA_SERVER (.ci/run does both).");
