@@ -8,6 +8,7 @@ using SellaNia.ViewModels;
 using SellaNia.ViewModels.Infrastructure;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Plugin.CrossPlatformTintedImage.Abstractions;
+using Plugin.DeviceInfo;
 using ReactiveUI;
 using System;
 using System.Collections.Generic;
@@ -27,6 +28,7 @@ namespace SellaNia.UI.Pages
         TrackingMapViewModel ViewModel;
         IDisposable _sensorsSub;
         IDisposable _sensorInfoSub;
+        IDisposable _updateSlidingUpPanelSub;
         List<View> _sensorViews = new List<View>();
         List<RowDefinition> _rowDefinitions = new List<RowDefinition>();
 
@@ -54,6 +56,37 @@ namespace SellaNia.UI.Pages
             SetSlidingUpPanelVisibility(false);
 
            
+        }
+
+        /// <summary>
+        /// Takes the view model from the binding context and hands it this page's map and sliding
+        /// panel. The detail maps follow the asset or POI it reports, and the panel follows each
+        /// change of the selected marker, which the view model signals by flipping
+        /// UpdateSlidingUpPanel.
+        /// </summary>
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+
+            if (ViewModel != null)
+            {
+                ViewModel.WhenAssetPoiItemChanged -= ViewModel_WhenAssetPoiItemChanged;
+                _updateSlidingUpPanelSub?.Dispose();
+            }
+
+            ViewModel = BindingContext as TrackingMapViewModel;
+            if (ViewModel == null)
+            {
+                return;
+            }
+
+            ViewModel.FCMap = FCMapInstance;
+            ViewModel.SlidingPanel = SlidingUpPanel;
+            ViewModel.WhenAssetPoiItemChanged += ViewModel_WhenAssetPoiItemChanged;
+            _updateSlidingUpPanelSub = ViewModel
+                .WhenAnyValue(x => x.UpdateSlidingUpPanel)
+                .Skip(1)
+                .Subscribe(_ => UpdateSlidingUpPanel());
         }
 
 
@@ -94,7 +127,7 @@ namespace SellaNia.UI.Pages
             ViewModel.RegisterConnectivityListener();
 
             // Check network connectivity
-            ViewModel.CheckNetworkConnectivity(DeviceInfoService.Plugin.CurrentConnectionStatus);
+            ViewModel.CheckNetworkConnectivity(CrossDevice.Network.InternetNetworkType);
 
             // Enable settings sync with cloud
             ViewModel.UserSettings.IsMapSettingsSynced = true;
@@ -489,14 +522,14 @@ namespace SellaNia.UI.Pages
                 return;
             }
             // Selecting the tab that is already active does nothing, so its data is not reloaded.
-            if (model.SelectedClusterTabType == ClusterTabType.Asset)
+            if (model.SelectedClusterTabType == ClusterTabType.Assets)
             {
                 return;
             }
             // _isChangingTab holds back the scroll handler's re-show of the total count until the
             // new tab's data has loaded. An exception in loading would leave it set.
             _isChangingTab = true;
-            model.SelectedClusterTabType = ClusterTabType.Asset;
+            model.SelectedClusterTabType = ClusterTabType.Assets;
 
             await ViewModel.SelectedClusterViewModel.LoadTabDataAsync();
             _isChangingTab = false;
@@ -511,13 +544,13 @@ namespace SellaNia.UI.Pages
                 return;
             }
 
-            if (model.SelectedClusterTabType == ClusterTabType.POI)
+            if (model.SelectedClusterTabType == ClusterTabType.Pois)
             {
                 return;
             }
 
             _isChangingTab = true;
-            model.SelectedClusterTabType = ClusterTabType.POI;
+            model.SelectedClusterTabType = ClusterTabType.Pois;
             await ViewModel.SelectedClusterViewModel.LoadTabDataAsync();
             _isChangingTab = false;
         }
