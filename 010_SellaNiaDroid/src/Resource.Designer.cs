@@ -9,11 +9,11 @@ namespace SellaNia.Droid {
         public partial class Layout
         {
 
-                        // aapt resource value: 0x7F020000
-            public const int Tabbar = 2130837504;
+                        // aapt resource value: 0x7F030000
+            public const int Tabbar = 2130903040;
 
-                        // aapt resource value: 0x7F020001
-            public const int Toolbar = 2130837505;
+                        // aapt resource value: 0x7F030001
+            public const int Toolbar = 2130903041;
 
             static Layout()
             {
