@@ -18,11 +18,15 @@ using SellaNia.Services;
 using SellaNia.Services.MapData;
 using SellaNia.Services.Navigation;
 using SellaNia.Settings.Impl;
+using SellaNia.Identity;
 using SellaNia.Themes;
+using SellaNia.Utils.Constants;
 using SellaNia.ViewModels;
 using Xunit;
 using ZENLANIX.Auth;
+using ZENLANIX.Auth.Settings;
 using ZENLANIX.Auth.XamarinForms;
+using ZentaTro.Services.Authentication.Models;
 using MapType = Xamarin.Forms.GoogleMaps.MapType;
 
 namespace SellaNia.Tests
@@ -73,7 +77,7 @@ namespace SellaNia.Tests
                 }
                 catch (DependencyResolutionException e)
                 {
-                    failures.Add($"{registration.Activator.LimitType.Name}: {e.InnerException?.Message ?? e.Message}");
+                    failures.Add($"{registration.Activator.LimitType.Name}: {e.InnerException?.Message ?? e.Message} {e.GetBaseException().Message}");
                 }
             }
             Assert.True(failures.Count == 0, string.Join("\n", failures));
@@ -126,7 +130,11 @@ namespace SellaNia.Tests
             Assert.Equal(devices.Strings.DevicesLimitMsg, shown.Message);
         });
 
-        /// <summary>The container of CoreModule and the modules beside it in PlatformModule that are in the build.</summary>
+        /// <summary>
+        /// The container of CoreModule and the modules beside it in PlatformModule that are in the
+        /// build, with a user signed in, as the screens are reached; the environment is the app's
+        /// first (other tests store one of their own).
+        /// </summary>
         internal static IContainer Build()
         {
             TestDataDir.Ensure();
@@ -139,7 +147,11 @@ namespace SellaNia.Tests
             builder.RegisterModule<AuthFormsNavigationModule>();
             foreach (var type in NotYetInTheBuild)
                 builder.Register(_ => DispatchProxy.Create(type, typeof(EmptyAnswers))).As(type).SingleInstance();
-            return builder.Build();
+            var container = builder.Build();
+            container.Resolve<IDefaultSettings>().EnvironmentDescription = null;
+            container.Resolve<IUser>().SignIn("omar@northwind.test", new ApplicationModel { ApplicationId = AppConstants.SellaNiaAppId, ClientId = "10021" },
+                new SellaNia.Settings.AuthenticationModel { Email = "omar@northwind.test", FirstName = "Omar" }, false, false);
+            return container;
         }
 
         /// <summary>
