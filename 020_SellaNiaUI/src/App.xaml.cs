@@ -3,14 +3,12 @@ using ZENLANIX.Auth;
 using ZENLANIX.Auth.Settings;
 using ZENLANIX.Auth.Update;
 using ZENLANIX.Auth.XamarinForms.Pages;
-using SellaNia.Extensions;
 using SellaNia.Identity;
 using SellaNia.Localization;
 using SellaNia.Models;
 using SellaNia.Repositories;
 using SellaNia.Repositories.Impl;
 using SellaNia.Services;
-using SellaNia.Services.MapData.Fakes;
 using SellaNia.Services.MapData.Services;
 using SellaNia.Services.Navigation;
 using SellaNia.Settings;
@@ -20,7 +18,6 @@ using SellaNia.UI.Pages;
 using SellaNia.UI.Themes.ThemeColors;
 using SellaNia.UI.Themes.ThemeConstants;
 using SellaNia.UI.ValueConverters.Themes.ThemeConstants;
-using SellaNia.UI.View;
 using SellaNia.Utils.Helpers;
 using SellaNia.Utils.UtilsHelpers;
 using SellaNia.Utils.UtilsServices;
@@ -45,7 +42,6 @@ using DK.SlidingPanel.Interface;
 
 namespace SellaNia.UI
 {
-	[XamlFilePath("App.xaml")]
 	public partial class App : Application
 	{
         private readonly ICcmWebRepository ccmWebRepo;
@@ -120,6 +116,7 @@ namespace SellaNia.UI
 
         public App(IContainer container)
         {
+            InitializeComponent();
             _settings = container.Resolve<IUserSettings>();
             _syncWebRepo = container.Resolve<ISyncWebRepo>();
             _userRepo = container.Resolve<IUserRepo>();

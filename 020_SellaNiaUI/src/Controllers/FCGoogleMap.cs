@@ -891,8 +891,8 @@ namespace SellaNia.UI.Controllers
                 var maxLat = centerLatitude + (latitudeDegrees / 2);
                 var minLong = centerLongitude - (longitudeDegrees / 2);
                 var maxLong = centerLongitude + (longitudeDegrees / 2);
-                var northEast = new FC.Position(maxLat, minLong);
-                var southWest = new FC.Position(minLat, maxLong);
+                var northEast = new ZENLANIX.Position(maxLat, minLong);
+                var southWest = new ZENLANIX.Position(minLat, maxLong);
                 // The zoom is cached only when a viewport is actually built.
                 _currentZoomLevel = zoom;
                 args.ViewPort = new Maps.ViewPort(northEast, southWest, _currentZoomLevel);

@@ -1,5 +1,3 @@
-using ZENLANIX.Core.IO;
-using SellaNia.Data.Commands;
 using SellaNia.ViewModels;
 using Xamarin.Forms;
 using ImageCircle.Forms.Plugin.Abstractions;

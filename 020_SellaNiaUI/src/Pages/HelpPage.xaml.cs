@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using SellaNia.UI.Controls;
-using SellaNia.UI.Controls.Renderers;
 using SellaNia.Utils.Constants;
 using Xamarin.Forms;
 using SellaNia.ViewModels;

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using SellaNia.Controls;
 using SellaNia.Services.Navigation;
 using SellaNia.UI.CustomControls;
 using SellaNia.ViewModels;

@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using ListView = Xamarin.Forms.ListView;
 using Xamarin.Forms.Xaml;
 using static SellaNia.ViewModels.ClusterViewModel;
 

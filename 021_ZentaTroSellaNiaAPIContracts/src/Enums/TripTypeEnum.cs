@@ -7,7 +7,7 @@ namespace ZentaTro.SellaNia.API.Contracts.Enums
     {
         Business,
         Private,
-        // The names the trip lists use: a business trip, and two kinds of their own.
-        BUSINESS_TRIP = Business, TAGGED_TRIP = 2, Idle = 3
+        // The names the trip lists use: a business trip, a stop (idling), and kinds of their own.
+        BUSINESS_TRIP = Business, TAGGED_TRIP = 2, Idle = 3, Stop = Idle, IncorrectEvent = 4
     }
 }

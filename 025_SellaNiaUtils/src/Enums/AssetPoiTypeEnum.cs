@@ -10,7 +10,7 @@ namespace SellaNia.Utils.Enums
         Poi,
         Other,
         AddPoiType,
-        // The names the map view model uses.
-        ASSET = Asset, POI = Poi
+        // The names the map view model and the search list use (a searched address is Other).
+        ASSET = Asset, POI = Poi, Place = Other
     }
 }

@@ -10,7 +10,7 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
         /// Returns null for null, empty or unscalable input. Otherwise the caller owns the returned
         /// stream.
         /// </summary>
-        public static Stream ResizeImage(byte[] myByteArray, ImageService imageService)
+        public static Stream ResizeImage(this byte[] myByteArray, ImageService imageService)
         {
             Stream stream = null;
             if (myByteArray != null && myByteArray.Count() > 0)
