@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Android.App;
 using Android.OS;
 using Autofac;
+using SellaNia.UI.Themes;
+using SellaNia.UI.Themes.ThemeColors;
 using SellaNia.Utils.Constants;
 using Xamarin.Forms;
 using Xunit;
@@ -129,8 +130,8 @@ namespace SellaNia.Tests
         /// <summary>
         /// The app's container for the sign-in side, at the login screen of a first start. What
         /// other modules register is given here: the dialogs (008), the environment (008), the
-        /// app state (002) and the theme (020's SellaNiaAuthTheme, until 020 is in the build a
-        /// theme whose every colour is grey).
+        /// app state (002) and the theme (020's SellaNiaAuthTheme over this brand's colours, as
+        /// PlatformModule registers them).
         /// </summary>
         sealed class Screens
         {
@@ -148,7 +149,8 @@ namespace SellaNia.Tests
                 builder.RegisterInstance(_dialogs).As<IUserDialogs>();
                 builder.RegisterInstance(new SignInTests.TestEnvironment(server)).As<IAppEnvironment>();
                 builder.RegisterInstance(new SignInTests.ForegroundApp()).As<IAppStateService>();
-                builder.RegisterInstance(DispatchProxy.Create<IAuthTheme, GreyTheme>()).As<IAuthTheme>();
+                builder.RegisterType<SellaNiaConstTheme>().AsImplementedInterfaces().SingleInstance();
+                builder.RegisterType<SellaNiaAuthTheme>().AsImplementedInterfaces().SingleInstance();
                 var container = builder.Build();
 
                 var settings = container.Resolve<IDefaultSettings>();
@@ -199,13 +201,6 @@ namespace SellaNia.Tests
                 _seen = _dialogs.Shown.ToList().IndexOf(alert) + 1;
                 return alert;
             }
-        }
-
-        /// <summary>Answers every colour of the theme with grey, every icon file with that text and every flag with false.</summary>
-        public class GreyTheme : DispatchProxy
-        {
-            protected override object Invoke(MethodInfo targetMethod, object[] args)
-                => targetMethod.ReturnType == typeof(string) ? "#808080" : Activator.CreateInstance(targetMethod.ReturnType);
         }
     }
 

@@ -20,6 +20,9 @@ using SellaNia.Services.Navigation;
 using SellaNia.Settings.Impl;
 using SellaNia.Identity;
 using SellaNia.Themes;
+using SellaNia.UI;
+using SellaNia.UI.Themes;
+using SellaNia.UI.Themes.ThemeColors;
 using SellaNia.Utils.Constants;
 using SellaNia.ViewModels;
 using Xunit;
@@ -40,9 +43,8 @@ namespace SellaNia.Tests
     {
         /// <summary>
         /// What PlatformModule registers from parts not yet in the build, each answered by an
-        /// empty stand-in: 015's repositories (the 014 interfaces), 017's map data provider, 020's
-        /// navigator, alerts and themes, 010's image service and base URL. Strike a line when its
-        /// part comes in.
+        /// empty stand-in: 015's repositories (the 014 interfaces), 017's map data provider, 010's
+        /// image service, base URL and app closing. Strike a line when its part comes in.
         /// </summary>
         static readonly Type[] NotYetInTheBuild =
         {
@@ -53,8 +55,7 @@ namespace SellaNia.Tests
             typeof(IGoogleMapsWebRepository), typeof(IUserDetailRepository), typeof(IPatchMapsWebRepo), typeof(IFeatureFlageRepository),
             typeof(ILocalPasswordRepository), typeof(IGeoserviceWebRepoImpl),
             typeof(IMapDataProvider),
-            typeof(IViewModelNavigator), typeof(IUIAlertService), typeof(ITheme), typeof(IAuthTheme),
-            typeof(ImageService), typeof(IBaseUrl)
+            typeof(ImageService), typeof(IBaseUrl), typeof(ICloseApplication)
         };
 
         /// <summary>Item view models their parent screen creates with the item's data; the container never builds them.</summary>
@@ -145,6 +146,12 @@ namespace SellaNia.Tests
             builder.RegisterModule<SellaNia.Identity.Impl.UserModule>();
             builder.RegisterModule<AuthModule>();
             builder.RegisterModule<AuthFormsNavigationModule>();
+            builder.RegisterModule<UIModule>();
+            // The themes and the app state, as PlatformModule registers them for this build's brand.
+            builder.RegisterType<SellaNiaConstTheme>().AsImplementedInterfaces().SingleInstance();
+            builder.RegisterType<SellaNiaAuthTheme>().AsImplementedInterfaces().SingleInstance();
+            builder.RegisterType<FCTheme>().AsImplementedInterfaces().SingleInstance();
+            builder.RegisterType<ZENLANIX.Auth.Droid.Services.AppStateServiceImpl>().AsImplementedInterfaces().SingleInstance();
             foreach (var type in NotYetInTheBuild)
                 builder.Register(_ => DispatchProxy.Create(type, typeof(EmptyAnswers))).As(type).SingleInstance();
             var container = builder.Build();

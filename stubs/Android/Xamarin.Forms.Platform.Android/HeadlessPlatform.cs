@@ -89,7 +89,8 @@ namespace Xamarin.Forms
 
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Http.GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("This host keeps no Forms image cache.");
+        /// <summary>The app's isolated storage (where Forms caches downloaded images): its data folder.</summary>
+        public IIsolatedStorageFile GetUserStoreForApplication() => new DataFolderStorage(global::Android.App.Application.Context.FilesDir.AbsolutePath);
 
         public void OpenUriAction(Uri uri) => _openUri(uri);
 
@@ -121,6 +122,32 @@ namespace Xamarin.Forms
 
             protected override void DisableTimer() => _run = null;
         }
+    }
+
+    /// <summary>Isolated storage as files and folders under one folder.</summary>
+    sealed class DataFolderStorage : IIsolatedStorageFile
+    {
+        readonly string _root;
+
+        public DataFolderStorage(string root)
+        {
+            _root = root;
+        }
+
+        string Full(string path) => Path.Combine(_root, path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.None);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+            => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 
     /// <summary>A phone screen: 1080 x 1920 pixels at three pixels a dp, in portrait.</summary>
