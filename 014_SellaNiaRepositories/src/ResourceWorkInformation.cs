@@ -12,7 +12,7 @@ namespace SellaNia.Repositories
         /// Gets or sets the work status.
         /// </summary>
         /// <value>The work status.</value>
-        public WorkStatusEnum WorkStatus { get; set; }
+        public ZentaTro.SellaNia.API.Contracts.Enums.WorkStatusEnum WorkStatus { get; set; }
 
         /// <summary>
         /// Gets or sets the work status time stamp.

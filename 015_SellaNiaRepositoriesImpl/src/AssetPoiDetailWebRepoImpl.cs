@@ -36,7 +36,7 @@ namespace SellaNia.Repositories.Impl
         {
             try
             {
-                return await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient).IsAssetActive(deviceId);
+                return await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings).IsAssetActive(deviceId);
             }
             catch (Exception e)
             {
@@ -57,7 +57,7 @@ namespace SellaNia.Repositories.Impl
 
             try
             {
-                return await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient).Asset(assetId);
+                return await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings).Asset(assetId);
             }
             catch (Exception e)
             {
@@ -79,7 +79,7 @@ namespace SellaNia.Repositories.Impl
 
             try
             {
-                return await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient).AssetByDevice(deviceId);
+                return await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings).AssetByDevice(deviceId);
             }
             catch (Exception e)
             {
@@ -105,7 +105,7 @@ namespace SellaNia.Repositories.Impl
 
             try
             {
-                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient)
+                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings)
                     .AssignResourceToAssetAsync(asset);
                 if (!response.IsSuccessStatusCode)
                 {
@@ -136,7 +136,7 @@ namespace SellaNia.Repositories.Impl
             {
                 return false;
             }
-            return await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient)
+            return await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings)
                 .CanAssignResourceToAsset(assetId, resourceId);
         }
 
@@ -153,7 +153,7 @@ namespace SellaNia.Repositories.Impl
 
             try
             {
-                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient)
+                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings)
                     .AssignResourceToAssetAsync(asset);
 
                 var content = await response.Content.ReadAsStringAsync();
@@ -202,7 +202,7 @@ namespace SellaNia.Repositories.Impl
                 return new LimitResult();
             }
 
-            var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient).DidExceedPoiLimitAsync();
+            var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings).DidExceedPoiLimitAsync();
             if (!response.IsSuccessStatusCode)
             {
                 return null;
@@ -221,7 +221,7 @@ namespace SellaNia.Repositories.Impl
 
             try
             {
-                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient)
+                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings)
                     .GetPoiByDescriptionAsync(
                         new PoiCheckDescription() { Description = description });
                 return await GetObjectFor<PoiDto>(response);
@@ -245,7 +245,7 @@ namespace SellaNia.Repositories.Impl
                 // finish after this one.
                 CancelSellaNiaHttpClientRequest();
 
-                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient).Poi(poiId.ToString());
+                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings).Poi(poiId.ToString());
                 if (!response.IsSuccessStatusCode)
                 {
                     return null;
@@ -257,7 +257,7 @@ namespace SellaNia.Repositories.Impl
                 // fills both coordinates (Y is latitude, X is longitude).
                 if (result.Latitude.Equals(0) && !String.IsNullOrEmpty(result.GeoData))
                 {
-                    var centroid = Geometry.Deserialize<WktSerializer>(result.GeoData).GetCenter();
+                    var centroid = Wkx.Geometry.Deserialize<WktSerializer>(result.GeoData).GetCenter();
 
                     result.Latitude = Convert.ToDouble(centroid.Y);
                     result.Longitude = Convert.ToDouble(centroid.X);
@@ -291,7 +291,7 @@ namespace SellaNia.Repositories.Impl
 
             try
             {
-                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient)
+                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings)
                     .SetNewPoiAsync(newPoiDetailObj);
                 return await GetObjectFor<Guid>(response);
             }
@@ -323,7 +323,7 @@ namespace SellaNia.Repositories.Impl
                 // for the current filter.
                 CancelSellaNiaHttpClientRequest();
                 
-                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient)
+                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings)
                     .GetAssetsFilteredAsync(filter, pageNr, eleNr);
                 if (!response.IsSuccessStatusCode)
                 {
@@ -349,8 +349,8 @@ namespace SellaNia.Repositories.Impl
             catch (Exception e)
             {
                 // A cancellation here usually means a newer search superseded this one, so it is
-                // flagged for callers to ignore.
-                if (e is TaskCanceledException)
+                // flagged for callers to ignore; Refit hands it on inside its request exception.
+                if (e is TaskCanceledException || e.InnerException is TaskCanceledException)
                 {
                     result.IsCanceled = true;
                 }
@@ -381,7 +381,7 @@ namespace SellaNia.Repositories.Impl
             {
                 CancelSellaNiaHttpClientRequest();
                 
-                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient)
+                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings)
                     .GetPoisFilteredAsync(filter, pageNr, eleNr);
                 if (!response.IsSuccessStatusCode)
                 {
@@ -399,7 +399,7 @@ namespace SellaNia.Repositories.Impl
             }
             catch (Exception e)
             {
-                if (e is TaskCanceledException)
+                if (e is TaskCanceledException || e.InnerException is TaskCanceledException)
                 {
                     result.IsCanceled = true;
                 }

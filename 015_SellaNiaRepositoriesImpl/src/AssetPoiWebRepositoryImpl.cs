@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -68,7 +69,7 @@ namespace SellaNia.Repositories.Impl
                 var uid = _userSettings.AppModel.UserId.ToString();
 
                 var polygonList3 =
-                    await RestService.For<IMapServiceApi>(MapHttpClient).GetPolygonItems(clientId, uid);
+                    await RestService.For<IMapServiceApi>(MapHttpClient, RefitSettings).GetPolygonItems(clientId, uid);
                 if (polygonList3 != null)
                 {
                     polygonList = polygonList3.Select(resultItem => new PolygonMapItemDbo()
@@ -115,7 +116,7 @@ namespace SellaNia.Repositories.Impl
             }
 
             byte[] image50 = null;
-            var response = await RestService.For<IMapServiceApi>(MapHttpClient).Image50(imageName);
+            var response = await RestService.For<IMapServiceApi>(MapHttpClient, RefitSettings).Image50(imageName);
             if (response?.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 image50 = await response?.Content.ReadAsByteArrayAsync();
@@ -152,7 +153,7 @@ namespace SellaNia.Repositories.Impl
             var statusCode = System.Net.HttpStatusCode.Unused;
             try
             {
-                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient).GetAllMapAssetListAsync();
+                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings).GetAllMapAssetListAsync();
                 //make sure we don't send in a null variable ex. http client timeout
                 statusCode = response?.StatusCode ?? System.Net.HttpStatusCode.Unused;
 
@@ -206,7 +207,7 @@ namespace SellaNia.Repositories.Impl
             var serviceResult = new List<PoiDto>();
             try
             {
-                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient).GetAllMapPoiListAsync();
+                var response = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings).GetAllMapPoiListAsync();
 
                 serviceResult = JsonConvert.DeserializeObject<List<PoiDto>>(await response.Content.ReadAsStringAsync());
                 if (serviceResult == null)

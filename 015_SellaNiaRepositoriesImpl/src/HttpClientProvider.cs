@@ -10,6 +10,7 @@ using ZENLANIX.Auth.Http;
 using SellaNia.Services;
 using SellaNia.Services.AppCenter;
 using ZentaTro.Services.Authentication.Models;
+using SellaNia.Data.Providers;
 
 namespace SellaNia.Repositories.Impl
 {
@@ -18,7 +19,7 @@ namespace SellaNia.Repositories.Impl
     /// the API, map or environment settings change, so repositories should read the properties per
     /// call instead of caching a client.
     /// </summary>
-    public class HttpClientProvider
+    public class HttpClientProvider : IOnlineSession
     {
         protected IUser User { get; set; }
         protected IAppSettings _appSettings { get; set; }

@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Refit;
 using System.Reactive.Linq;
-using SellaNia.ViewModels.Interfaces;
 using SellaNia.Repositories;
 using SellaNia.Services;
 using SellaNia.Services.Navigation;
@@ -50,7 +49,7 @@ namespace SellaNia.Repositories.Impl
                     return null;
                 }
 
-                var fcApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+                var fcApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
                 var tileResponse = await fcApi.GetPatchMapsTile(zoom, y, x, version);
                 return await tileResponse.Content.ReadAsByteArrayAsync();
             }

@@ -10,7 +10,6 @@ using ZentaTro.SellaNia.API.Contracts;
 using SellaNia.Settings;
 using ZentaTro.SellaNia.API.Contracts.Enums;
 using System.Reactive.Linq;
-using SellaNia.ViewModels.Interfaces;
 using SellaNia.Repositories;
 using SellaNia.Services;
 using SellaNia.Services.Navigation;
@@ -19,8 +18,9 @@ using Plugin.DeviceInfo;
 namespace SellaNia.Repositories.Impl
 {
     /// <summary>
-    /// Device provisioning and express sign-up calls. The open client serves pre-login checks and
-    /// the authenticated client serves the rest, and AppModel must be set before using the latter.
+    /// Device provisioning and express sign-up calls. The open client serves the sign-up calls,
+    /// made before any sign-in, and the authenticated client serves the rest, and AppModel must be
+    /// set before using the latter.
     /// </summary>
     public class ProvisioningWebRepoImpl : BaseWebRepository, IProvisioningWebRepoImpl
     {
@@ -34,11 +34,11 @@ namespace SellaNia.Repositories.Impl
 
         public async Task<bool> IsFcUser(string email)
         {
-            return (await RestService.For<ISellaNiaApi>(OpenSellaNiaApiHttpClient).IsFcUser(email)).IsFCUser;
+            return (await RestService.For<ISellaNiaApi>(OpenSellaNiaApiHttpClient, RefitSettings).IsFcUser(email)).IsFCUser;
         }
         public async Task<bool> IsDeviceValid(string deviceId)
         {
-            var fcApi = RestService.For<ISellaNiaApi>(OpenSellaNiaApiHttpClient);
+            var fcApi = RestService.For<ISellaNiaApi>(OpenSellaNiaApiHttpClient, RefitSettings);
             return (await fcApi.IsDeviceValid(deviceId)).IsValidDevice;
         }
 
@@ -48,7 +48,7 @@ namespace SellaNia.Repositories.Impl
 
             // A failed status yields an empty list, not an exception, so the result is
             // indistinguishable from having no devices.
-            HttpResponseMessage httpResponseMessage = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient).GetAllDevicesAsync(_userSettings.AppModel.ClientId);
+            HttpResponseMessage httpResponseMessage = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings).GetAllDevicesAsync(_userSettings.AppModel.ClientId);
             if (!httpResponseMessage.IsSuccessStatusCode)
                 return devices;
             var content = await httpResponseMessage.Content.ReadAsStringAsync();
@@ -62,7 +62,7 @@ namespace SellaNia.Repositories.Impl
 
         public async Task<List<DeviceProvisioningDetail>> DeleteDeviceAsync(string deviceId)
         {
-            HttpResponseMessage httpResponseMessage = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient).DeleteDeviceAsync(deviceId, _userSettings.AppModel.ClientId);
+            HttpResponseMessage httpResponseMessage = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings).DeleteDeviceAsync(deviceId, _userSettings.AppModel.ClientId);
 
             // Null means the delete failed or returned nothing; otherwise the remaining device
             // list is returned.
@@ -82,7 +82,7 @@ namespace SellaNia.Repositories.Impl
         {
             var errorRes = DeviceStatusEnum.UnknownError;
 
-            HttpResponseMessage httpResponseMessage = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient).AddDeviceAsync(deviceId, _userSettings.AppModel.ClientId);
+            HttpResponseMessage httpResponseMessage = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings).AddDeviceAsync(deviceId, _userSettings.AppModel.ClientId);
 
             if (!httpResponseMessage.IsSuccessStatusCode)
                 return errorRes;
@@ -107,7 +107,7 @@ namespace SellaNia.Repositories.Impl
                 Devices = new List<DeviceProvisioningDetail> { new DeviceProvisioningDetail { DeviceId = deviceId } }
             };
 
-            var createExpressAccountResponse = await RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient).CreateExpressAccount(expressAccount);
+            var createExpressAccountResponse = await RestService.For<ISellaNiaApi>(OpenSellaNiaApiHttpClient, RefitSettings).CreateExpressAccount(expressAccount);
 
             // Only the first device's status is checked, since exactly one device is sent; an
             // empty Devices list would throw here.

@@ -28,7 +28,7 @@ namespace SellaNia.Repositories.Impl
                 // in null.
                 if (!ExistHttpClient(SellaNiaApiHttpClient) || !HasInternet()) return null;
 
-                var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+                var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
                 var response = await sellaNiaApi.GetRedirectPageAsync(redirectEnum, IsFCExpress);
                 if (!response.IsSuccessStatusCode) return null;
                 // A body that deserializes to nothing also comes back as null, the same as a

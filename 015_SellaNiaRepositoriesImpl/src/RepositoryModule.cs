@@ -1,6 +1,9 @@
 using System.Reflection;
 using Autofac;
+using SellaNia.Data;
+using SellaNia.Data.Providers;
 using SellaNia.Repositories.Impl.LocalDbObjects;
+using SellaNia.Utils.LoggerBase;
 
 namespace SellaNia.Repositories.Impl
 {
@@ -22,8 +25,20 @@ namespace SellaNia.Repositories.Impl
 
 
             // Registered by its own type because the repositories take it as a concrete
-            // constructor parameter.
-            builder.RegisterType<HttpClientProvider>().AsSelf().SingleInstance();
+            // constructor parameter; it is also the online session of 014's repositories.
+            builder.RegisterType<HttpClientProvider>().AsSelf().As<IOnlineSession>().SingleInstance();
+
+            // 014's own repositories and what they take: the local store, the logger, and the API
+            // objects, which send each call through the provider's current client.
+            builder.RegisterType<LocalSettings>().AsSelf().SingleInstance();
+            builder.RegisterType<AppLoggerProxy>().As<IAppLoggerProxy>().SingleInstance();
+            builder.Register(c => { var provider = c.Resolve<HttpClientProvider>(); return CurrentClientApi<ISellaNiaApi>.For(() => provider.SellaNiaApiHttpClient); })
+                .As<ISellaNiaApi>().SingleInstance();
+            builder.Register(c => { var provider = c.Resolve<HttpClientProvider>(); return CurrentClientApi<IMapServiceApi>.For(() => provider.MapHttpClient); })
+                .As<IMapServiceApi>().SingleInstance();
+            builder.RegisterType<AssetRepository>().As<IAssetRepository>().SingleInstance();
+            builder.RegisterType<BreadcrumbTrailWebRepo>().As<IBreadcrumbTrailWebRepo>().SingleInstance();
+            builder.RegisterType<CcmWebRepository>().As<ICcmWebRepository>().SingleInstance();
 
         }
     }

@@ -39,7 +39,7 @@ namespace SellaNia.Repositories.Impl
                 // failure ends in the catch below.
                 if (SellaNiaApiHttpClient != null)
                 {
-                    var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+                    var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
                     ResourceContactInfoResult resourceByIdResult = await sellaNiaApi.GetContactInfo(resourceId.ToString());
 
                     if (resourceByIdResult != null)
@@ -75,7 +75,7 @@ namespace SellaNia.Repositories.Impl
             if (!ExistHttpClient(SellaNiaApiHttpClient) || !HasInternet()) return result;
 
             try {
-                var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+                var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
                 HttpResponseMessage response = await sellaNiaApi.GetResourcesAsync(byFilterText);
 
                 if (!response.IsSuccessStatusCode) return result;
@@ -91,8 +91,8 @@ namespace SellaNia.Repositories.Impl
             catch (Exception e)
             {
                 // Marks timeouts and cancellations so callers can tell them apart from an empty
-                // result.
-                if (e is System.Threading.Tasks.TaskCanceledException)
+                // result; Refit hands them on inside its request exception.
+                if (e is System.Threading.Tasks.TaskCanceledException || e.InnerException is System.Threading.Tasks.TaskCanceledException)
                 {
                     result.IsCanceled = true;
                 }
@@ -114,7 +114,7 @@ namespace SellaNia.Repositories.Impl
                 return new LimitResult();
             }
 
-            var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+            var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
             var response = await sellaNiaApi.DidExceedUsersAndResourcesLimitAsync();
 
             if (!response.IsSuccessStatusCode)
@@ -134,7 +134,7 @@ namespace SellaNia.Repositories.Impl
             if (SellaNiaApiHttpClient == null)
                 return null;
 
-            var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+            var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
             var response = await sellaNiaApi.SetContactInfo(resource);
 
             return await GetResultFromResponseAsync(response);

@@ -29,7 +29,7 @@ namespace SellaNia.Repositories.Impl
             {
                 if (!ExistHttpClient(SellaNiaApiHttpClient) || !HasInternet()) return null;
 
-                var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+                var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
                 var response = await sellaNiaApi.GetInitialSyncStateAsync(userId);
                 if (!response.IsSuccessStatusCode)
                 {

@@ -34,7 +34,7 @@ namespace SellaNia.Repositories.Impl
         {
             if (!ExistHttpClient(SellaNiaApiHttpClient) || !HasInternet()) return null;
 
-            var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+            var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
             var response = await sellaNiaApi.GetSystemOptions();
             if (!response.IsSuccessStatusCode) return null;
             var result = JsonConvert.DeserializeObject<SystemOptions>(await response.Content.ReadAsStringAsync());

@@ -31,7 +31,7 @@ namespace SellaNia.Repositories.Impl
 
             var tripDetail = new AssetTripDetails();
            
-            var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+            var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
             // Request exceptions are not caught here and reach the caller.
             AssetTripResult resultItem = await sellaNiaApi.GetTripDetails(tripId.ToString());
 
@@ -108,7 +108,7 @@ namespace SellaNia.Repositories.Impl
                                 Distance = snapshot.Distance,
                                 FuelLevel = snapshot.FuelLevel,
                                 FuelLevel2 = snapshot.FuelLevel2,
-                                GPSPosition = new GpsPosition()
+                                GPSPosition = new ZentaTro.SellaNia.API.Contracts.GpsPosition()
                                 {
                                     Latitude = snapshot.GPSPosition.Latitude,
                                     Longitude = snapshot.GPSPosition.Longitude
@@ -157,7 +157,7 @@ namespace SellaNia.Repositories.Impl
                 var start = startDate.ToString(CultureInfo.InvariantCulture);
                 var end = endDate.ToString(CultureInfo.InvariantCulture);
 
-                var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+                var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
                 var response = await sellaNiaApi.GetTripsAsync(assetIdstr, start, end);
 
                 if (!response.IsSuccessStatusCode) return result;
@@ -238,7 +238,7 @@ namespace SellaNia.Repositories.Impl
 
             if (!ExistHttpClient(SellaNiaApiHttpClient) || !HasInternet()) return result;
            
-            var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+            var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
             // Exceptions from the request are not caught and reach the caller.
             result = await sellaNiaApi.ChangeTripType(change);
 

@@ -54,7 +54,7 @@ namespace SellaNia.Repositories.Impl
                 _localMapSettings = GetDefaultMapSettings();
                 if (branchLocation != null)
                 {
-                    _userSettings.BranchLocation = new GpsPosition()
+                    _userSettings.BranchLocation = new ZentaTro.SellaNia.API.Contracts.GpsPosition()
                     {
                         Longitude = branchLocation.Longitude,
                         Latitude = branchLocation.Latitude
@@ -82,7 +82,7 @@ namespace SellaNia.Repositories.Impl
             _userSettings.IsMetric = mapSettings.IsDefaultDistanceMetric;
             if (branchLocation != null)
             {
-                _userSettings.BranchLocation = new GpsPosition()
+                _userSettings.BranchLocation = new ZentaTro.SellaNia.API.Contracts.GpsPosition()
                 {
                     Longitude = branchLocation.Longitude,
                     Latitude = branchLocation.Latitude

@@ -38,7 +38,7 @@ namespace SellaNia.Repositories.Impl
                     return null;
                 }
 
-                var api = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+                var api = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
 
                 return await api.GetUserDetailAsync(userId);
             }
@@ -59,7 +59,7 @@ namespace SellaNia.Repositories.Impl
                 return null;
             }
 
-            var api = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+            var api = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
 
             var res = await api.GetMapSettings(userId);
 
@@ -123,7 +123,7 @@ namespace SellaNia.Repositories.Impl
                 return null;
             }
 
-            var api = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+            var api = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
 
             var res = await api.GetBranchOptions();
 
@@ -145,7 +145,7 @@ namespace SellaNia.Repositories.Impl
                 return null;
             }
 
-            var api = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient);
+            var api = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
 
             var res = await api.GetBranchLocation();
 

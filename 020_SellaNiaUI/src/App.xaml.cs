@@ -153,9 +153,10 @@ namespace SellaNia.UI
             // keep them in sync after this point.
             _fcAuthUserSettings.IsExtraPrivacy = true;
             _appSettings.Environment = _fcAuthUserSettings.EnvironmentDescription;
-            // Both the data API and the auth API use the active data center value. If no data
-            // center is set, both become null.
+            // The data API, the map service and the auth API all use the active data center
+            // value. If no data center is set, all become null.
             _appSettings.ApiBaseUrl = _fcAuthUserSettings.ActiveDataCenter?.Value;
+            _appSettings.MapApiBaseUrl = _fcAuthUserSettings.ActiveDataCenter?.Value;
             _appSettings.AuthenticationApiBaseUrl = _fcAuthUserSettings.ActiveDataCenter?.Value;
 
             ccmWebRepo = container.Resolve<ICcmWebRepository>();
@@ -231,6 +232,7 @@ namespace SellaNia.UI
                 {
                     _appSettings.Environment = appEnvironment;
                     _appSettings.ApiBaseUrl = _fcAuthUserSettings.ActiveDataCenter?.Value;
+                    _appSettings.MapApiBaseUrl = _fcAuthUserSettings.ActiveDataCenter?.Value;
                     _appSettings.AuthenticationApiBaseUrl = _fcAuthUserSettings.ActiveDataCenter?.Value;
                 });
 
@@ -239,6 +241,7 @@ namespace SellaNia.UI
                 .Subscribe(activeDataCenter =>
                 {
                     _appSettings.ApiBaseUrl = activeDataCenter?.Value;
+                    _appSettings.MapApiBaseUrl = activeDataCenter?.Value;
                     _appSettings.AuthenticationApiBaseUrl = activeDataCenter?.Value;
                 });
 

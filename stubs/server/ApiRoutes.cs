@@ -16,7 +16,7 @@ namespace SellaNia.Server
     /// </summary>
     public static class ApiRoutes
     {
-        /// <summary>The calls the app makes without tokens: the update check and sign-up.</summary>
+        /// <summary>The calls the app makes without tokens: the update check and sign-up (with its address check).</summary>
         public static void MapOpen(RouteGroupBuilder api, Store store)
         {
             api.MapGet("/settings/version", () => Http.Json(new Dictionary<string, string>
@@ -37,6 +37,8 @@ namespace SellaNia.Server
                 lock (store)
                     return Http.Json(new R.DeviceValidity { DeviceId = deviceId, IsValidDevice = store.Devices.Any(d => d.DeviceId == deviceId && d.ClientId == null) });
             });
+
+            api.MapPut("/geoService/isAddressValid", async (HttpContext c) => Http.Json(IsAddressValid(await Http.Body<R.FCAddress>(c.Request))));
 
             // Sign-up: a new client with its first user and device(s). The user's first password
             // goes out by mail (written to the server's output) and must be changed on first use.
@@ -108,8 +110,6 @@ namespace SellaNia.Server
                 var client = store.Clients.FirstOrDefault(x => x.TenantId == tenant && x.DataCenter == s.DataCenter);
                 return Http.Json(client != null && client.FeatureFlags.TryGetValue(Q(c, "key"), out var on) && on);
             });
-
-            Send<R.FCAddress>("PUT", "/geoService/isAddressValid", (c, s, address) => Http.Json(IsAddressValid(address)));
 
             // Assets
             Get("/asset/detail/{assetId}", (c, s) =>
@@ -456,7 +456,7 @@ namespace SellaNia.Server
             ResourceId = r.ResourceId,
             Description = r.Description,
             PersonalInformation = new R.ResourcePersonalInformation { Email = r.Email, Phone = r.Phone, Picture = r.Picture },
-            WorkInformation = new R.ResourceWorkInformation { WorkStatus = (R.WorkStatusEnum)r.WorkStatus, WorkStatusTimeStamp = r.WorkStatusTimeStamp, CommunicationMethod = R.CommunicationMethodEnum.Handheld }
+            WorkInformation = new R.ResourceWorkInformation { WorkStatus = r.WorkStatus, WorkStatusTimeStamp = r.WorkStatusTimeStamp, CommunicationMethod = R.CommunicationMethodEnum.Handheld }
         };
 
         /// <summary>The colour of an asset's marker says its status.</summary>

@@ -17,6 +17,7 @@ using SellaNia.Repositories;
 using SellaNia.Services;
 using SellaNia.Services.MapData;
 using SellaNia.Services.Navigation;
+using SellaNia.Settings;
 using SellaNia.Settings.Impl;
 using SellaNia.Identity;
 using SellaNia.Themes;
@@ -40,19 +41,11 @@ namespace SellaNia.Tests
     {
         /// <summary>
         /// What PlatformModule registers from parts not yet in the build, each answered by an
-        /// empty stand-in: 015's repositories (the 014 interfaces), 017's map data provider, 020's
-        /// navigator, alerts and themes, 010's image service and base URL. Strike a line when its
-        /// part comes in.
+        /// empty stand-in: 020's navigator, alerts and themes, 010's image service and base URL.
+        /// Strike a line when its part comes in.
         /// </summary>
         static readonly Type[] NotYetInTheBuild =
         {
-            typeof(IRedirectPageWebRepo), typeof(ILastCrashInfoRepository), typeof(IProvisioningWebRepoImpl), typeof(IUserWebRepo),
-            typeof(ISystemOptionsWebRepo), typeof(IUserRepo), typeof(IAssetPoiWebRepository), typeof(IAssetPoiDetailWebRepo),
-            typeof(IBreadcrumbTrailWebRepo), typeof(ISyncWebRepo), typeof(IResourceWebRepo), typeof(ICcmWebRepository),
-            typeof(ITripReplayWebRepo), typeof(IAssetRepository), typeof(IPoiRepository), typeof(ISensorRepository),
-            typeof(IGoogleMapsWebRepository), typeof(IUserDetailRepository), typeof(IPatchMapsWebRepo), typeof(IFeatureFlageRepository),
-            typeof(ILocalPasswordRepository), typeof(IGeoserviceWebRepoImpl),
-            typeof(IMapDataProvider),
             typeof(IViewModelNavigator), typeof(IUIAlertService), typeof(ITheme), typeof(IAuthTheme),
             typeof(ImageService), typeof(IBaseUrl)
         };
@@ -81,6 +74,9 @@ namespace SellaNia.Tests
                 }
             }
             Assert.True(failures.Count == 0, string.Join("\n", failures));
+            // Building it started the tasks and, through them, the auth repository, which chose
+            // the first data center: MainActivity reads it before App exists.
+            Assert.Equal("North America", container.Resolve<IDefaultSettings>().ActiveDataCenter?.Key);
             await Task.CompletedTask;
         });
 
@@ -132,26 +128,44 @@ namespace SellaNia.Tests
 
         /// <summary>
         /// The container of CoreModule and the modules beside it in PlatformModule that are in the
-        /// build, with a user signed in, as the screens are reached; the environment is the app's
-        /// first (other tests store one of their own).
+        /// build, with the addresses App sets at start and a user signed in, as the screens are
+        /// reached. Its start is a first one, with no environment or data center stored (other
+        /// tests store their own), which the container's build picks as it starts the tasks.
         /// </summary>
         internal static IContainer Build()
         {
             TestDataDir.Ensure();
+            var stored = Acr.Settings.CrossSettings.Current.Bind<ZENLANIX.Auth.Settings.Impl.DefaultSettings>();
+            stored.EnvironmentDescription = null;
+            stored.ActiveDataCenter = null;
             var builder = new ContainerBuilder();
             builder.RegisterModule<CoreModule>();
+            builder.RegisterModule<SellaNia.Repositories.Impl.RepositoryModule>();
             builder.RegisterModule<LocalizationModule>();
             builder.RegisterModule<SettingsModule>();
+            builder.RegisterModule<SellaNia.Services.MapData.FcPolling.MapDataModule>();
             builder.RegisterModule<SellaNia.Identity.Impl.UserModule>();
             builder.RegisterModule<AuthModule>();
             builder.RegisterModule<AuthFormsNavigationModule>();
             foreach (var type in NotYetInTheBuild)
                 builder.Register(_ => DispatchProxy.Create(type, typeof(EmptyAnswers))).As(type).SingleInstance();
             var container = builder.Build();
-            container.Resolve<IDefaultSettings>().EnvironmentDescription = null;
+            SetAddressesAsAppDoes(container);
             container.Resolve<IUser>().SignIn("omar@northwind.test", new ApplicationModel { ApplicationId = AppConstants.SellaNiaAppId, ClientId = "10021" },
                 new SellaNia.Settings.AuthenticationModel { Email = "omar@northwind.test", FirstName = "Omar" }, false, false);
             return container;
+        }
+
+        /// <summary>
+        /// As App does at start: the data API, the map service and the auth API at the active
+        /// data center.
+        /// </summary>
+        internal static void SetAddressesAsAppDoes(IContainer container)
+        {
+            var defaults = container.Resolve<IDefaultSettings>();
+            var settings = container.Resolve<IAppSettings>();
+            settings.Environment = defaults.EnvironmentDescription;
+            settings.ApiBaseUrl = settings.MapApiBaseUrl = settings.AuthenticationApiBaseUrl = defaults.ActiveDataCenter?.Value;
         }
 
         /// <summary>

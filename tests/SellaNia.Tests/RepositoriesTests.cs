@@ -2,15 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using System.Threading.Tasks;
+using Autofac;
 using Newtonsoft.Json;
+using Plugin.DeviceInfo;
 using Refit;
 using SellaNia.Data;
 using SellaNia.Data.DataObjects;
 using SellaNia.Data.Providers;
 using SellaNia.Repositories;
+using SellaNia.Repositories.Impl;
+using SellaNia.Services.Navigation;
+using SellaNia.Settings;
 using SellaNia.Utils.Constants;
 using SellaNia.Utils.LoggerBase;
+using SellaNia.Utils.RequestsCommon;
 using Xunit;
 using ZENLANIX.Auth.Api.Client;
 using ZentaTro.SellaNia.API.Contracts;
@@ -75,6 +82,82 @@ namespace SellaNia.Tests
             restarted.InitializeAssets(new List<AssetDbo>());
             Assert.Empty(restarted.GetAssets());
         }
+
+        [Fact]
+        public void ThePoisAreKeptLocallyAndFollowTheMapsList()
+        {
+            TestDataDir.Ensure();
+            var repository = new PoiRepository();
+            var monday = new DateTime(2024, 5, 6, 10, 0, 0, DateTimeKind.Utc);
+            PoiDbo Poi(Guid id, string description, DateTime updated) =>
+                new PoiDbo { ID = id, TypeId = Guid.NewGuid(), Description = description, LastUpdatedServer = updated, Latitude = 41.88, Longitude = -87.62 };
+            Guid depot = Guid.NewGuid(), office = Guid.NewGuid(), yard = Guid.NewGuid(), garden = Guid.NewGuid();
+            repository.InitializePois(new List<PoiDbo> { Poi(depot, "Depot", monday), Poi(office, "Office", monday), Poi(yard, "Yard", monday) });
+
+            // The map's list: a newer copy replaces the stored one, one no newer does not, a new
+            // POI is added and one no longer listed is removed.
+            repository.SaveAll(new[] { Poi(depot, "Depot (moved)", monday.AddHours(1)), Poi(office, "Office 2", monday), Poi(garden, "Garden", monday) });
+            Assert.Equal(new[] { "Depot (moved)", "Garden", "Office" }, repository.GetItems().Select(p => p.Description).OrderBy(d => d));
+            Assert.Equal(monday.AddHours(1), repository.GetPoi(depot).LastUpdatedServer);
+            Assert.False(repository.Exists(yard));
+
+            // A POI's details update it only when it is stored; adding one stores it.
+            repository.Update(Poi(yard, "Yard", monday));
+            Assert.False(repository.Exists(yard));
+            repository.SaveOrUpdate(Poi(yard, "Yard", monday));
+            repository.Update(Poi(garden, "Garden Center", monday));
+
+            // What was stored is there for the next start.
+            var restarted = new PoiRepository();
+            Assert.Equal(new[] { "Depot (moved)", "Garden Center", "Office", "Yard" }, restarted.GetItems().Select(p => p.Description).OrderBy(d => d));
+        }
+
+        /// <summary>Answers as the empty stand-in does and records each call.</summary>
+        public class RecordedCalls : CoreModuleTests.EmptyAnswers
+        {
+            public List<(string Method, object[] Args)> Calls { get; } = new List<(string, object[])>();
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                lock (Calls)
+                    Calls.Add((method.Name, args));
+                return base.Invoke(method, args);
+            }
+        }
+
+        [Fact]
+        public Task AWebRepositoryAsksNothingOfflineShowsTheServersRefusalAndMarksASupersededSearch() => MainThread.Run(async () =>
+        {
+            using var container = await DataJobsTests.SignedIn();
+            var alerts = DispatchProxy.Create<IUIAlertService, RecordedCalls>();
+            var provider = container.Resolve<HttpClientProvider>();
+            var settings = container.Resolve<IAppSettings>();
+            var resources = new ResourceWebRepo(settings, provider, alerts, container.Resolve<INetwork>());
+            // The empty stand-in's network is never connected.
+            var offline = new ResourceWebRepo(settings, provider, alerts, DispatchProxy.Create<INetwork, CoreModuleTests.EmptyAnswers>());
+
+            Assert.NotEmpty((await resources.GetResourcesAsync("")).Data);
+            var none = await offline.GetResourcesAsync("");
+            Assert.Equal((0, false), (none.Data.Count, none.IsCanceled));
+
+            // A resource the server refuses comes back as nothing, and the server's message is shown.
+            Assert.Null(await resources.SetResourceContactInfo(new ResourceContactInfo { Description = " " }));
+            Eventually(() => ((RecordedCalls)(object)alerts).Calls.Count > 0);
+            var alert = Assert.Single(((RecordedCalls)(object)alerts).Calls);
+            Assert.Equal(("ShowPersonalizedAlert", "DescriptionRequired", false), (alert.Method, alert.Args[0], alert.Args[1]));
+
+            // A search superseded by a newer one is marked cancelled, so its empty list is not
+            // shown (unless it was answered before the cancel came: then it holds its answer).
+            var superseded = default(RequestResultList<ResourceContactInfo>);
+            for (var attempt = 0; attempt < 5 && superseded?.IsCanceled != true; attempt++)
+            {
+                var search = resources.GetResourcesAsync("Maria");
+                resources.CancelSellaNiaHttpClientRequest();
+                superseded = await search;
+                Assert.True(superseded.IsCanceled || superseded.Data.Count == 1);
+            }
+            Assert.True(superseded.IsCanceled);
+        });
 
         [Fact]
         public async Task BreadcrumbsComeInPagesAndAChangedFilterCancelsTheRequestInProgress()

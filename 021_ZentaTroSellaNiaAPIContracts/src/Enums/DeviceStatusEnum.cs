@@ -12,7 +12,7 @@ namespace ZentaTro.SellaNia.API.Contracts.Enums
         Removed = 4,
         Updated = 5,
         NoChange = 6,
-        // The names the add-device screen uses.
-        DeviceAlreadyExists = Duplicate, DeviceNotValid = Error
+        // The names the add-device screen and the provisioning repository use.
+        DeviceAlreadyExists = Duplicate, DeviceNotValid = Error, AlreadyTaken = Duplicate, UnknownError = Error
     }
 }

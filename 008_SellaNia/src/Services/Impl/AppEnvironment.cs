@@ -22,15 +22,24 @@ namespace SellaNia.Services.Impl
         }
 
         /// <summary>
-        /// With the environment variable SELLANIA_SERVER set (e.g. http://127.0.0.1:5080), a
-        /// data-center URL https://na.hosting.example becomes {SELLANIA_SERVER}/na, where the
-        /// server stand-in serves that data center; unset, the URL stays as written.
+        /// The server stand-in's address, from the environment variable SELLANIA_SERVER (e.g.
+        /// http://127.0.0.1:5080, no trailing slash), or null when it is unset.
         /// </summary>
-        static string OnServer(string url)
+        public static string Server
         {
-            var server = Environment.GetEnvironmentVariable("SELLANIA_SERVER");
-            return string.IsNullOrEmpty(server) ? url : $"{server.TrimEnd('/')}/{new Uri(url).Host.Split('.')[0]}";
+            get
+            {
+                var server = Environment.GetEnvironmentVariable("SELLANIA_SERVER");
+                return string.IsNullOrEmpty(server) ? null : server.TrimEnd('/');
+            }
         }
+
+        /// <summary>
+        /// With SELLANIA_SERVER set, a data-center URL https://na.hosting.example becomes
+        /// {SELLANIA_SERVER}/na, where the server stand-in serves that data center; unset, the URL
+        /// stays as written.
+        /// </summary>
+        static string OnServer(string url) => Server == null ? url : $"{Server}/{new Uri(url).Host.Split('.')[0]}";
 
         public string Description { get; set; }
         public List<KeyValuePair<string, string>> DataCenters { get; set; }

@@ -30,5 +30,8 @@ namespace SellaNia.Services.Navigation
 
         /// <summary>True when the user chooses to discard.</summary>
         Task<bool> ShowDiscardDialogAsync(string title, string message);
+
+        /// <summary>Shows a server's message; with isInternalServerError, the app's own server-error text instead.</summary>
+        void ShowPersonalizedAlert(string message, bool isInternalServerError);
     }
 }
