@@ -44,12 +44,12 @@ namespace SellaNia.Tests
     {
         /// <summary>
         /// What PlatformModule registers from parts not yet in the build, each answered by an
-        /// empty stand-in: 010's image service, base URL and app closing. Strike a line when its
-        /// part comes in.
+        /// empty stand-in: 010's image service and app closing (its base URL is AssetsBaseUrl
+        /// below). Strike a line when its part comes in.
         /// </summary>
         static readonly Type[] NotYetInTheBuild =
         {
-            typeof(ImageService), typeof(IBaseUrl), typeof(ICloseApplication)
+            typeof(ImageService), typeof(ICloseApplication)
         };
 
         /// <summary>Item view models their parent screen creates with the item's data; the container never builds them.</summary>
@@ -155,6 +155,7 @@ namespace SellaNia.Tests
             builder.RegisterType<SellaNiaAuthTheme>().AsImplementedInterfaces().SingleInstance();
             builder.RegisterType<FCTheme>().AsImplementedInterfaces().SingleInstance();
             builder.RegisterType<ZENLANIX.Auth.Droid.Services.AppStateServiceImpl>().AsImplementedInterfaces().SingleInstance();
+            builder.RegisterType<AssetsBaseUrl>().As<IBaseUrl>().SingleInstance();
             foreach (var type in NotYetInTheBuild)
                 builder.Register(_ => DispatchProxy.Create(type, typeof(EmptyAnswers))).As(type).SingleInstance();
             var container = builder.Build();
@@ -174,6 +175,12 @@ namespace SellaNia.Tests
             var settings = container.Resolve<IAppSettings>();
             settings.Environment = defaults.EnvironmentDescription;
             settings.ApiBaseUrl = settings.MapApiBaseUrl = settings.AuthenticationApiBaseUrl = defaults.ActiveDataCenter?.Value;
+        }
+
+        /// <summary>010's base URL, as its BaseUrlImpl gives it: the app's bundled assets.</summary>
+        sealed class AssetsBaseUrl : IBaseUrl
+        {
+            public string Get() => "file:///android_asset/";
         }
 
         /// <summary>

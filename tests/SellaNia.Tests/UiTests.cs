@@ -8,6 +8,11 @@ using System.Threading.Tasks;
 using Autofac;
 using SellaNia.Data.DataObjects;
 using SellaNia.Models;
+using SellaNia.Repositories;
+using SellaNia.Services;
+using SellaNia.Settings;
+using SellaNia.StateServices;
+using SellaNia.Utils.UtilsHelpers;
 using SellaNia.Services.Navigation;
 using SellaNia.Themes;
 using SellaNia.UI;
@@ -39,13 +44,13 @@ namespace SellaNia.Tests
         static readonly (Type ViewModel, object Args)[] Screens =
         {
             (typeof(SearchViewModel), new CustomNavArgs()),
-            (typeof(AddNewPoiViewModel), new NewPoiNavArgs { mapItem = new MapItemDbo { LastKnownLatitude = 45.42, LastKnownLongitude = -75.69 } }),
+            (typeof(AddNewPoiViewModel), new NewPoiNavArgs { mapItem = new MapItemDbo { Description = "10 W Madison St, Chicago", LastKnownLatitude = 41.88, LastKnownLongitude = -87.621941 } }),
             (typeof(TripsListViewModel), new TripListNavArgs { AssetId = Guid.NewGuid() }),
             (typeof(TripListTotalInfoViewModel), new TotalTripInfoNavArgs { AssetId = Guid.NewGuid(), TripsStartDate = DateTime.Today.AddDays(-7), TripsEndDate = DateTime.Today }),
-            (typeof(TripReplayViewModel), new TripReplayNavArgs { TripId = Guid.NewGuid(), TripStartTime = DateTime.Today, TripEndTime = DateTime.Now, InitialLat = 45.42, InitialLng = -75.69 }),
+            (typeof(TripReplayViewModel), new TripReplayNavArgs { TripId = Guid.NewGuid(), TripStartTime = DateTime.Today, TripEndTime = DateTime.Now, InitialLat = 41.88, InitialLng = -87.62 }),
             (typeof(BreadcrumbTrailListViewModel), new BreadcrumbTrailNavArgs { AssetId = Guid.NewGuid() }),
-            (typeof(BreadcrumbTrailMapPlayViewModel), new BreadcrumbTrailNavArgs { AssetId = Guid.NewGuid(), TripStartTime = DateTime.Today, TripEndTime = DateTime.Now, InitialLat = 45.42, InitialLng = -75.69, Breadcrumbs = new List<BreadcrumbSnapshotDto>() }),
-            (typeof(ResourcesListViewModel), null),
+            (typeof(BreadcrumbTrailMapPlayViewModel), new BreadcrumbTrailNavArgs { AssetId = Guid.NewGuid(), TripStartTime = DateTime.Today, TripEndTime = DateTime.Now, InitialLat = 41.88, InitialLng = -87.62, Breadcrumbs = new List<BreadcrumbSnapshotDto>() }),
+            (typeof(ResourcesListViewModel), null),  // its arguments hold the map's selected asset, given below
             (typeof(DashboardViewModel), null),
             (typeof(SettingsViewModel), null),
             (typeof(HelpViewModel), null),
@@ -64,19 +69,23 @@ namespace SellaNia.Tests
         [Fact]
         public Task EveryPageIsCreatedWithItsViewModelAndShown() => MainThread.Run(async () =>
         {
-            var (container, navigator) = Start();
+            var (container, navigator) = await Start();
             var detail = (NavigationPage)((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail;
             Assert.IsType<TrackingMapPage>(detail.RootPage);
             Assert.IsType<TrackingMapViewModel>(detail.RootPage.BindingContext);
 
-            foreach (var (viewModel, args) in Screens)
+            foreach (var (viewModel, screenArgs) in Screens)
             {
+                var args = viewModel == typeof(ResourcesListViewModel)
+                    ? new ResourceListNavArgs { SelectedAsset = new AssetViewModel(container.Resolve<ICoreServices>(), container.Resolve<IAppSettings>(), Guid.NewGuid(), new AssetDbo(), null, container.Resolve<ICommonStateService>(), container.Resolve<AppDialogServices>()) }
+                    : screenArgs;
                 await (Task)typeof(IViewModelNavigator).GetMethod(nameof(IViewModelNavigator.Push)).MakeGenericMethod(viewModel)
                     .Invoke(navigator, new[] { args, false });
                 var page = detail.CurrentPage;
                 Assert.Equal("SellaNia.UI.Pages." + viewModel.Name.Replace("ViewModel", "Page"), page.GetType().FullName);
                 Assert.IsType(viewModel, page.BindingContext);
-                await Until(() => MapPlatform.PageOnScreen == page);
+                // On screen: the page, or the tutorial carousel's current page.
+                await Until(() => MapPlatform.PageOnScreen == page || MapPlatform.PageOnScreen?.Parent == page);
                 await detail.PopAsync(false);
                 await Until(() => MapPlatform.PageOnScreen == detail.RootPage);
             }
@@ -85,7 +94,7 @@ namespace SellaNia.Tests
         [Fact]
         public Task SetRootPushAndPopKeepEachMenuScreensStack() => MainThread.Run(async () =>
         {
-            var (container, navigator) = Start();
+            var (container, navigator) = await Start();
             var main = (MasterDetailPage)Xamarin.Forms.Application.Current.MainPage;
             Assert.IsType<MenuPage>(main.Master);
             Assert.Same(main, navigator.InitNavigation<TrackingMapViewModel>(new CustomNavArgs()));
@@ -191,12 +200,15 @@ namespace SellaNia.Tests
         });
 
         /// <summary>
-        /// The app as MainActivity shows it once signed in: the main page is the navigator's menu
-        /// and map, in an application an activity has loaded.
+        /// The app as MainActivity shows it once signed in: a user signed in at the server
+        /// stand-in with the permissions App stores after sign-in, and the navigator's menu and
+        /// map as the main page, in an application an activity has loaded.
         /// </summary>
-        static (IContainer, IViewModelNavigator) Start()
+        static async Task<(IContainer, IViewModelNavigator)> Start()
         {
-            var container = CoreModuleTests.Build();
+            var container = await DataJobsTests.SignedIn();
+            var userId = container.Resolve<IUserSettings>().AppModel.ApplicationUserId;
+            container.Resolve<IUserDetailRepository>().Save(UserDetailHelper.ToData(await container.Resolve<IUserWebRepo>().GetUserDetail(userId), userId));
             var application = new Xamarin.Forms.Application();
             App.MainTheme = container.Resolve<ITheme>();
             var navigator = container.Resolve<IViewModelNavigator>();

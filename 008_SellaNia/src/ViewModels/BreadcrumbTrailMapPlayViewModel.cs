@@ -60,7 +60,7 @@ namespace SellaNia.ViewModels
         public CameraUpdate InitialCameraPosition { get; set; }
 
         [Reactive]
-        public List<FCBreadcrumbTrailSnapshot> SnapshotItemSource { get; set; }
+        public List<FCBreadcrumbTrailSnapshot> SnapshotItemSource { get; set; } = new List<FCBreadcrumbTrailSnapshot>();
 
         [Reactive]
         public FCBreadcrumbTrailSnapshot SelectedBreadcrumbTrailSnapshot { get; set; }
