@@ -1,14 +1,11 @@
-using ZENLANIX.Auth.Core.Account;
 using SellaNia.Services;
 
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Support.V4.App;
 using Android.Util;
 using Android.Widget;
 using Plugin.CurrentActivity;
-using Java.Net;
 
 
 namespace SellaNia.Droid

@@ -1,6 +1,5 @@
 using System;
 using Android.App;
-using Android.Net.Http;
 using Android.OS;
 using Android.Runtime;
 using Autofac;

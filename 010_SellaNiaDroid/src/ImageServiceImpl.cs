@@ -9,6 +9,7 @@ using Xamarin.Forms;
 using SellaNia;
 using SellaNia.Utils;
 using Color = Android.Graphics.Color;
+using Rect = Android.Graphics.Rect;
 
 namespace SellaNia.Droid
 {

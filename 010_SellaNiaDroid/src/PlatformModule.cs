@@ -6,7 +6,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Autofac;
-using ZENLANIX.Auth.Core.Account;
 using ZENLANIX.Auth.Droid.Services;
 using ZENLANIX.Auth.Settings;
 using ZENLANIX.Auth.XamarinForms;

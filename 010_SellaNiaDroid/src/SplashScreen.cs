@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Graphics.Drawables;
-using Android.Support.V4.App;
 using Android.Util;
 using Android.Views;
 using System.Reactive;

@@ -36,22 +36,12 @@ using MapType = Xamarin.Forms.GoogleMaps.MapType;
 namespace SellaNia.Tests
 {
     /// <summary>
-    /// 008's view models, services and tasks in a container built as PlatformModule builds it, from
-    /// the modules in the build so far, on the app's main thread.
+    /// 008's view models, services and tasks in the program's container (010's PlatformModule), on
+    /// the app's main thread.
     /// </summary>
     [Collection(TestDataDir.Collection)]
     public class CoreModuleTests
     {
-        /// <summary>
-        /// What PlatformModule registers from parts not yet in the build, each answered by an
-        /// empty stand-in: 010's image service and app closing (its base URL is AssetsBaseUrl
-        /// below). Strike a line when its part comes in.
-        /// </summary>
-        static readonly Type[] NotYetInTheBuild =
-        {
-            typeof(ImageService), typeof(ICloseApplication)
-        };
-
         /// <summary>Item view models their parent screen creates with the item's data; the container never builds them.</summary>
         static readonly Type[] NewedByTheirParent = { typeof(AssetViewModel), typeof(PoiViewModel), typeof(ClusterViewModel), typeof(ClusterViewModelArgs) };
 
@@ -129,10 +119,10 @@ namespace SellaNia.Tests
         });
 
         /// <summary>
-        /// The container of CoreModule and the modules beside it in PlatformModule that are in the
-        /// build, with the addresses App sets at start and a user signed in, as the screens are
-        /// reached. Its start is a first one, with no environment or data center stored (other
-        /// tests store their own), which the container's build picks as it starts the tasks.
+        /// The program's container, built from PlatformModule as FCApplication builds it, with the
+        /// addresses App sets at start and a user signed in, as the screens are reached. Its start
+        /// is a first one, with no environment or data center stored (other tests store their
+        /// own), which the container's build picks as it starts the tasks.
         /// </summary>
         internal static IContainer Build()
         {
@@ -141,25 +131,12 @@ namespace SellaNia.Tests
             stored.EnvironmentDescription = null;
             stored.ActiveDataCenter = null;
             var builder = new ContainerBuilder();
-            builder.RegisterModule<CoreModule>();
-            builder.RegisterModule<SellaNia.Repositories.Impl.RepositoryModule>();
-            builder.RegisterModule<LocalizationModule>();
-            builder.RegisterModule<SettingsModule>();
-            builder.RegisterModule<SellaNia.Services.MapData.FcPolling.MapDataModule>();
-            builder.RegisterModule<SellaNia.Identity.Impl.UserModule>();
-            builder.RegisterModule<AuthModule>();
-            builder.RegisterModule<AuthFormsNavigationModule>();
-            builder.RegisterModule<UIModule>();
-            // The themes and the app state, as PlatformModule registers them for this build's brand.
-            builder.RegisterType<SellaNiaConstTheme>().AsImplementedInterfaces().SingleInstance();
-            builder.RegisterType<SellaNiaAuthTheme>().AsImplementedInterfaces().SingleInstance();
-            builder.RegisterType<FCTheme>().AsImplementedInterfaces().SingleInstance();
-            builder.RegisterType<ZENLANIX.Auth.Droid.Services.AppStateServiceImpl>().AsImplementedInterfaces().SingleInstance();
-            builder.RegisterType<AssetsBaseUrl>().As<IBaseUrl>().SingleInstance();
-            foreach (var type in NotYetInTheBuild)
-                builder.Register(_ => DispatchProxy.Create(type, typeof(EmptyAnswers))).As(type).SingleInstance();
+            builder.RegisterModule<SellaNia.Droid.PlatformModule>();
             var container = builder.Build();
             SetAddressesAsAppDoes(container);
+            // In the foreground, as App.OnStart leaves it: a program that a test started and
+            // closed stored the background.
+            container.Resolve<SellaNia.Settings.IAppSettings>().IsAppInBackground = false;
             container.Resolve<IUser>().SignIn("omar@northwind.test", new ApplicationModel { ApplicationId = AppConstants.SellaNiaAppId, ClientId = "10021" },
                 new SellaNia.Settings.AuthenticationModel { Email = "omar@northwind.test", FirstName = "Omar" }, false, false);
             return container;
@@ -175,12 +152,6 @@ namespace SellaNia.Tests
             var settings = container.Resolve<IAppSettings>();
             settings.Environment = defaults.EnvironmentDescription;
             settings.ApiBaseUrl = settings.MapApiBaseUrl = settings.AuthenticationApiBaseUrl = defaults.ActiveDataCenter?.Value;
-        }
-
-        /// <summary>010's base URL, as its BaseUrlImpl gives it: the app's bundled assets.</summary>
-        sealed class AssetsBaseUrl : IBaseUrl
-        {
-            public string Get() => "file:///android_asset/";
         }
 
         /// <summary>

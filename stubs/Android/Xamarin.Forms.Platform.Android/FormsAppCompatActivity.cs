@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Forms.Platform.Android's FormsAppCompatActivity: the activity that shows a
 // Forms application. LoadApplication puts the application's pages on screen (Platform.cs); the
-// activity's start, restart and stop are the application's start, resume and sleep.
+// activity's start, restart and stop are the application's start, resume and sleep; once it is
+// destroyed, the application's pages are off screen.
 using System;
 
 namespace Xamarin.Forms.Platform.Android
@@ -41,6 +42,14 @@ namespace Xamarin.Forms.Platform.Android
         {
             base.OnStop();
             _application?.SendSleep();
+        }
+
+        /// <summary>As the activity's views leave the window, the application's pages disappear.</summary>
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (_application != null)
+                Platform.Hide(_application);
         }
     }
 }

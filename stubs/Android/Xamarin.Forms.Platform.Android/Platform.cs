@@ -3,7 +3,7 @@
 // on Android. On screen are the main page and, within it, a flyout page's flyout and detail and a
 // navigation, carousel or tabbed page's current page. Each change of the main page, a detail or a
 // current page is taken up once the main thread gets to it; PageOnScreen is then the innermost
-// page shown.
+// page shown. When the activity is destroyed, its pages leave the screen.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -54,11 +54,29 @@ namespace Xamarin.Forms.Platform.Android
             Device.BeginInvokeOnMainThread(Update);
         }
 
+        /// <summary>The activity that showed the application is destroyed: its pages leave the screen.</summary>
+        internal static void Hide(global::Xamarin.Forms.Application application)
+        {
+            if (_current?._application != application)
+                return;
+            var platform = _current;
+            _current = null;
+            application.PropertyChanged -= platform.OnChanged;
+            platform.Apply(new List<Page>());
+        }
+
         void Update()
         {
             _updatePosted = false;
+            if (_current != this)
+                return;
             var shown = new List<Page>();
             Collect(_application.MainPage, shown);
+            Apply(shown);
+        }
+
+        void Apply(List<Page> shown)
+        {
             foreach (var page in _shown.Where(p => !shown.Contains(p)))
             {
                 page.PropertyChanged -= OnChanged;
