@@ -130,9 +130,10 @@ namespace SellaNia.Tests
         /// The container of CoreModule and the modules beside it in PlatformModule that are in the
         /// build, with the addresses App sets at start and a user signed in, as the screens are
         /// reached. Its start is a first one, with no environment or data center stored (other
-        /// tests store their own), which the container's build picks as it starts the tasks.
+        /// tests store their own), which the container's build picks as it starts the tasks. A test
+        /// may register its own recorders last, in place of the empty stand-ins.
         /// </summary>
-        internal static IContainer Build()
+        internal static IContainer Build(Action<ContainerBuilder> alsoRegister = null)
         {
             TestDataDir.Ensure();
             var stored = Acr.Settings.CrossSettings.Current.Bind<ZENLANIX.Auth.Settings.Impl.DefaultSettings>();
@@ -149,6 +150,7 @@ namespace SellaNia.Tests
             builder.RegisterModule<AuthFormsNavigationModule>();
             foreach (var type in NotYetInTheBuild)
                 builder.Register(_ => DispatchProxy.Create(type, typeof(EmptyAnswers))).As(type).SingleInstance();
+            alsoRegister?.Invoke(builder);
             var container = builder.Build();
             SetAddressesAsAppDoes(container);
             container.Resolve<IUser>().SignIn("omar@northwind.test", new ApplicationModel { ApplicationId = AppConstants.SellaNiaAppId, ClientId = "10021" },

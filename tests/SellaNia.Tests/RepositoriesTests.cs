@@ -112,24 +112,11 @@ namespace SellaNia.Tests
             Assert.Equal(new[] { "Depot (moved)", "Garden Center", "Office", "Yard" }, restarted.GetItems().Select(p => p.Description).OrderBy(d => d));
         }
 
-        /// <summary>Answers as the empty stand-in does and records each call.</summary>
-        public class RecordedCalls : CoreModuleTests.EmptyAnswers
-        {
-            public List<(string Method, object[] Args)> Calls { get; } = new List<(string, object[])>();
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                lock (Calls)
-                    Calls.Add((method.Name, args));
-                return base.Invoke(method, args);
-            }
-        }
-
         [Fact]
         public Task AWebRepositoryAsksNothingOfflineShowsTheServersRefusalAndMarksASupersededSearch() => MainThread.Run(async () =>
         {
             using var container = await DataJobsTests.SignedIn();
-            var alerts = DispatchProxy.Create<IUIAlertService, RecordedCalls>();
+            var alerts = RecordedCalls.For<IUIAlertService>();
             var provider = container.Resolve<HttpClientProvider>();
             var settings = container.Resolve<IAppSettings>();
             var resources = new ResourceWebRepo(settings, provider, alerts, container.Resolve<INetwork>());
@@ -142,8 +129,8 @@ namespace SellaNia.Tests
 
             // A resource the server refuses comes back as nothing, and the server's message is shown.
             Assert.Null(await resources.SetResourceContactInfo(new ResourceContactInfo { Description = " " }));
-            Eventually(() => ((RecordedCalls)(object)alerts).Calls.Count > 0);
-            var alert = Assert.Single(((RecordedCalls)(object)alerts).Calls);
+            Eventually(() => RecordedCalls.Of(alerts).Count > 0);
+            var alert = Assert.Single(RecordedCalls.Of(alerts));
             Assert.Equal(("ShowPersonalizedAlert", "DescriptionRequired", false), (alert.Method, alert.Args[0], alert.Args[1]));
 
             // A search superseded by a newer one is marked cancelled, so its empty list is not
