@@ -21,6 +21,9 @@ using SellaNia.Settings;
 using SellaNia.Settings.Impl;
 using SellaNia.Identity;
 using SellaNia.Themes;
+using SellaNia.UI;
+using SellaNia.UI.Themes;
+using SellaNia.UI.Themes.ThemeColors;
 using SellaNia.Utils.Constants;
 using SellaNia.ViewModels;
 using Xunit;
@@ -41,13 +44,12 @@ namespace SellaNia.Tests
     {
         /// <summary>
         /// What PlatformModule registers from parts not yet in the build, each answered by an
-        /// empty stand-in: 020's navigator, alerts and themes, 010's image service and base URL.
-        /// Strike a line when its part comes in.
+        /// empty stand-in: 010's image service and app closing (its base URL is AssetsBaseUrl
+        /// below). Strike a line when its part comes in.
         /// </summary>
         static readonly Type[] NotYetInTheBuild =
         {
-            typeof(IViewModelNavigator), typeof(IUIAlertService), typeof(ITheme), typeof(IAuthTheme),
-            typeof(ImageService), typeof(IBaseUrl)
+            typeof(ImageService), typeof(ICloseApplication)
         };
 
         /// <summary>Item view models their parent screen creates with the item's data; the container never builds them.</summary>
@@ -148,6 +150,13 @@ namespace SellaNia.Tests
             builder.RegisterModule<SellaNia.Identity.Impl.UserModule>();
             builder.RegisterModule<AuthModule>();
             builder.RegisterModule<AuthFormsNavigationModule>();
+            builder.RegisterModule<UIModule>();
+            // The themes and the app state, as PlatformModule registers them for this build's brand.
+            builder.RegisterType<SellaNiaConstTheme>().AsImplementedInterfaces().SingleInstance();
+            builder.RegisterType<SellaNiaAuthTheme>().AsImplementedInterfaces().SingleInstance();
+            builder.RegisterType<FCTheme>().AsImplementedInterfaces().SingleInstance();
+            builder.RegisterType<ZENLANIX.Auth.Droid.Services.AppStateServiceImpl>().AsImplementedInterfaces().SingleInstance();
+            builder.RegisterType<AssetsBaseUrl>().As<IBaseUrl>().SingleInstance();
             foreach (var type in NotYetInTheBuild)
                 builder.Register(_ => DispatchProxy.Create(type, typeof(EmptyAnswers))).As(type).SingleInstance();
             alsoRegister?.Invoke(builder);
@@ -168,6 +177,12 @@ namespace SellaNia.Tests
             var settings = container.Resolve<IAppSettings>();
             settings.Environment = defaults.EnvironmentDescription;
             settings.ApiBaseUrl = settings.MapApiBaseUrl = settings.AuthenticationApiBaseUrl = defaults.ActiveDataCenter?.Value;
+        }
+
+        /// <summary>010's base URL, as its BaseUrlImpl gives it: the app's bundled assets.</summary>
+        sealed class AssetsBaseUrl : IBaseUrl
+        {
+            public string Get() => "file:///android_asset/";
         }
 
         /// <summary>
