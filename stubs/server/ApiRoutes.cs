@@ -38,7 +38,7 @@ namespace SellaNia.Server
                     return Http.Json(new R.DeviceValidity { DeviceId = deviceId, IsValidDevice = store.Devices.Any(d => d.DeviceId == deviceId && d.ClientId == null) });
             });
 
-            api.MapPut("/geoService/isAddressValid", async (HttpContext c) => Http.Json(IsAddressValid(await Http.Body<R.FCAddress>(c.Request))));
+            api.MapPut("/geoService/isAddressValid", (Func<HttpContext, Task<IResult>>)(async c => Http.Json(IsAddressValid(await Http.Body<R.FCAddress>(c.Request)))));
 
             // Sign-up: a new client with its first user and device(s). The user's first password
             // goes out by mail (written to the server's output) and must be changed on first use.

@@ -135,12 +135,18 @@ namespace SellaNia.Tests
         /// tests store their own), which the container's build picks as it starts the tasks. A test
         /// may register its own recorders last, in place of the empty stand-ins.
         /// </summary>
-        internal static IContainer Build(Action<ContainerBuilder> alsoRegister = null)
+        internal static IContainer Build(Action<ContainerBuilder> alsoRegister = null, bool signIn = true)
         {
             TestDataDir.Ensure();
             var stored = Acr.Settings.CrossSettings.Current.Bind<ZENLANIX.Auth.Settings.Impl.DefaultSettings>();
             stored.EnvironmentDescription = null;
             stored.ActiveDataCenter = null;
+            if (!signIn)
+            {
+                // Nobody has signed in on this phone yet.
+                var user = Acr.Settings.CrossSettings.Current.Bind<UserSettings>();
+                (user.Email, user.AppModel) = (null, null);
+            }
             var builder = new ContainerBuilder();
             builder.RegisterModule<CoreModule>();
             builder.RegisterModule<SellaNia.Repositories.Impl.RepositoryModule>();
@@ -162,7 +168,8 @@ namespace SellaNia.Tests
             alsoRegister?.Invoke(builder);
             var container = builder.Build();
             SetAddressesAsAppDoes(container);
-            container.Resolve<IUser>().SignIn("omar@northwind.test", new ApplicationModel { ApplicationId = AppConstants.SellaNiaAppId, ClientId = "10021" },
+            if (signIn)
+                container.Resolve<IUser>().SignIn("omar@northwind.test", new ApplicationModel { ApplicationId = AppConstants.SellaNiaAppId, ClientId = "10021" },
                 new SellaNia.Settings.AuthenticationModel { Email = "omar@northwind.test", FirstName = "Omar" }, false, false);
             return container;
         }

@@ -30,7 +30,10 @@ using ZentaTro.SellaNia.API.Contracts;
 
 namespace SellaNia.Tests
 {
-    /// <summary>Answers as the empty stand-in does and records each call.</summary>
+    /// <summary>
+    /// Answers as the empty stand-in does and records each call, a generic method's under its
+    /// name with its type arguments (e.g. "Push&lt;AccountCreatedViewModel&gt;").
+    /// </summary>
     public class RecordedCalls : CoreModuleTests.EmptyAnswers
     {
         public List<(string Method, object[] Args)> Calls { get; } = new List<(string, object[])>();
@@ -42,7 +45,7 @@ namespace SellaNia.Tests
         protected override object Invoke(MethodInfo method, object[] args)
         {
             lock (Calls)
-                Calls.Add((method.Name, args));
+                Calls.Add((method.IsGenericMethod ? $"{method.Name}<{string.Join(",", method.GetGenericArguments().Select(t => t.Name))}>" : method.Name, args));
             return base.Invoke(method, args);
         }
     }
@@ -298,6 +301,33 @@ namespace SellaNia.Tests
             Assert.Equal(("Chicago", 41.8827), (stored.City, stored.Latitude));
             var listed = await container.Resolve<IAssetPoiService>().GetPoisForSearch(name);
             Assert.Equal(stored.ID, Assert.Single(listed.Data).ID);
+        });
+
+        [Fact]
+        public Task ANewClientSignsUpWithItsAddressAndFirstDeviceOnAPhoneNobodySignedInOn() => MainThread.Run(async () =>
+        {
+            var navigator = RecordedCalls.For<IViewModelNavigator>();
+            using var container = CoreModuleTests.Build(b => b.RegisterInstance(navigator).As<IViewModelNavigator>(), signIn: false);
+            var email = "owner" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@maple.test";
+            var account = container.Resolve<EnterAccountInfoViewModel>();
+            (account.BusinessName, account.ContactName, account.Email, account.PhoneNumber) = ("Maple Movers", "Ada North", email, "+1 416 555 0100");
+            (account.StreetNumberName, account.City, account.Country) = ("100 Queen St W", "Toronto", "Canada");
+            (account.ProvinceState, account.PostalZipCode) = ("ON", "M5H 2N2");
+
+            // The address is checked, then the barcode screen asks for the first device.
+            await await ((ReactiveCommand<Unit, Task>)account.ContinueCommand).Execute();
+            var newUser = Assert.IsType<AccountUser>(Assert.Single(RecordedCalls.Of(navigator), c => c.Method == "SetRoot<AddDeviceViewModel>").Args[0]);
+            Assert.Equal(("CAN", email), (newUser.Country, newUser.Email));
+
+            var device = container.Resolve<AddDeviceViewModel>();
+            device.Init(newUser);
+            // As its page does, which stops the camera when the screen is left.
+            device.OnNavigatingAway += (sender, e) => { };
+            device.DeviceId = "AT-500005";
+            await await ((ReactiveCommand<Unit, Task>)device.AddCommand).Execute();
+            Assert.Contains(RecordedCalls.Of(navigator), c => c.Method == "Push<AccountCreatedViewModel>");
+            Assert.True(await container.Resolve<IProvisioningWebRepoImpl>().IsFcUser(email));
+            Assert.False(await container.Resolve<IProvisioningWebRepoImpl>().IsDeviceValid("AT-500005"));
         });
     }
 }
