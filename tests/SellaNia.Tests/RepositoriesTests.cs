@@ -181,11 +181,16 @@ namespace SellaNia.Tests
             Assert.Empty(second.Data.Select(s => s.SnapshotID).Intersect(first.Select(s => s.SnapshotID)));
             Assert.True(first.Last().LocalTimestamp >= second.Data.First().LocalTimestamp);
 
-            var pending = repository.GetAllBreadcrumSnapshotsAsync(assetId, start, end, 5, 0);
-            repository.CancelSellaNiaHttpClientRequest();
-            // Refit hands the cancellation on inside its request exception.
-            var cancelled = await Assert.ThrowsAnyAsync<Exception>(() => pending);
-            Assert.IsAssignableFrom<OperationCanceledException>(cancelled as OperationCanceledException ?? cancelled.InnerException);
+            // Refit hands the cancellation on inside its request exception. (A page answered
+            // before the cancel came is asked again.)
+            var cancelled = default(Exception);
+            for (var attempt = 0; attempt < 5 && cancelled == null; attempt++)
+            {
+                var pending = repository.GetAllBreadcrumSnapshotsAsync(assetId, start, end, 5, 0);
+                repository.CancelSellaNiaHttpClientRequest();
+                try { await pending; } catch (Exception e) { cancelled = e; }
+            }
+            Assert.IsAssignableFrom<OperationCanceledException>(cancelled as OperationCanceledException ?? cancelled?.InnerException);
         }
     }
 }
