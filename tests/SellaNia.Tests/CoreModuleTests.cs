@@ -122,22 +122,31 @@ namespace SellaNia.Tests
         /// The program's container, built from PlatformModule as FCApplication builds it, with the
         /// addresses App sets at start and a user signed in, as the screens are reached. Its start
         /// is a first one, with no environment or data center stored (other tests store their
-        /// own), which the container's build picks as it starts the tasks.
+        /// own), which the container's build picks as it starts the tasks. A test may register its
+        /// own recorders last, in place of the program's.
         /// </summary>
-        internal static IContainer Build()
+        internal static IContainer Build(Action<ContainerBuilder> alsoRegister = null, bool signIn = true)
         {
             TestDataDir.Ensure();
             var stored = Acr.Settings.CrossSettings.Current.Bind<ZENLANIX.Auth.Settings.Impl.DefaultSettings>();
             stored.EnvironmentDescription = null;
             stored.ActiveDataCenter = null;
+            if (!signIn)
+            {
+                // Nobody has signed in on this phone yet.
+                var user = Acr.Settings.CrossSettings.Current.Bind<UserSettings>();
+                (user.Email, user.AppModel) = (null, null);
+            }
             var builder = new ContainerBuilder();
             builder.RegisterModule<SellaNia.Droid.PlatformModule>();
+            alsoRegister?.Invoke(builder);
             var container = builder.Build();
             SetAddressesAsAppDoes(container);
             // In the foreground, as App.OnStart leaves it: a program that a test started and
             // closed stored the background.
             container.Resolve<SellaNia.Settings.IAppSettings>().IsAppInBackground = false;
-            container.Resolve<IUser>().SignIn("omar@northwind.test", new ApplicationModel { ApplicationId = AppConstants.SellaNiaAppId, ClientId = "10021" },
+            if (signIn)
+                container.Resolve<IUser>().SignIn("omar@northwind.test", new ApplicationModel { ApplicationId = AppConstants.SellaNiaAppId, ClientId = "10021" },
                 new SellaNia.Settings.AuthenticationModel { Email = "omar@northwind.test", FirstName = "Omar" }, false, false);
             return container;
         }

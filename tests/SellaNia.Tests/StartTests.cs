@@ -2,11 +2,9 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
-using Autofac;
 using Plugin.CurrentActivity;
 using ReactiveUI;
 using SellaNia.Droid;
-using SellaNia.Identity;
 using SellaNia.UI.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -25,8 +23,7 @@ namespace SellaNia.Tests
         [Fact]
         public Task TheFirstPageIsTheLoginWithNoStoredSessionAndTheMapWithOne() => MainThread.Run(async () =>
         {
-            using (var signedOut = CoreModuleTests.Build())
-                await signedOut.Resolve<IUser>().SignOut(SignOutReason.UserInitiated);
+            CoreModuleTests.Build(signIn: false).Dispose();
             Assert.IsType<LoginPage>(await Start());
 
             using (await DataJobsTests.SignedIn())
