@@ -1,16 +1,29 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Acr.Settings;
 using Autofac;
 using RENTELIO.Secrets;
+using SellaNia.Utils.Constants;
 using Xunit;
 using ZENLANIX.Auth.Api.Client;
 using ZENLANIX.Auth.Api.Client.Contracts;
+using ZENLANIX.Auth.Http;
 using ZENLANIX.Auth.Localization;
 using ZENLANIX.Auth.Localization.Impl;
+using ZENLANIX.Auth.Settings;
+using ZENLANIX.Auth.Settings.Impl;
 using ZENLANIX.Auth.ViewModels.Services.Impl;
+using ZentaTro.Services.Authentication.Models;
 
 namespace SellaNia.Tests
 {
+    /// <summary>Rules of the sign-in side that the jobs rest on: the password policy and the token refresh.</summary>
     public class AuthRulesTests
     {
         static readonly PasswordPolicyModel Policy = new PasswordPolicyModel
@@ -62,18 +75,32 @@ namespace SellaNia.Tests
         }
 
         [Fact]
-        public void ApplicationTokenExpiresAtTheSecondItStartsWith()
+        public async Task ExpiredApplicationTokenIsRefreshedBeforeTheRequestAndARefusedRefreshAsksForSignIn()
         {
-            var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            var dataCenter = TheApp.Server + "/na";
+            var client = new AuthClient(dataCenter);
+            var auth = await client.Authenticate(TheApp.Email, TheApp.Password);
+            var issued = await client.GetApplicationToken(auth.UserId, AppConstants.SellaNiaAppId, "10021", auth.Email, auth.AuthenticationCode);
+            var expired = DateTimeOffset.UtcNow.AddSeconds(-5).ToUnixTimeSeconds() + ".old";
+            var models = new List<ApplicationModel>();
 
-            Assert.False(AppTokenHelper.IsTokenExpired((now + 60) + ".signed"));
-            Assert.True(AppTokenHelper.IsTokenExpired((now - 1) + ".signed"));
-            Assert.True(AppTokenHelper.IsTokenExpired("no-expiry"));
+            // The server takes the call only with the tokens the refresh gave.
+            var handler = new AuthHttpClientHandler(dataCenter, new ApplicationModel { ApplicationToken = expired, RefreshToken = issued.RefreshToken }, models.Add);
+            var answer = await new HttpClient(handler).GetAsync(dataCenter + "/SellaNia/v19/user/branchLocation");
+            Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+            Assert.False(AppTokenHelper.IsTokenExpired(Assert.Single(models).ApplicationToken));
+
+            // The refresh retired the old refresh token, so a second use of it is refused.
+            handler = new AuthHttpClientHandler(dataCenter, new ApplicationModel { ApplicationToken = expired, RefreshToken = issued.RefreshToken }, models.Add);
+            var refused = await new HttpClient(handler).GetAsync(dataCenter + "/SellaNia/v19/user/branchLocation");
+            Assert.Equal(HttpStatusCode.Unauthorized, refused.StatusCode);
+            Assert.Null(models.Last());
         }
     }
 
+    /// <summary>What the sign-in side keeps on the phone: the passwords for the silent sign-in and the accepted terms.</summary>
     [Collection(TestDataDir.Collection)]
-    public class SecretManagerTests
+    public class AuthStoredDataTests
     {
         [Fact]
         public void StoredPasswordValidatesUnderAnyCaseOfTheEmailAndNoOtherDoes()
@@ -91,6 +118,36 @@ namespace SellaNia.Tests
 
             secrets.RemoveSecret(email);
             Assert.False(secrets.ValidateSecret(email, "Pa55word!"));
+        }
+
+        [Fact]
+        public void AcceptedTermsAreKeptPerUserAndSignInSettingsSurviveARestart()
+        {
+            var dir = TestDataDir.Ensure();
+            var builder = new ContainerBuilder();
+            builder.RegisterModule<SettingModule>();
+            using (var container = builder.Build())
+            {
+                var settings = container.Resolve<IDefaultSettings>();
+                var local = container.Resolve<IDefaultLocalSettings>();
+                var first = "first-" + Guid.NewGuid().ToString("N") + "@example.com";
+
+                settings.CurrentEmail = first;
+                local.TermsOfServicesAccepted = new List<int> { 1, 4 };
+                settings.CurrentEmail = "other-" + Guid.NewGuid().ToString("N") + "@example.com";
+                Assert.Empty(local.TermsOfServicesAccepted);
+
+                settings.CurrentEmail = first;
+                settings.ActiveDataCenter = new KeyValuePair<string, string>("Europe", "https://eu.hosting.example");
+
+                // A new store over the same file is what the next start of the app sees.
+                var restarted = new JsonFileSettings(Path.Combine(dir, "Settings.json"));
+                var restartedSettings = restarted.Bind<DefaultSettings>();
+                Assert.Equal(first, restartedSettings.CurrentEmail);
+                Assert.Equal("Europe", restartedSettings.ActiveDataCenter?.Key);
+                Assert.Equal(new List<int> { 1, 4 },
+                    new DefaultLocalSettings(new SettingsServiceImpl(restarted), restartedSettings).TermsOfServicesAccepted);
+            }
         }
     }
 }

@@ -9,7 +9,10 @@ using GooglemapsClustering.Clustering.Data.Repository;
 using SellaNia.Data.DataObjects;
 using SellaNia.Localization;
 using SellaNia.Localization.Impl;
+using Plugin.Geolocator;
+using Plugin.Permissions;
 using SellaNia.Services.Impl;
+using SellaNia.Services.MapData.Services.Impl;
 using SellaNia.Utils.UtilsHelpers;
 using SellaNia.Utils.UtilsServices;
 using Xunit;
@@ -88,25 +91,39 @@ namespace SellaNia.Tests
                 CultureInfo.CurrentCulture = culture;
             }
         }
+    }
 
+    /// <summary>The phone's position, which the search and the map's start use: 016's geolocator service.</summary>
+    [Collection(TestDataDir.Collection)]
+    public class LocationTests
+    {
         [Fact]
-        public async Task AddressFormsGetTheirCountriesProvincesAndGeocoderCodesFromTheShippedLists()
+        public async Task CurrentLocationIsZeroWithoutPermissionOrFixAndPermissionIsAskedOnce()
         {
-            // The POI form turns the geocoder's two-letter code into the list's key, and the
-            // sign-up form the chosen name into it.
-            var codes = await UtilsFileHelper.GetAddressHelperFromFileAsync();
-            var countries = await UtilsFileHelper.GetCitiesFromJsonAsync();
-            Assert.Equal(("CAN", "USA", "MEX"), (codes["CA"], codes["US"], codes["MX"]));
-            Assert.All(codes.Values, code => Assert.Contains(countries, c => c.Key == code));
-            Assert.Equal("CAN", await UtilsFileHelper.GetCountryCodeAsync("Canada"));
-            Assert.Equal("USA", await UtilsFileHelper.GetCountryCodeAsync("United States"));
+            var service = new GeolocatorService(CrossPermissions.Current, CrossGeolocator.Current);
+            try
+            {
+                GeolocatorService.askPermissionAgain = true;
+                Environment.SetEnvironmentVariable("SELLANIA_PERMISSIONS", null);
+                Environment.SetEnvironmentVariable("SELLANIA_GPS", "45.50,-73.57");
+                var position = await service.GetCurrentLocationAsync();
+                Assert.Equal((0d, 0d), (position.Latitude, position.Longitude));
+                Assert.False(GeolocatorService.askPermissionAgain);
 
-            var states = await UtilsFileHelper.GetUSAStateFromJsonAsync();
-            var provinces = await UtilsFileHelper.GetCanadaProvinceFromJsonAsync();
-            Assert.Equal((51, 13), (states.Count, provinces.Count));
-            Assert.Contains(states, s => s.Key == "IL" && s.Value == "Illinois");
-            Assert.Contains(provinces, p => p.Key == "QC" && p.Value == "Quebec");
-            Assert.Equal(64, (await UtilsFileHelper.GetProvinceStateFromJsonAsync()).Count);
+                Environment.SetEnvironmentVariable("SELLANIA_PERMISSIONS", "granted");
+                Environment.SetEnvironmentVariable("SELLANIA_GPS", null);
+                position = await service.GetCurrentLocationAsync();
+                Assert.Equal((0d, 0d), (position.Latitude, position.Longitude));
+
+                Environment.SetEnvironmentVariable("SELLANIA_GPS", "45.50,-73.57");
+                position = await service.GetCurrentLocationAsync();
+                Assert.Equal((45.50, -73.57), (position.Latitude, position.Longitude));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SELLANIA_PERMISSIONS", null);
+                Environment.SetEnvironmentVariable("SELLANIA_GPS", null);
+            }
         }
     }
 }

@@ -28,24 +28,14 @@ namespace SellaNia.Tests
     [Collection(TestDataDir.Collection)]
     public class RepositoriesTests
     {
-        static string Server => Environment.GetEnvironmentVariable("SELLANIA_SERVER")
-            ?? throw new InvalidOperationException("Start stubs/server and set SELLANIA_SERVER (.ci/run does both).");
-
         /// <summary>The session's HTTP client, as the app's online session hands it to the repositories.</summary>
         sealed class Session : IOnlineSession
         {
             public HttpClient SellaNiaApiHttpClient { get; set; }
         }
 
-        static void Eventually(Func<bool> condition)
-        {
-            for (var i = 0; i < 100 && !condition(); i++)
-                Task.Delay(50).Wait();
-            Assert.True(condition());
-        }
-
         [Fact]
-        public void TheMapsAssetsAreKeptLocallyAndUpdatedByTheListAndTheDetails()
+        public async Task TheMapsAssetsAreKeptLocallyAndUpdatedByTheListAndTheDetails()
         {
             TestDataDir.Ensure();
             var repository = new AssetRepository(new LocalSettings(), new AppLoggerProxy());
@@ -62,7 +52,7 @@ namespace SellaNia.Tests
 
             // A newer map list updates the assets it holds and adds new ones; the others stay.
             repository.SaveAll(new List<AssetDbo> { Asset(truck, "Truck 12", 46.5), Asset(car, "Car 1", 44.0) });
-            Eventually(() => repository.Exists(car) && repository.GetAsset(truck).LastKnownLatitude == 46.5);
+            await MainThread.Until(() => repository.Exists(car) && repository.GetAsset(truck).LastKnownLatitude == 46.5);
             Assert.Equal(3, repository.GetAssets().Count());
 
             // The details fetched for a selected asset update its stored record.
@@ -71,7 +61,7 @@ namespace SellaNia.Tests
             details.Street = "1 Main St";
             details.Odometer = 84210;
             repository.SaveOrUpdate(details);
-            Eventually(() => repository.GetAsset(van).Street == "1 Main St");
+            await MainThread.Until(() => repository.GetAsset(van).Street == "1 Main St");
             var stored = repository.GetAsset(van);
             Assert.Equal((AssetStatusEnum.Parked, 84210L, 45.3), (stored.Status, stored.Odometer, stored.LastKnownLatitude.Value));
 
@@ -115,13 +105,13 @@ namespace SellaNia.Tests
         [Fact]
         public Task AWebRepositoryAsksNothingOfflineShowsTheServersRefusalAndMarksASupersededSearch() => MainThread.Run(async () =>
         {
-            using var container = await DataJobsTests.SignedIn();
+            using var container = await TheApp.SignedIn();
             var alerts = RecordedCalls.For<IUIAlertService>();
             var provider = container.Resolve<HttpClientProvider>();
             var settings = container.Resolve<IAppSettings>();
             var resources = new ResourceWebRepo(settings, provider, alerts, container.Resolve<INetwork>());
             // The empty stand-in's network is never connected.
-            var offline = new ResourceWebRepo(settings, provider, alerts, DispatchProxy.Create<INetwork, CoreModuleTests.EmptyAnswers>());
+            var offline = new ResourceWebRepo(settings, provider, alerts, RecordedCalls.For<INetwork>());
 
             Assert.NotEmpty((await resources.GetResourcesAsync("")).Data);
             var none = await offline.GetResourcesAsync("");
@@ -129,7 +119,7 @@ namespace SellaNia.Tests
 
             // A resource the server refuses comes back as nothing, and the server's message is shown.
             Assert.Null(await resources.SetResourceContactInfo(new ResourceContactInfo { Description = " " }));
-            Eventually(() => RecordedCalls.Of(alerts).Count > 0);
+            await MainThread.Until(() => RecordedCalls.Of(alerts).Count > 0);
             var alert = Assert.Single(RecordedCalls.Of(alerts));
             Assert.Equal(("ShowPersonalizedAlert", "DescriptionRequired", false), (alert.Method, alert.Args[0], alert.Args[1]));
 
@@ -149,9 +139,9 @@ namespace SellaNia.Tests
         [Fact]
         public async Task BreadcrumbsComeInPagesAndAChangedFilterCancelsTheRequestInProgress()
         {
-            var dataCenter = Server + "/na";
+            var dataCenter = TheApp.Server + "/na";
             var auth = new AuthClient(dataCenter);
-            var user = await auth.Authenticate("omar@northwind.test", "Omar2024!");
+            var user = await auth.Authenticate(TheApp.Email, TheApp.Password);
             var app = await auth.GetApplicationToken(user.UserId, AppConstants.SellaNiaAppId, "10021", user.Email, user.AuthenticationCode);
             var client = new HttpClient { BaseAddress = new Uri(dataCenter + "/SellaNia/v19") };
             client.DefaultRequestHeaders.Add("AppToken", app.ApplicationToken);

@@ -33,9 +33,8 @@ using MapPlatform = Xamarin.Forms.Platform.Android.Platform;
 namespace SellaNia.Tests
 {
     /// <summary>
-    /// 020's pages, navigator, converters and map control, in the container of CoreModuleTests
-    /// (with UIModule and the themes as PlatformModule registers them), on the app's main thread,
-    /// the application shown by an activity as MainActivity shows it.
+    /// 020's pages, navigator, converters, map control and themes: in the started program where
+    /// they are reached through it, on the app's main thread.
     /// </summary>
     [Collection(TestDataDir.Collection)]
     public class UiTests
@@ -44,57 +43,41 @@ namespace SellaNia.Tests
         static readonly (Type ViewModel, object Args)[] Screens =
         {
             (typeof(SearchViewModel), new CustomNavArgs()),
-            (typeof(AddNewPoiViewModel), new NewPoiNavArgs { mapItem = new MapItemDbo { Description = "10 W Madison St, Chicago", LastKnownLatitude = 41.88, LastKnownLongitude = -87.621941 } }),
             (typeof(TripsListViewModel), new TripListNavArgs { AssetId = Guid.NewGuid() }),
             (typeof(TripListTotalInfoViewModel), new TotalTripInfoNavArgs { AssetId = Guid.NewGuid(), TripsStartDate = DateTime.Today.AddDays(-7), TripsEndDate = DateTime.Today }),
             (typeof(TripReplayViewModel), new TripReplayNavArgs { TripId = Guid.NewGuid(), TripStartTime = DateTime.Today, TripEndTime = DateTime.Now, InitialLat = 41.88, InitialLng = -87.62 }),
             (typeof(BreadcrumbTrailListViewModel), new BreadcrumbTrailNavArgs { AssetId = Guid.NewGuid() }),
             (typeof(BreadcrumbTrailMapPlayViewModel), new BreadcrumbTrailNavArgs { AssetId = Guid.NewGuid(), TripStartTime = DateTime.Today, TripEndTime = DateTime.Now, InitialLat = 41.88, InitialLng = -87.62, Breadcrumbs = new List<BreadcrumbSnapshotDto>() }),
-            (typeof(ResourcesListViewModel), null),  // its arguments hold the map's selected asset, given below
-            (typeof(DashboardViewModel), null),
-            (typeof(SettingsViewModel), null),
-            (typeof(HelpViewModel), null),
-            (typeof(AboutViewModel), null),
             (typeof(PrivacyPolicyViewModel), null),
-            (typeof(DevicesListViewModel), null),
-            (typeof(DeviceDetailsViewModel), new DeviceDetailsNavArgs { AssetTitle = "Truck 12", DeviceId = "AT-500001" }),
-            (typeof(AddDeviceViewModel), null),
-            (typeof(TutorialViewModel), false),
-            (typeof(ConnectingDeviceViewModel), false),
-            (typeof(DeviceConnectedViewModel), false),
-            (typeof(EnterAccountInfoViewModel), null),
-            (typeof(AccountCreatedViewModel), null),
         };
 
         [Fact]
-        public Task EveryPageIsCreatedWithItsViewModelAndShown() => MainThread.Run(async () =>
+        public Task EveryPageIsCreatedWithItsViewModelAndShown() => TheApp.Run(signedIn: true, async () =>
         {
-            var (container, navigator) = await Start();
+            await TheApp.Current<TrackingMapPage>();
+            var navigator = TheApp.Container.Resolve<IViewModelNavigator>();
             var detail = (NavigationPage)((MasterDetailPage)Xamarin.Forms.Application.Current.MainPage).Detail;
             Assert.IsType<TrackingMapPage>(detail.RootPage);
             Assert.IsType<TrackingMapViewModel>(detail.RootPage.BindingContext);
 
-            foreach (var (viewModel, screenArgs) in Screens)
+            foreach (var (viewModel, args) in Screens)
             {
-                var args = viewModel == typeof(ResourcesListViewModel)
-                    ? new ResourceListNavArgs { SelectedAsset = new AssetViewModel(container.Resolve<ICoreServices>(), container.Resolve<IAppSettings>(), Guid.NewGuid(), new AssetDbo(), null, container.Resolve<ICommonStateService>(), container.Resolve<AppDialogServices>()) }
-                    : screenArgs;
                 await (Task)typeof(IViewModelNavigator).GetMethod(nameof(IViewModelNavigator.Push)).MakeGenericMethod(viewModel)
                     .Invoke(navigator, new[] { args, false });
                 var page = detail.CurrentPage;
                 Assert.Equal("SellaNia.UI.Pages." + viewModel.Name.Replace("ViewModel", "Page"), page.GetType().FullName);
                 Assert.IsType(viewModel, page.BindingContext);
-                // On screen: the page, or the tutorial carousel's current page.
-                await Until(() => MapPlatform.PageOnScreen == page || MapPlatform.PageOnScreen?.Parent == page);
+                await MainThread.Until(() => MapPlatform.PageOnScreen == page);
                 await detail.PopAsync(false);
-                await Until(() => MapPlatform.PageOnScreen == detail.RootPage);
+                await MainThread.Until(() => MapPlatform.PageOnScreen == detail.RootPage);
             }
         });
 
         [Fact]
-        public Task SetRootPushAndPopKeepEachMenuScreensStack() => MainThread.Run(async () =>
+        public Task SetRootPushAndPopKeepEachMenuScreensStack() => TheApp.Run(signedIn: true, async () =>
         {
-            var (container, navigator) = await Start();
+            await TheApp.Current<TrackingMapPage>();
+            var navigator = TheApp.Container.Resolve<IViewModelNavigator>();
             var main = (MasterDetailPage)Xamarin.Forms.Application.Current.MainPage;
             Assert.IsType<MenuPage>(main.Master);
             Assert.Same(main, navigator.InitNavigation<TrackingMapViewModel>(new CustomNavArgs()));
@@ -115,18 +98,7 @@ namespace SellaNia.Tests
             Assert.Same(mapStack, main.Detail);
             navigator.SetRoot<SettingsViewModel>();
             Assert.Same(settingsStack, main.Detail);
-            await Until(() => settingsStack.Navigation.NavigationStack.Count == 1);
-
-            // Adding a device: done on the connected screen goes back to the device list.
-            await navigator.Push<DevicesListViewModel>(null, false);
-            await navigator.Push<AddDeviceViewModel>(null, false);
-            await navigator.Push<TutorialViewModel>(false, false);
-            await navigator.Push<ConnectingDeviceViewModel>(false, false);
-            await navigator.Push<DeviceConnectedViewModel>(false, false);
-            var connected = Assert.IsType<DeviceConnectedPage>(settingsStack.CurrentPage);
-            Find<Button>(connected, "doneButton").SendClicked();
-            await Until(() => settingsStack.CurrentPage is DevicesListPage);
-            Assert.Equal(new[] { typeof(SettingsPage), typeof(DevicesListPage) }, settingsStack.Navigation.NavigationStack.Select(p => p.GetType()));
+            await MainThread.Until(() => settingsStack.Navigation.NavigationStack.Count == 1);
 
             // A view model is handed only the arguments its Init takes.
             await Assert.ThrowsAsync<ArgumentException>(() => navigator.Push<DeviceDetailsViewModel>("AT-500001", false));
@@ -177,7 +149,7 @@ namespace SellaNia.Tests
         {
             // Started with a stored session, the app opens the map in the theme of the domain the
             // user last signed in to.
-            var container = CoreModuleTests.Build();
+            var container = TheApp.Build();
             container.Resolve<IDefaultSettings>().LastDomain = "taltario";
             var app = new App(container);
             Assert.IsType<MasterDetailPage>(app.MainPage);
@@ -199,24 +171,6 @@ namespace SellaNia.Tests
             await Task.CompletedTask;
         });
 
-        /// <summary>
-        /// The app as MainActivity shows it once signed in: a user signed in at the server
-        /// stand-in with the permissions App stores after sign-in, and the navigator's menu and
-        /// map as the main page, in an application an activity has loaded.
-        /// </summary>
-        static async Task<(IContainer, IViewModelNavigator)> Start()
-        {
-            var container = await DataJobsTests.SignedIn();
-            var userId = container.Resolve<IUserSettings>().AppModel.ApplicationUserId;
-            container.Resolve<IUserDetailRepository>().Save(UserDetailHelper.ToData(await container.Resolve<IUserWebRepo>().GetUserDetail(userId), userId));
-            var application = new Xamarin.Forms.Application();
-            App.MainTheme = container.Resolve<ITheme>();
-            var navigator = container.Resolve<IViewModelNavigator>();
-            application.MainPage = navigator.InitNavigation<TrackingMapViewModel>(new CustomNavArgs());
-            new ShowingActivity().Show(application);
-            return (container, navigator);
-        }
-
         static MapItemDetailDbo Marker(MapItemTypeDbo type, double lat, double lng, Guid? id = null, DateTime? updated = null) => new MapItemDetailDbo
         {
             ID = id ?? Guid.NewGuid(),
@@ -226,25 +180,6 @@ namespace SellaNia.Tests
             LastUpdated = updated ?? DateTime.UtcNow.AddMinutes(-5),
             ImageStream = new byte[] { 1, 2, 3 }
         };
-
-        static T Find<T>(Element element, string automationId) where T : VisualElement
-            => element is T found && found.AutomationId == automationId ? found
-               : ((IElementController)element).LogicalChildren.Select(child => Find<T>(child, automationId)).FirstOrDefault(x => x != null);
-
-        static async Task Until(Func<bool> condition)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(20);
-            while (!condition())
-            {
-                Assert.True(DateTime.UtcNow < deadline, "Timed out waiting for the screens.");
-                await Task.Delay(20);
-            }
-        }
-
-        sealed class ShowingActivity : FormsAppCompatActivity
-        {
-            public void Show(Xamarin.Forms.Application application) => LoadApplication(application);
-        }
 
         /// <summary>The platform's image service as far as the map needs it: images kept at their size.</summary>
         sealed class UnscaledImages : ImageService

@@ -1,0 +1,79 @@
+using System.Globalization;
+using System.Linq;
+using System.Threading.Tasks;
+using Autofac;
+using SellaNia.Models;
+using SellaNia.Repositories;
+using SellaNia.Settings;
+using SellaNia.UI.Pages;
+using SellaNia.ViewModels;
+using Xamarin.Forms;
+using Xunit;
+using ZENLANIX.Auth.ViewModels;
+using ZENLANIX.Auth.XamarinForms.Pages;
+
+namespace SellaNia.Tests
+{
+    /// <summary>The menu's Settings screen of the started program and what it opens, with Omar of Northwind signed in.</summary>
+    [Collection(TestDataDir.Collection)]
+    public class SettingsJobsTests
+    {
+        /// <summary>Opens the settings from the menu, as a tap on its item does.</summary>
+        static async Task<SettingsViewModel> OpenSettings()
+        {
+            await TheApp.Current<TrackingMapPage>();
+            var menu = (MenuViewModel)((MasterDetailPage)Application.Current.MainPage).Master.BindingContext;
+            menu.MenuItemList.Single(i => i.Text == menu.Strings.Settings).Command.Execute(null);
+            return (SettingsViewModel)(await TheApp.Current<SettingsPage>()).BindingContext;
+        }
+
+        [Fact]
+        public Task UnitsChosenInTheSettingsAreSavedForTheUserAndSpeedsFollowThem() => TheApp.Run(signedIn: true, async () =>
+        {
+            var settings = await OpenSettings();
+            var user = TheApp.Container.Resolve<IUserSettings>();
+            var speed = new AssetSpeedValueConverter(settings.Strings, user);
+            var unit = new AssetSpeedUnitConverter(settings.Strings, user);
+            try
+            {
+                settings.IsMetric = false;
+                // The speed labels of the replay pages, as they build their converters: 100 km/h.
+                Assert.Equal(("62", settings.Strings.MilePerHour), (speed.Convert(100, typeof(string), null, CultureInfo.InvariantCulture), unit.Convert(null, typeof(string), null, CultureInfo.InvariantCulture)));
+                // The next start reads it back from the server.
+                await MainThread.Until(async () => !(await TheApp.Container.Resolve<IUserWebRepo>().GetMapSettingsAsync(user.AppModel.ApplicationUserId)).IsDefaultDistanceMetric, "the units saved");
+            }
+            finally
+            {
+                settings.IsMetric = true;
+            }
+            Assert.Equal(("100", settings.Strings.KilometerPerHour), (speed.Convert(100, typeof(string), null, CultureInfo.InvariantCulture), unit.Convert(null, typeof(string), null, CultureInfo.InvariantCulture)));
+        });
+
+        [Fact]
+        public Task AboutShowsTheVersionAndClientAndOpensTheTermsToRead() => TheApp.Run(signedIn: true, async () =>
+        {
+            (await OpenSettings()).NavigateToAbout.Execute(null);
+            var about = (AboutViewModel)(await TheApp.Current<AboutPage>()).BindingContext;
+            Assert.Contains("10021", about.ClientIdText);
+            Assert.Contains(about.VersionName, about.AboutText);
+
+            about.TermsAndPrivacyCommand.Execute(null);
+            var terms = (TermsViewModel)(await TheApp.Current<TermsPage>()).BindingContext;
+            Assert.False(terms.AcceptDeclineButtonsVisible);
+        });
+
+        [Fact]
+        public Task SigningOutAfterConfirmingEndsTheSessionAndShowsTheLogin() => TheApp.Run(signedIn: true, async () =>
+        {
+            var settings = await OpenSettings();
+            TheApp.Dialogs.AnswerNextConfirm(true);
+            settings.SignOutMenuCommand.Execute(null);
+
+            await TheApp.Current<LoginPage>();
+            var user = TheApp.Container.Resolve<IUserSettings>();
+            Assert.Equal((null, null), (user.AppModel, user.AuthData));
+            // What the next start of the app reads.
+            Assert.Equal(string.Empty, new Acr.Settings.JsonFileSettings(System.IO.Path.Combine(TestDataDir.Ensure(), "Settings.json")).Bind<SellaNia.Settings.Impl.UserSettings>().Email);
+        });
+    }
+}
