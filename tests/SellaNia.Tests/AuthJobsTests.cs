@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using System.Windows.Input;
 using Autofac;
 using SellaNia.Settings;
 using SellaNia.UI.Pages;

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
@@ -14,7 +13,6 @@ using Plugin.Permissions;
 using SellaNia.Services.Impl;
 using SellaNia.Services.MapData.Services.Impl;
 using SellaNia.Utils.UtilsHelpers;
-using SellaNia.Utils.UtilsServices;
 using Xunit;
 using ZentaTro.SellaNia.API.Contracts;
 

@@ -3,30 +3,19 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Autofac;
 using ReactiveUI;
 using SellaNia.Data.DataObjects;
-using SellaNia.Identity;
-using SellaNia.Maps;
 using SellaNia.Models;
 using SellaNia.Repositories;
 using SellaNia.Services;
-using SellaNia.Services.MapData;
 using SellaNia.Services.Navigation;
 using SellaNia.Settings;
 using SellaNia.StateServices;
-using SellaNia.Utils.Constants;
-using SellaNia.Utils.UtilsHelpers;
 using SellaNia.ViewModels;
 using Xunit;
-using ZENLANIX;
-using ZENLANIX.Auth.Api.Client;
-using ZENLANIX.Auth.Settings;
-using ZentaTro.SellaNia.API.Contracts;
 
 namespace SellaNia.Tests
 {

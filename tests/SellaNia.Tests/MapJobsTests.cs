@@ -6,7 +6,6 @@ using Autofac;
 using Plugin.Messaging;
 using SellaNia.Data.DataObjects;
 using SellaNia.Repositories;
-using SellaNia.Services;
 using SellaNia.Services.MapData;
 using SellaNia.UI.Controllers;
 using SellaNia.UI.Pages;

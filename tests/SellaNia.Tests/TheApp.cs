@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-
 using Android.OS;
 using Autofac;
 using Plugin.CurrentActivity;

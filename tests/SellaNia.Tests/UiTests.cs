@@ -8,13 +8,7 @@ using System.Threading.Tasks;
 using Autofac;
 using SellaNia.Data.DataObjects;
 using SellaNia.Models;
-using SellaNia.Repositories;
-using SellaNia.Services;
-using SellaNia.Settings;
-using SellaNia.StateServices;
-using SellaNia.Utils.UtilsHelpers;
 using SellaNia.Services.Navigation;
-using SellaNia.Themes;
 using SellaNia.UI;
 using SellaNia.UI.Controllers;
 using SellaNia.UI.Pages;
@@ -24,7 +18,6 @@ using SellaNia.UI.ValueConverters.Themes.ThemeConstants;
 using SellaNia.UI.ValueConverters;
 using SellaNia.ViewModels;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 using Xunit;
 using ZentaTro.SellaNia.API.Contracts;
 using ZENLANIX.Auth.Settings;
@@ -39,7 +32,10 @@ namespace SellaNia.Tests
     [Collection(TestDataDir.Collection)]
     public class UiTests
     {
-        /// <summary>Each screen the view models navigate to, with the arguments they hand on.</summary>
+        /// <summary>
+        /// The screens whose jobs' tests drive their view models alone, with the arguments the
+        /// view models navigating to them hand on.
+        /// </summary>
         static readonly (Type ViewModel, object Args)[] Screens =
         {
             (typeof(SearchViewModel), new CustomNavArgs()),
