@@ -125,14 +125,13 @@ namespace SellaNia.Tests
 
         /// <summary>
         /// Starts the program, with Omar of Northwind signed in on the phone (a stored session)
-        /// or with nobody, runs the body, and closes the program as the user leaves it.
+        /// or with nobody, and what else <paramref name="stored"/> stores; runs the body, and
+        /// closes the program as the user leaves it.
         /// </summary>
-        public static Task Run(bool signedIn, Func<Task> body) => MainThread.Run(async () =>
+        public static Task Run(bool signedIn, Func<Task> body, Action<IContainer> stored = null) => MainThread.Run(async () =>
         {
-            if (signedIn)
-                (await SignedIn()).Dispose();
-            else
-                Build(signIn: false).Dispose();
+            using (var container = signedIn ? await SignedIn() : Build(signIn: false))
+                stored?.Invoke(container);
             var scheduler = RxApp.MainThreadScheduler;
             FirstPage = null;
             EventHandler shown = (sender, e) => FirstPage ??= OnScreen;

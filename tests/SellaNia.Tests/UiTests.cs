@@ -141,15 +141,13 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task TheThemeFollowsTheDomainOfTheLastSignIn() => MainThread.Run(async () =>
+        public Task TheThemeFollowsTheDomainOfTheLastSignIn() => TheApp.Run(signedIn: true, stored: c => c.Resolve<IDefaultSettings>().LastDomain = "taltario", body: async () =>
         {
             // Started with a stored session, the app opens the map in the theme of the domain the
             // user last signed in to.
-            var container = TheApp.Build();
-            container.Resolve<IDefaultSettings>().LastDomain = "taltario";
-            var app = new App(container);
-            Assert.IsType<MasterDetailPage>(app.MainPage);
+            await TheApp.Current<TrackingMapPage>();
             Assert.IsType<FCTaltarioConstTheme>(App.MainTheme.CurrentTheme);
+            var app = (App)Xamarin.Forms.Application.Current;
 
             // The domains' themes, first match in this order; any other domain, or none, gets the brand's own.
             var apply = typeof(App).GetMethod("ApplyCustomerTheme", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -164,7 +162,6 @@ namespace SellaNia.Tests
                 apply.Invoke(app, new object[] { domain });
                 Assert.IsType(theme, App.MainTheme.CurrentTheme);
             }
-            await Task.CompletedTask;
         });
 
         static MapItemDetailDbo Marker(MapItemTypeDbo type, double lat, double lng, Guid? id = null, DateTime? updated = null) => new MapItemDetailDbo
