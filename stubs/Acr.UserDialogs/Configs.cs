@@ -105,13 +105,9 @@ namespace Acr.UserDialogs
         }
 
         public string Message { get; }
-        public TimeSpan? Duration { get; set; }
 
-        public ToastConfig SetDuration(TimeSpan duration)
-        {
-            Duration = duration;
-            return this;
-        }
+        /// <summary>How long the toast shows; nothing is shown here.</summary>
+        public ToastConfig SetDuration(TimeSpan duration) => this;
     }
 
     public static class ProgressDialogConfig

@@ -31,10 +31,6 @@ namespace Acr.UserDialogs
 
     public interface IProgressDialog : IDisposable
     {
-        string Title { get; }
-
-        bool IsShowing { get; }
-
         void Hide();
     }
 }

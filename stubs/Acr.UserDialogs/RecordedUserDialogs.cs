@@ -1,6 +1,6 @@
 // Stand-in for Acr.UserDialogs' platform implementation: records each dialog asked for in Shown,
-// answers at once, and lets a test or the host set how the next confirm, prompt or action sheet is
-// answered. Unset: alerts close with OK; confirms, prompts and action sheets are cancelled.
+// answers at once, and lets a test set how the next prompt or action sheet is answered, as the user
+// would. Alerts close with OK; confirms, and prompts and action sheets given no answer, are cancelled.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,28 +9,23 @@ using System.Threading.Tasks;
 
 namespace Acr.UserDialogs
 {
-    /// <summary>One dialog that was asked for: its kind (Alert, Confirm, Prompt, ActionSheet, Toast, Loading) and texts.</summary>
+    /// <summary>One dialog that was asked for: its kind (Alert, Confirm, Prompt, ActionSheet, Toast, Loading) and message.</summary>
     public class ShownDialog
     {
-        public ShownDialog(string kind, string title, string message, object config)
+        public ShownDialog(string kind, string message)
         {
             Kind = kind;
-            Title = title;
             Message = message;
-            Config = config;
         }
 
         public string Kind { get; }
-        public string Title { get; }
         public string Message { get; }
-        public object Config { get; }
     }
 
     public class RecordedUserDialogs : IUserDialogs
     {
         readonly object _locker = new object();
         readonly List<ShownDialog> _shown = new List<ShownDialog>();
-        readonly Queue<bool> _confirmAnswers = new Queue<bool>();
         readonly Queue<string> _promptAnswers = new Queue<string>();
         readonly Queue<string> _actionSheetAnswers = new Queue<string>();
 
@@ -39,9 +34,6 @@ namespace Acr.UserDialogs
         {
             get { lock (_locker) return _shown.ToList(); }
         }
-
-        /// <summary>The next confirm is answered with OK (true) or Cancel (false).</summary>
-        public void AnswerNextConfirm(bool ok) { lock (_locker) _confirmAnswers.Enqueue(ok); }
 
         /// <summary>The next prompt is answered with this text and OK; null cancels it.</summary>
         public void AnswerNextPrompt(string text) { lock (_locker) _promptAnswers.Enqueue(text); }
@@ -54,7 +46,7 @@ namespace Acr.UserDialogs
 
         public IDisposable Alert(AlertConfig config)
         {
-            Record("Alert", config.Title, config.Message, config);
+            Record("Alert", config.Message);
             config.OnAction?.Invoke();
             return new Closed();
         }
@@ -70,14 +62,13 @@ namespace Acr.UserDialogs
 
         public Task<bool> ConfirmAsync(ConfirmConfig config, CancellationToken? cancelToken = null)
         {
-            Record("Confirm", config.Title, config.Message, config);
-            lock (_locker)
-                return Task.FromResult(_confirmAnswers.Count > 0 && _confirmAnswers.Dequeue());
+            Record("Confirm", config.Message);
+            return Task.FromResult(false);
         }
 
         public Task<PromptResult> PromptAsync(PromptConfig config, CancellationToken? cancelToken = null)
         {
-            Record("Prompt", config.Title, config.Message, config);
+            Record("Prompt", config.Message);
             string text;
             lock (_locker)
                 text = _promptAnswers.Count > 0 ? _promptAnswers.Dequeue() : null;
@@ -91,7 +82,7 @@ namespace Acr.UserDialogs
 
         public IDisposable ActionSheet(ActionSheetConfig config)
         {
-            Record("ActionSheet", config.Title, string.Join("|", config.Options.Select(x => x.Text)), config);
+            Record("ActionSheet", string.Join("|", config.Options.Select(x => x.Text)));
             string answer;
             lock (_locker)
                 answer = _actionSheetAnswers.Count > 0 ? _actionSheetAnswers.Dequeue() : null;
@@ -102,45 +93,34 @@ namespace Acr.UserDialogs
 
         public IProgressDialog Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true)
         {
-            var dialog = new ProgressDialog(title ?? ProgressDialogConfig.DefaultTitle, show);
-            Record("Loading", dialog.Title, null, dialog);
-            return dialog;
-        }
-
-        public IDisposable Toast(string title, TimeSpan? dismissTimer = null)
-            => Toast(new ToastConfig(title) { Duration = dismissTimer });
-
-        public IDisposable Toast(ToastConfig config)
-        {
-            Record("Toast", null, config.Message, config);
+            Record("Loading", title ?? ProgressDialogConfig.DefaultTitle);
             return new Closed();
         }
 
-        void Record(string kind, string title, string message, object config)
+        public IDisposable Toast(string title, TimeSpan? dismissTimer = null)
+            => Toast(new ToastConfig(title));
+
+        public IDisposable Toast(ToastConfig config)
         {
-            lock (_locker)
-                _shown.Add(new ShownDialog(kind, title, message, config));
+            Record("Toast", config.Message);
+            return new Closed();
         }
 
-        class Closed : IDisposable
+        void Record(string kind, string message)
         {
+            lock (_locker)
+                _shown.Add(new ShownDialog(kind, message));
+        }
+
+        class Closed : IProgressDialog
+        {
+            public void Hide()
+            {
+            }
+
             public void Dispose()
             {
             }
-        }
-
-        class ProgressDialog : IProgressDialog
-        {
-            public ProgressDialog(string title, bool show)
-            {
-                Title = title;
-                IsShowing = show;
-            }
-
-            public string Title { get; }
-            public bool IsShowing { get; private set; }
-            public void Hide() => IsShowing = false;
-            public void Dispose() => Hide();
         }
     }
 }
