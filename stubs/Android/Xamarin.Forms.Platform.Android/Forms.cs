@@ -2,7 +2,6 @@
 // platform. Here that platform is headless (HeadlessPlatform.cs): the main thread is the main
 // Looper's, and nothing is drawn.
 using System;
-using System.Collections.Generic;
 using Android.App;
 using Android.OS;
 using Xamarin.Forms.Internals;
@@ -11,19 +10,11 @@ namespace Xamarin.Forms
 {
     public static class Forms
     {
-        static readonly List<Uri> _openedUris = new List<Uri>();
-
-        public static bool IsInitialized { get; private set; }
+        static bool _initialized;
 
         /// <summary>The activity that last called Init.</summary>
         [Obsolete("Context is obsolete as of version 2.5. Please use a local context instead.")]
         public static Android.Content.Context Context { get; private set; }
-
-        /// <summary>The links the app asked to open (Device.OpenUri); this host has no browser.</summary>
-        public static IReadOnlyList<Uri> OpenedUris
-        {
-            get { lock (_openedUris) return _openedUris.ToArray(); }
-        }
 
         /// <summary>
         /// Called on the main thread from each activity's OnCreate. The first call makes the
@@ -33,15 +24,15 @@ namespace Xamarin.Forms
         public static void Init(Activity activity, Bundle bundle)
         {
             Context = activity;
-            if (IsInitialized)
+            if (_initialized)
                 return;
             if (Looper.MainLooper == null)
                 Looper.PrepareMainLooper();
-            Device.PlatformServices = new HeadlessPlatformServices(Looper.MainLooper, uri => { lock (_openedUris) _openedUris.Add(uri); });
+            Device.PlatformServices = new HeadlessPlatformServices(Looper.MainLooper);
             Device.Info = new HeadlessDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, HeadlessSystemResourcesProvider>();
-            IsInitialized = true;
+            _initialized = true;
         }
     }
 }

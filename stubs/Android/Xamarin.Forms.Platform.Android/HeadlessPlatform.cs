@@ -18,12 +18,10 @@ namespace Xamarin.Forms
     {
         static readonly HttpClient Http = new HttpClient();
         readonly Looper _looper;
-        readonly Action<Uri> _openUri;
 
-        public HeadlessPlatformServices(Looper looper, Action<Uri> openUri)
+        public HeadlessPlatformServices(Looper looper)
         {
             _looper = looper;
-            _openUri = openUri;
         }
 
         public bool IsInvokeRequired => !_looper.IsCurrentThread;
@@ -92,7 +90,10 @@ namespace Xamarin.Forms
         /// <summary>The app's isolated storage (where Forms caches downloaded images): its data folder.</summary>
         public IIsolatedStorageFile GetUserStoreForApplication() => new DataFolderStorage(global::Android.App.Application.Context.FilesDir.AbsolutePath);
 
-        public void OpenUriAction(Uri uri) => _openUri(uri);
+        /// <summary>Device.OpenUri: this host has no browser or other app to open the link in.</summary>
+        public void OpenUriAction(Uri uri)
+        {
+        }
 
         /// <summary>Ends the main loop, as the app's process would end.</summary>
         public void QuitApplication() => _looper.Quit();

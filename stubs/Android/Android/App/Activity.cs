@@ -18,8 +18,6 @@ namespace Android.App
         /// <summary>This host never recreates an activity for a configuration change.</summary>
         public bool IsChangingConfigurations => false;
 
-        public bool IsFinishing { get; private set; }
-
         protected virtual void OnCreate(Bundle savedInstanceState) => Application?.DispatchActivityLifecycle(c => c.OnActivityCreated(this, savedInstanceState));
 
         protected virtual void OnStart() => Application?.DispatchActivityLifecycle(c => c.OnActivityStarted(this));
@@ -42,11 +40,7 @@ namespace Android.App
         }
 
         /// <summary>Closes the activity; the one below it comes back.</summary>
-        public void Finish()
-        {
-            IsFinishing = true;
-            ActivityStack.Finish(this);
-        }
+        public void Finish() => ActivityStack.Finish(this);
 
         /// <summary>Sends the app to the background: its activity on top is paused and stopped.</summary>
         public bool MoveTaskToBack(bool nonRoot)

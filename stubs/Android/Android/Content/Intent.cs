@@ -16,8 +16,6 @@ namespace Android.Content
         /// <summary>The activity class the intent names.</summary>
         internal Type ActivityType { get; }
 
-        public ActivityFlags Flags { get; private set; }
-
         public Intent PutExtra(string name, string value)
         {
             _extras[name] = value;
@@ -27,12 +25,8 @@ namespace Android.Content
         /// <summary>The extra, or null when the intent has none by that name.</summary>
         public string GetStringExtra(string name) => _extras.TryGetValue(name, out var value) ? value : null;
 
-        /// <summary>Replaces the intent's flags.</summary>
-        public Intent SetFlags(ActivityFlags flags)
-        {
-            Flags = flags;
-            return this;
-        }
+        /// <summary>How the activity joins the task; the one task here takes every activity the same way.</summary>
+        public Intent SetFlags(ActivityFlags flags) => this;
     }
 
     [Flags]

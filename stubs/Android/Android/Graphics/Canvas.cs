@@ -75,10 +75,6 @@ namespace Android.Graphics
         }
     }
 
-    public class TextPaint : Paint
-    {
-    }
-
     public class Rect
     {
         public int Left;

@@ -12,20 +12,18 @@ namespace Android.OS
     {
         readonly object _lock = new object();
         readonly List<(DateTime Due, Action Action)> _messages = new List<(DateTime, Action)>();
+        readonly Thread _thread;
         bool _quit;
 
         Looper(Thread thread)
         {
-            Thread = thread;
+            _thread = thread;
         }
 
         /// <summary>The main thread's looper; null until PrepareMainLooper (or Forms.Init) ran.</summary>
         public static Looper MainLooper { get; private set; }
 
-        /// <summary>The thread whose messages this looper runs.</summary>
-        public Thread Thread { get; }
-
-        public bool IsCurrentThread => Thread.CurrentThread == Thread;
+        public bool IsCurrentThread => Thread.CurrentThread == _thread;
 
         /// <summary>
         /// Makes the calling thread the main thread, as the process start does on Android; it may
@@ -53,11 +51,35 @@ namespace Android.OS
             }
         }
 
-        /// <summary>Runs the messages until Quit is called; on this looper's thread only.</summary>
+        /// <summary>
+        /// Runs the messages as they fall due until Quit is called; on this looper's thread only. A
+        /// message that throws ends the loop with its exception.
+        /// </summary>
         public void Loop()
         {
-            RunUntil(() => _quit, Timeout.InfiniteTimeSpan);
-            _quit = false;
+            if (!IsCurrentThread)
+                throw new InvalidOperationException("A looper runs on its own thread only.");
+            while (true)
+            {
+                Action next;
+                lock (_lock)
+                {
+                    if (_quit)
+                    {
+                        _quit = false;
+                        return;
+                    }
+                    var now = DateTime.UtcNow;
+                    if (_messages.Count == 0 || _messages[0].Due > now)
+                    {
+                        Monitor.Wait(_lock, _messages.Count == 0 ? Timeout.InfiniteTimeSpan : _messages[0].Due - now);
+                        continue;
+                    }
+                    next = _messages[0].Action;
+                    _messages.RemoveAt(0);
+                }
+                next();
+            }
         }
 
         /// <summary>Makes Loop return once the message it is running is done.</summary>
@@ -69,43 +91,6 @@ namespace Android.OS
                 Monitor.PulseAll(_lock);
             }
         }
-
-        /// <summary>
-        /// Runs the messages that fall due until the condition holds (true) or the timeout passes
-        /// (false); on this looper's thread only. A message that throws ends the run with its exception.
-        /// </summary>
-        public bool RunUntil(Func<bool> condition, TimeSpan timeout)
-        {
-            if (!IsCurrentThread)
-                throw new InvalidOperationException("A looper runs on its own thread only.");
-            var deadline = timeout == Timeout.InfiniteTimeSpan ? DateTime.MaxValue : DateTime.UtcNow + timeout;
-            while (true)
-            {
-                if (condition())
-                    return true;
-                Action next = null;
-                lock (_lock)
-                {
-                    var now = DateTime.UtcNow;
-                    if (_messages.Count > 0 && _messages[0].Due <= now)
-                    {
-                        next = _messages[0].Action;
-                        _messages.RemoveAt(0);
-                    }
-                    else if (now >= deadline)
-                        return false;
-                    else
-                    {
-                        // Wakes at least every 50 ms, so a condition another thread made true is seen.
-                        var wakeUp = _messages.Count > 0 && _messages[0].Due < deadline ? _messages[0].Due : deadline;
-                        Monitor.Wait(_lock, wakeUp - now < PollInterval ? wakeUp - now : PollInterval);
-                    }
-                }
-                next?.Invoke();
-            }
-        }
-
-        static readonly TimeSpan PollInterval = TimeSpan.FromMilliseconds(50);
 
         /// <summary>Posts continuations to the looper; Send runs at once on the looper's thread, else waits for it.</summary>
         sealed class LooperSynchronizationContext : SynchronizationContext

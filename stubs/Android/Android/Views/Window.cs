@@ -1,5 +1,5 @@
-// Stand-in for Mono.Android's Android.Views.Window: an activity's window keeps its flags and
-// status bar colour; nothing is drawn.
+// Stand-in for Mono.Android's Android.Views.Window: an activity's window. Nothing is drawn here,
+// so its flags and status bar colour go nowhere.
 using System;
 using Android.Graphics;
 
@@ -7,20 +7,17 @@ namespace Android.Views
 {
     public class Window
     {
-        public WindowManagerLayoutParams Attributes { get; } = new WindowManagerLayoutParams();
+        public void AddFlags(WindowManagerFlags flags)
+        {
+        }
 
-        public Color StatusBarColor { get; private set; }
+        public void ClearFlags(WindowManagerFlags flags)
+        {
+        }
 
-        public void AddFlags(WindowManagerFlags flags) => Attributes.Flags |= flags;
-
-        public void ClearFlags(WindowManagerFlags flags) => Attributes.Flags &= ~flags;
-
-        public void SetStatusBarColor(Color color) => StatusBarColor = color;
-    }
-
-    public class WindowManagerLayoutParams
-    {
-        public WindowManagerFlags Flags { get; set; }
+        public void SetStatusBarColor(Color color)
+        {
+        }
     }
 
     [Flags]

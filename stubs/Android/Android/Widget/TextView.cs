@@ -13,7 +13,7 @@ namespace Android.Widget
         {
         }
 
-        public TextPaint Paint { get; } = new TextPaint();
+        public Paint Paint { get; } = new Paint();
 
         /// <summary>Set in sp; read back in pixels.</summary>
         public float TextSize

@@ -25,12 +25,6 @@ namespace Android.Content.Res
     {
         public ColorStateList(int[][] states, int[] colors)
         {
-            States = states;
-            Colors = colors;
         }
-
-        public int[][] States { get; }
-
-        public int[] Colors { get; }
     }
 }
