@@ -1,7 +1,5 @@
 // Stand-in for Mj.AppStoreLink: opening the app's page in the store. There is no store app on
-// this host, so each page asked for is only recorded.
-using System.Collections.Generic;
-
+// this host, so nothing opens.
 namespace Mj.AppStoreLink
 {
     public interface IAppStoreLink
@@ -11,9 +9,8 @@ namespace Mj.AppStoreLink
 
     public class AppStoreLink : IAppStoreLink
     {
-        /// <summary>The Android package ids whose store page was asked for, oldest first.</summary>
-        public List<string> OpenedPages { get; } = new List<string>();
-
-        public void OpenAppStorePage(string androidPackageId, string itunesAppStoreId) => OpenedPages.Add(androidPackageId);
+        public void OpenAppStorePage(string androidPackageId, string itunesAppStoreId)
+        {
+        }
     }
 }
