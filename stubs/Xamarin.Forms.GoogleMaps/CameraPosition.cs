@@ -3,24 +3,18 @@ namespace Xamarin.Forms.GoogleMaps
 {
     public sealed class CameraPosition
     {
-        /// <summary>
-        /// The point at the centre of the view, the zoom level (each step doubles the scale), the
-        /// bearing in degrees clockwise from north and the tilt in degrees from straight down.
-        /// </summary>
-        public CameraPosition(Position target, double zoom, double bearing = 0, double tilt = 0)
+        /// <summary>The point at the centre of the view and the zoom level (each step doubles the scale).</summary>
+        public CameraPosition(Position target, double zoom)
         {
             Target = target;
             Zoom = zoom;
-            Bearing = bearing;
-            Tilt = tilt;
         }
 
         public Position Target { get; }
 
         public double Zoom { get; }
 
-        public double Bearing { get; }
-
-        public double Tilt { get; }
+        /// <summary>Degrees clockwise from north; no gesture turns the map here, so always 0.</summary>
+        public double Bearing => 0;
     }
 }

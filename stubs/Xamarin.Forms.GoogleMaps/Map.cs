@@ -10,7 +10,7 @@ namespace Xamarin.Forms.GoogleMaps
     /// A Google map as a Forms view. Nothing is drawn: the map keeps its pins, shapes and tile
     /// layers, its selected pin and its camera, works out the region the camera shows (Web
     /// Mercator, 256-unit tiles, from the view's size), and raises the events a map raises when
-    /// the camera moves or the user taps (the Send* methods are what the platform calls on a tap).
+    /// the camera moves. No user taps it here, so its click events are never raised.
     /// Like a map that loads once its page is on screen, it loads on the main loop after it is
     /// created: it then takes InitialCameraUpdate, unless the camera was moved before, and
     /// reports the camera idle.
@@ -70,11 +70,11 @@ namespace Xamarin.Forms.GoogleMaps
 
         public event EventHandler<SelectedPinChangedEventArgs> SelectedPinChanged;
 
-        public event EventHandler<PinClickedEventArgs> PinClicked;
+        public event EventHandler<PinClickedEventArgs> PinClicked { add { } remove { } }
 
-        public event EventHandler<MapClickedEventArgs> MapClicked;
+        public event EventHandler<MapClickedEventArgs> MapClicked { add { } remove { } }
 
-        public event EventHandler<MapLongClickedEventArgs> MapLongClicked;
+        public event EventHandler<MapLongClickedEventArgs> MapLongClicked { add { } remove { } }
 
         public IList<Pin> Pins { get; }
 
@@ -184,25 +184,6 @@ namespace Xamarin.Forms.GoogleMaps
             return MoveCamera(cameraUpdate);
         }
 
-        /// <summary>The user tapped the pin: raises PinClicked, then selects the pin.</summary>
-        public void SendPinClicked(Pin pin)
-        {
-            PinClicked?.Invoke(this, new PinClickedEventArgs(pin));
-            SelectedPin = pin;
-        }
-
-        /// <summary>The user tapped the map (not a pin) at the point.</summary>
-        public void SendMapClicked(Position point)
-        {
-            MapClicked?.Invoke(this, new MapClickedEventArgs(point));
-        }
-
-        /// <summary>The user pressed and held the map at the point.</summary>
-        public void SendMapLongClicked(Position point)
-        {
-            MapLongClicked?.Invoke(this, new MapLongClickedEventArgs(point));
-        }
-
         /// <summary>A new size shows a different region around the same camera.</summary>
         protected override void OnSizeAllocated(double width, double height)
         {
@@ -230,15 +211,14 @@ namespace Xamarin.Forms.GoogleMaps
         void PlaceCamera(CameraPosition camera)
         {
             var zoom = Math.Clamp(camera.Zoom, MinZoom, MaxZoom);
-            CameraPosition = zoom == camera.Zoom ? camera : new CameraPosition(camera.Target, zoom, camera.Bearing, camera.Tilt);
+            CameraPosition = zoom == camera.Zoom ? camera : new CameraPosition(camera.Target, zoom);
             VisibleRegion = RegionOf(CameraPosition);
         }
 
         /// <summary>
         /// The camera position an update leads to. Bounds are centred and given the largest zoom
-        /// at which they fit inside the view less its padding and the update's padding; the
-        /// bearing and tilt go back to 0. Bounds whose east edge lies west of their west edge
-        /// cross the 180th meridian.
+        /// at which they fit inside the view less its padding and the update's padding. Bounds
+        /// whose east edge lies west of their west edge cross the 180th meridian.
         /// </summary>
         CameraPosition Resolve(CameraUpdate cameraUpdate)
         {

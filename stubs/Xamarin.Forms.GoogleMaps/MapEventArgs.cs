@@ -1,4 +1,5 @@
-// Stand-in for Xamarin.Forms.GoogleMaps' event arguments of the Map's camera, pin and click events.
+// Stand-in for Xamarin.Forms.GoogleMaps' event arguments of the Map's camera, pin and click events
+// (no click is made here, so the click events' arguments are never created).
 using System;
 
 namespace Xamarin.Forms.GoogleMaps
@@ -40,31 +41,16 @@ namespace Xamarin.Forms.GoogleMaps
 
     public sealed class PinClickedEventArgs : EventArgs
     {
-        public PinClickedEventArgs(Pin pin)
-        {
-            Pin = pin;
-        }
-
         public Pin Pin { get; }
     }
 
     public sealed class MapClickedEventArgs : EventArgs
     {
-        public MapClickedEventArgs(Position point)
-        {
-            Point = point;
-        }
-
         public Position Point { get; }
     }
 
     public sealed class MapLongClickedEventArgs : EventArgs
     {
-        public MapLongClickedEventArgs(Position point)
-        {
-            Point = point;
-        }
-
         public Position Point { get; }
     }
 }

@@ -15,20 +15,11 @@ namespace Xamarin.Forms.GoogleMaps
 
         public Color FillColor { get; set; } = Color.Transparent;
 
-        /// <summary>Only a clickable polygon reports taps.</summary>
+        /// <summary>Only a clickable polygon reports taps; no user taps it here.</summary>
         public bool IsClickable { get; set; }
 
         public object Tag { get; set; }
 
-        public event EventHandler Clicked;
-
-        /// <summary>What the map calls when the user taps the polygon: raises Clicked if it is clickable.</summary>
-        public void SendTap()
-        {
-            if (IsClickable)
-            {
-                Clicked?.Invoke(this, EventArgs.Empty);
-            }
-        }
+        public event EventHandler Clicked { add { } remove { } }
     }
 }

@@ -13,20 +13,11 @@ namespace Xamarin.Forms.GoogleMaps
 
         public float StrokeWidth { get; set; } = 1f;
 
-        /// <summary>Only a clickable polyline reports taps.</summary>
+        /// <summary>Only a clickable polyline reports taps; no user taps it here.</summary>
         public bool IsClickable { get; set; }
 
         public object Tag { get; set; }
 
-        public event EventHandler Clicked;
-
-        /// <summary>What the map calls when the user taps the line: raises Clicked if it is clickable.</summary>
-        public void SendTap()
-        {
-            if (IsClickable)
-            {
-                Clicked?.Invoke(this, EventArgs.Empty);
-            }
-        }
+        public event EventHandler Clicked { add { } remove { } }
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in for ZXing.Net.Mobile.Forms' ZXingScannerView: the camera view that reads barcodes.
-// There is no camera here: a result comes only when something hands the view one through
-// RaiseScanResult (what the camera's decoder does on a device).
-using System.Linq;
+// There is no camera here, so no barcode is ever read.
 using Xamarin.Forms;
 using ZXing.Mobile;
 
@@ -11,8 +9,8 @@ namespace ZXing.Net.Mobile.Forms
     {
         public delegate void ScanResultDelegate(Result result);
 
-        /// <summary>Raised for each barcode read.</summary>
-        public event ScanResultDelegate OnScanResult;
+        /// <summary>Raised for each barcode read; none is read here.</summary>
+        public event ScanResultDelegate OnScanResult { add { } remove { } }
 
         public MobileBarcodeScanningOptions Options { get; set; } = new MobileBarcodeScanningOptions();
 
@@ -21,23 +19,5 @@ namespace ZXing.Net.Mobile.Forms
 
         /// <summary>Whether the frames the camera takes are decoded.</summary>
         public bool IsAnalyzing { get; set; }
-
-        /// <summary>
-        /// A barcode in front of the camera was decoded: raises OnScanResult while the view scans
-        /// and analyses, if the barcode is of one of the options' possible formats.
-        /// </summary>
-        public void RaiseScanResult(Result result)
-        {
-            if (!IsScanning || !IsAnalyzing)
-            {
-                return;
-            }
-            var formats = Options?.PossibleFormats;
-            if (formats != null && formats.Count > 0 && !formats.Any(format => (format & result.BarcodeFormat) == result.BarcodeFormat))
-            {
-                return;
-            }
-            OnScanResult?.Invoke(result);
-        }
     }
 }
