@@ -38,7 +38,7 @@ namespace Wkx
         /// <summary>Reads a geometry with the serializer T, e.g. Deserialize&lt;WktSerializer&gt;("POINT(1 2)").</summary>
         public static Geometry Deserialize<T>(string value) where T : WktSerializer, new() => new T().Deserialize(value);
 
-        /// <summary>The smallest box holding every point of the geometry (all rings and parts).</summary>
+        /// <summary>The smallest box holding every point of the geometry (all its parts).</summary>
         public BoundingBox GetBoundingBox()
         {
             var points = AllPoints().Where(p => p.X.HasValue && p.Y.HasValue).ToList();
@@ -87,14 +87,14 @@ namespace Wkx
         internal override IEnumerable<Point> AllPoints() => Points;
     }
 
+    /// <summary>A polygon's outline; its holes (interior rings) are not kept.</summary>
     public class Polygon : Geometry
     {
         public List<Point> ExteriorRing { get; } = new List<Point>();
-        public List<List<Point>> InteriorRings { get; } = new List<List<Point>>();
 
         public override GeometryType GeometryType => GeometryType.Polygon;
 
-        internal override IEnumerable<Point> AllPoints() => ExteriorRing.Concat(InteriorRings.SelectMany(r => r));
+        internal override IEnumerable<Point> AllPoints() => ExteriorRing;
     }
 
     public class MultiLineString : Geometry

@@ -65,17 +65,17 @@ namespace Wkx
             }
         }
 
-        /// <summary>( (ring), (ring), ... ): the first ring is the exterior one.</summary>
+        /// <summary>( (ring), (ring), ... ): the first ring is the exterior one; the holes after it are read and dropped.</summary>
         Polygon ReadPolygon()
         {
             var polygon = new Polygon();
+            var first = true;
             ReadList(() =>
             {
                 var ring = ReadPoints();
-                if (polygon.ExteriorRing.Count == 0 && polygon.InteriorRings.Count == 0)
+                if (first)
                     polygon.ExteriorRing.AddRange(ring);
-                else
-                    polygon.InteriorRings.Add(ring);
+                first = false;
             });
             return polygon;
         }
