@@ -1,11 +1,12 @@
-// Stand-in for the DeviceInfo plugin (namespace Plugin.DeviceInfo): the app's version and the
-// device's network, answered from this machine.
+// Stand-in for the DeviceInfo plugin (namespace Plugin.DeviceInfo): the app's version, from its
+// manifest, and the device's network, answered from this machine.
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Reactive.Linq;
-using System.Reflection;
+using System.Xml.Linq;
 
 namespace Plugin.DeviceInfo
 {
@@ -46,14 +47,19 @@ namespace Plugin.DeviceInfo
         public static INetwork Network { get; } = new DeviceNetwork();
     }
 
-    /// <summary>The version of the program's entry assembly; the version code is major*10000 + minor*100 + build.</summary>
+    /// <summary>
+    /// The app package's version, as Android's package manager reads it from the app's manifest:
+    /// AndroidManifest.xml beside the program, where the app's build puts it.
+    /// </summary>
     class DeviceApp : IApp
     {
-        Version AppVersion => (Assembly.GetEntryAssembly() ?? typeof(DeviceApp).Assembly).GetName().Version ?? new Version(1, 0, 0);
+        static readonly XNamespace Android = "http://schemas.android.com/apk/res/android";
 
-        public string Version => $"{AppVersion.Major}.{AppVersion.Minor}.{Math.Max(AppVersion.Build, 0)}";
+        readonly Lazy<XElement> _manifest = new Lazy<XElement>(() => XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Root);
 
-        public string ShortVersion => (AppVersion.Major * 10000 + AppVersion.Minor * 100 + Math.Max(AppVersion.Build, 0)).ToString(CultureInfo.InvariantCulture);
+        public string Version => (string)_manifest.Value.Attribute(Android + "versionName");
+
+        public string ShortVersion => (string)_manifest.Value.Attribute(Android + "versionCode");
 
         /// <summary>This host never changes the device language while the app runs.</summary>
         public IObservable<CultureInfo> WhenCultureChanged() => Observable.Never<CultureInfo>();
