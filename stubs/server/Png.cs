@@ -1,7 +1,6 @@
 // Stand-in server: the map icons, breadcrumb icons, cluster markers and patch-map tiles, drawn
-// in code and written as PNG (a small encoder over System.IO.Compression).
-using System.IO.Compression;
-using System.Text;
+// in code and written as PNG by the BigGustave package.
+using BigGustave;
 
 namespace SellaNia.Server
 {
@@ -10,7 +9,7 @@ namespace SellaNia.Server
         static readonly Dictionary<string, (byte R, byte G, byte B)> Colors = new()
         {
             ["green"] = (46, 160, 67), ["blue"] = (33, 111, 219), ["red"] = (210, 45, 45), ["orange"] = (240, 140, 20),
-            ["purple"] = (130, 70, 190), ["gray"] = (128, 128, 128), ["grey"] = (128, 128, 128), ["yellow"] = (235, 200, 30),
+            ["purple"] = (130, 70, 190), ["gray"] = (128, 128, 128),
             ["moving"] = (46, 160, 67), ["stopped"] = (210, 45, 45), ["idle"] = (240, 140, 20), ["private"] = (128, 128, 128),
             ["speeding"] = (130, 70, 190), ["bigcluster"] = (20, 60, 140)
         };
@@ -55,7 +54,7 @@ namespace SellaNia.Server
                                 for (int px = 0; px < s; px++)
                                     Set(rgba, size, left + (i * 4 + cell % 3) * s + px, top + cell / 3 * s + py, (255, 255, 255), 255);
             }
-            return Encode(size, size, rgba);
+            return Encode(size, rgba);
         }
 
         /// <summary>A transparent 256 px patch-map tile: its border, and the quarter sections from zoom 14 on.</summary>
@@ -68,7 +67,7 @@ namespace SellaNia.Server
                 for (int x = 0; x < size; x++)
                     if (x % step == 0 || y % step == 0 || x == size - 1 || y == size - 1)
                         Set(rgba, size, x, y, (139, 69, 19), 160);
-            return Encode(size, size, rgba);
+            return Encode(size, rgba);
         }
 
         static void Set(byte[] rgba, int size, int x, int y, (byte R, byte G, byte B) c, byte alpha)
@@ -78,46 +77,13 @@ namespace SellaNia.Server
             (rgba[i], rgba[i + 1], rgba[i + 2], rgba[i + 3]) = (c.R, c.G, c.B, alpha);
         }
 
-        /// <summary>8-bit RGBA, no filtering, one zlib stream.</summary>
-        static byte[] Encode(int width, int height, byte[] rgba)
+        /// <summary>RGBA rows; each pixel is handed to BigGustave once.</summary>
+        static byte[] Encode(int size, byte[] rgba)
         {
-            var raw = new MemoryStream();
-            for (int y = 0; y < height; y++)
-            {
-                raw.WriteByte(0);
-                raw.Write(rgba, y * width * 4, width * 4);
-            }
-            var packed = new MemoryStream();
-            using (var z = new ZLibStream(packed, CompressionLevel.Optimal, leaveOpen: true))
-                z.Write(raw.ToArray());
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            Chunk(png, "IHDR", BigEndian(width).Concat(BigEndian(height)).Concat(new byte[] { 8, 6, 0, 0, 0 }).ToArray());
-            Chunk(png, "IDAT", packed.ToArray());
-            Chunk(png, "IEND", Array.Empty<byte>());
-            return png.ToArray();
-        }
-
-        static byte[] BigEndian(int value) => new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
-
-        static void Chunk(Stream png, string type, byte[] data)
-        {
-            var body = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
-            png.Write(BigEndian(data.Length));
-            png.Write(body);
-            png.Write(BigEndian((int)Crc32(body)));
-        }
-
-        static uint Crc32(byte[] data)
-        {
-            uint crc = 0xFFFFFFFF;
-            foreach (var b in data)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++)
-                    crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-            }
-            return ~crc;
+            var png = PngBuilder.Create(size, size, true);
+            for (var i = 0; i < size * size; i++)
+                png.SetPixel(new Pixel(rgba[i * 4], rgba[i * 4 + 1], rgba[i * 4 + 2], rgba[i * 4 + 3], false), i % size, i / size);
+            return png.Save();
         }
     }
 }
