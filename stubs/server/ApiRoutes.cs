@@ -102,8 +102,6 @@ namespace SellaNia.Server
             Asset AssetOf(Session s, Guid? id) => store.Assets.FirstOrDefault(a => a.ClientId == s.ClientId && a.AssetId == id);
             IEnumerable<Asset> Assets(Session s) => store.Assets.Where(a => a.ClientId == s.ClientId);
 
-            Get("/settings", (c, s) => Http.Json(store.CcmSettings));
-
             Get("/featureFlag/getFeatureFlagByTenantAndKey", (c, s) =>
             {
                 var tenant = Guid.TryParse(Q(c, "tenantId"), out var id) ? id : Guid.Empty;
@@ -117,8 +115,6 @@ namespace SellaNia.Server
                 var asset = AssetOf(s, Guid.TryParse(R(c, "assetId"), out var id) ? id : null);
                 return asset == null ? Http.Status(404, "AssetNotFound") : Http.Json(ToDto(store, asset));
             });
-            Send<List<Guid>>("POST", "/asset/detail/byAssetIdList", (c, s, ids) =>
-                Http.Json(Assets(s).Where(a => ids?.Contains(a.AssetId) == true).Select(a => ToDto(store, a)).ToList()));
             Get("/asset/detail/byDevice/{deviceId}", (c, s) =>
             {
                 var asset = Assets(s).FirstOrDefault(a => a.DeviceId == R(c, "deviceId"));
@@ -296,7 +292,8 @@ namespace SellaNia.Server
                 return Http.Json(poi.PoiId);
             });
 
-            // Redirect: the dashboard web page, which takes the app's token link.
+            // Redirect: the address of the data center's dashboard web page, which the app's web view
+            // opens with its token link (no web view loads pages on this host, so it is not served).
             Get("/redirect/page", (c, s) => Http.Json(new RedirectResult
             {
                 BaseUrl = $"{c.Request.Scheme}://{c.Request.Host}/{s.DataCenter}/web",
@@ -321,7 +318,6 @@ namespace SellaNia.Server
                 }
                 return Http.Json(s.Account.MapSettings);
             });
-            Get("/user/branchOptions", (c, s) => Http.Json(store.Client(s.ClientId).BranchOptions));
             Get("/user/branchLocation", (c, s) => Http.Json(new SellaNia.Models.GeoLocation { Latitude = store.Client(s.ClientId).Branch.Latitude, Longitude = store.Client(s.ClientId).Branch.Longitude }));
             Get("/sync/initial", (c, s) => Q(c, "userId") != s.Account.ApplicationUserId.ToString()
                 ? Http.Status(404, "UserNotFound")

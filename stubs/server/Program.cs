@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using SellaNia.Server;
 
 var port = args.SkipWhile(a => a != "--port").Skip(1).FirstOrDefault() ?? "5080";
-var seedPath = args.SkipWhile(a => a != "--seed").Skip(1).FirstOrDefault() ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
 
 var builder = WebApplication.CreateBuilder(args);
 if (string.IsNullOrEmpty(builder.Configuration["urls"]))
@@ -18,7 +17,7 @@ if (string.IsNullOrEmpty(builder.Configuration["urls"]))
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 builder.Logging.AddFilter("SellaNia.Server", LogLevel.Information);
 
-var store = Store.Load(seedPath);
+var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
 builder.Services.AddSingleton(store);
 var app = builder.Build();
 
@@ -40,7 +39,7 @@ AuthRoutes.Map(dc.MapGroup("/auth"), store);
 var api = dc.MapGroup("/SellaNia/v19");
 ApiRoutes.MapOpen(api, store);
 ApiRoutes.Map(api.MapGroup("").AddEndpointFilter(Http.RequireTokens(store)), store);
-MapRoutes.Map(dc, dc.MapGroup("").AddEndpointFilter(Http.RequireTokens(store)), store);
+MapRoutes.Map(dc.MapGroup("").AddEndpointFilter(Http.RequireTokens(store)), store);
 app.MapGet("/maps/api/geocode/json", (HttpContext c) => Http.Json(Geocoder.Answer(store, c.Request.Query["address"], c.Request.Query["latlng"], c.Request.Query["location"])));
 
 app.Lifetime.ApplicationStarted.Register(() =>

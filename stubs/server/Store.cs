@@ -13,7 +13,6 @@ namespace SellaNia.Server
     public class Store
     {
         public Dictionary<string, int> Version;
-        public Dictionary<string, string> CcmSettings;
         /// <summary>Application (product) ids by name; a user's account grants some of them.</summary>
         public Dictionary<string, Guid> Applications;
         public List<string> ExpressAccountApplications;

@@ -70,10 +70,6 @@ namespace SellaNia.Server
             return Rotate(session);
         }
 
-        /// <summary>The session of a live refresh token, without rotating it (the dashboard page's link carries one).</summary>
-        public Session ByRefreshToken(string refreshToken) =>
-            refreshToken != null && _byRefreshToken.TryGetValue(refreshToken, out var s) && s.RefreshExpires > DateTime.UtcNow ? s : null;
-
         /// <summary>True when the token is an application or refresh token this server issued to the user.</summary>
         public bool IsIssuedTo(string token, Guid userId) =>
             token != null && ((_byAppToken.TryGetValue(token, out var s) || _byRefreshToken.TryGetValue(token, out s)) && s.User.UserId == userId);
