@@ -52,7 +52,7 @@ namespace SellaNia.Server
                         return Http.Status(409, "UserAlreadyExists");
                     var dc = (string)c.Request.RouteValues["dc"];
                     var clientId = (store.Clients.Select(x => int.TryParse(x.ClientId, out var n) ? n : 0).DefaultIfEmpty(10000).Max() + 1).ToString(CultureInfo.InvariantCulture);
-                    var place = store.Places.FirstOrDefault(p => p.CountryCode == newUser.Country && p.City == newUser.City) ?? store.Places[0];
+                    var place = store.Places.FirstOrDefault(p => p.CountryCode3 == newUser.Country && p.City == newUser.City) ?? store.Places[0];
                     store.Clients.Add(new Client
                     {
                         ClientId = clientId, DataCenter = dc, TenantId = Guid.NewGuid(), CompanyName = newUser.Name, Domain = "sellania", Version = "19",
@@ -409,21 +409,19 @@ namespace SellaNia.Server
         }
 
         /// <summary>
-        /// Street, city, postal code and a known country code are required; the postal code must
-        /// have the country's form where it is known.
+        /// Street, city, postal code and a known three-letter country code (the app's country list
+        /// is keyed by them: CAN, USA) are required; the postal code must have the country's form
+        /// where it is known.
         /// </summary>
         static bool IsAddressValid(R.FCAddress a)
         {
-            var country = a?.Country?.Trim().ToUpperInvariant() ?? "";
-            // The app's country list is keyed by three-letter codes (CAN, USA): checked in their two-letter form.
-            if (country.Length == 3)
-                country = CultureInfo.GetCultures(CultureTypes.SpecificCultures).Select(c => new RegionInfo(c.Name))
-                    .FirstOrDefault(r => r.ThreeLetterISORegionName == country)?.TwoLetterISORegionName ?? "";
+            var country = a?.Country?.Trim().ToUpperInvariant();
+            var region = CultureInfo.GetCultures(CultureTypes.SpecificCultures).Select(c => new RegionInfo(c.Name))
+                .FirstOrDefault(r => r.ThreeLetterISORegionName == country);
             var postalCode = a?.PostalCode?.Trim() ?? "";
-            if (string.IsNullOrWhiteSpace(a?.Street) || string.IsNullOrWhiteSpace(a.City) || postalCode == "" || country.Length != 2)
+            if (string.IsNullOrWhiteSpace(a?.Street) || string.IsNullOrWhiteSpace(a.City) || postalCode == "" || region == null)
                 return false;
-            try { _ = new RegionInfo(country); } catch (ArgumentException) { return false; }
-            var form = country switch
+            var form = region.TwoLetterISORegionName switch
             {
                 "US" => @"^\d{5}(-\d{4})?$", "CA" => @"^[A-Za-z]\d[A-Za-z] ?\d[A-Za-z]\d$", "MX" or "DE" or "FR" or "ES" or "IT" => @"^\d{5}$",
                 "AU" or "NZ" => @"^\d{4}$", "GB" => @"^[A-Za-z]{1,2}\d[A-Za-z\d]? ?\d[A-Za-z]{2}$", _ => ".+"
@@ -495,7 +493,7 @@ namespace SellaNia.Server
             return new R.FCAddress
             {
                 Street = p.StreetLine, Street2 = "", City = p.City, Province = p.Province, ProvinceCode = p.ProvinceCode,
-                Country = p.Country, CountryCode = p.CountryCode, PostalCode = p.PostalCode
+                Country = p.Country, CountryCode = p.CountryCode3, PostalCode = p.PostalCode
             };
         }
 

@@ -90,11 +90,17 @@ namespace SellaNia.Server
             account.Applications.Any(name => Applications.TryGetValue(name, out var id) && id == applicationId);
     }
 
-    /// <summary>A known street address; the geocoder answers with these, and every position's address is the nearest one.</summary>
+    /// <summary>
+    /// A known street address; the geocoder answers with these, and every position's address is
+    /// the nearest one. CountryCode is the two-letter code Google's geocoder gives.
+    /// </summary>
     public class Place
     {
         public string Number, Street, City, Province, ProvinceCode, Country, CountryCode, PostalCode;
         public double Latitude, Longitude;
+
+        /// <summary>The three-letter code (CAN, USA) that the app's address forms use and send, and the API's addresses carry.</summary>
+        public string CountryCode3 => new System.Globalization.RegionInfo(CountryCode).ThreeLetterISORegionName;
 
         /// <summary>The house number goes first in North America and Australia, after the street elsewhere.</summary>
         public string StreetLine => CountryCode is "US" or "CA" or "AU" ? $"{Number} {Street}" : $"{Street} {Number}";
@@ -103,7 +109,7 @@ namespace SellaNia.Server
 
         public AddressDto ToAddress() => new AddressDto
         {
-            Street = StreetLine, Street2 = "", City = City, PostalCode = PostalCode, ProvinceCode = ProvinceCode, CountryCode = CountryCode
+            Street = StreetLine, Street2 = "", City = City, PostalCode = PostalCode, ProvinceCode = ProvinceCode, CountryCode = CountryCode3
         };
     }
 
