@@ -6,9 +6,7 @@ namespace Acr.UserDialogs
 {
     public class AlertConfig
     {
-        public string Title { get; set; }
         public string Message { get; set; }
-        public string OkText { get; set; }
         /// <summary>Runs when the OK button closes the alert.</summary>
         public Action OnAction { get; set; }
     }

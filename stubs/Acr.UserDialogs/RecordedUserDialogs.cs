@@ -42,7 +42,7 @@ namespace Acr.UserDialogs
         public void AnswerNextActionSheet(string optionText) { lock (_locker) _actionSheetAnswers.Enqueue(optionText); }
 
         public IDisposable Alert(string message, string title = null, string okText = null)
-            => Alert(new AlertConfig { Message = message, Title = title, OkText = okText });
+            => Alert(new AlertConfig { Message = message });
 
         public IDisposable Alert(AlertConfig config)
         {

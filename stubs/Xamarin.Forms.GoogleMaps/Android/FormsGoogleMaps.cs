@@ -25,7 +25,7 @@ namespace Xamarin.Forms.GoogleMaps.Android
     /// Android's geocoder, played by the server stand-in's ($SELLANIA_SERVER/maps/api/geocode/json):
     /// the addresses at a position, best first. With SELLANIA_SERVER unset there is no geocoder.
     /// </summary>
-    public static class GeocoderBackend
+    static class GeocoderBackend
     {
         static readonly HttpClient Http = new HttpClient();
 

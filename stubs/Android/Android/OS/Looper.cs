@@ -40,7 +40,7 @@ namespace Android.OS
         public void Post(Action action) => PostDelayed(action, TimeSpan.Zero);
 
         /// <summary>Runs the action on this looper's thread once the delay has passed.</summary>
-        public void PostDelayed(Action action, TimeSpan delay)
+        internal void PostDelayed(Action action, TimeSpan delay)
         {
             lock (_lock)
             {
@@ -83,7 +83,7 @@ namespace Android.OS
         }
 
         /// <summary>Makes Loop return once the message it is running is done.</summary>
-        public void Quit()
+        internal void Quit()
         {
             lock (_lock)
             {
