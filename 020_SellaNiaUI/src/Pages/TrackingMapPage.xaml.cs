@@ -523,14 +523,14 @@ namespace SellaNia.UI.Pages
                 return;
             }
             // Selecting the tab that is already active does nothing, so its data is not reloaded.
-            if (model.SelectedClusterTabType == ClusterTabType.Assets)
+            if (model.SelectedClusterTabType == ClusterTabType.Asset)
             {
                 return;
             }
             // _isChangingTab holds back the scroll handler's re-show of the total count until the
             // new tab's data has loaded. An exception in loading would leave it set.
             _isChangingTab = true;
-            model.SelectedClusterTabType = ClusterTabType.Assets;
+            model.SelectedClusterTabType = ClusterTabType.Asset;
 
             await ViewModel.SelectedClusterViewModel.LoadTabDataAsync();
             _isChangingTab = false;
@@ -545,13 +545,13 @@ namespace SellaNia.UI.Pages
                 return;
             }
 
-            if (model.SelectedClusterTabType == ClusterTabType.Pois)
+            if (model.SelectedClusterTabType == ClusterTabType.POI)
             {
                 return;
             }
 
             _isChangingTab = true;
-            model.SelectedClusterTabType = ClusterTabType.Pois;
+            model.SelectedClusterTabType = ClusterTabType.POI;
             await ViewModel.SelectedClusterViewModel.LoadTabDataAsync();
             _isChangingTab = false;
         }
