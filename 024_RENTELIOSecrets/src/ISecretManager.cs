@@ -20,7 +20,5 @@ namespace RENTELIO.Secrets
 
         /// <summary>The stored secret, or null when there is none or it cannot be read.</summary>
         SecureString GetSecretByKeyAsSecureString(string key);
-
-        string GetSecretByKey(string key);
     }
 }

@@ -9,7 +9,6 @@ namespace SellaNia.Localization
         string About { get; }
         string AboutClientId { get; }
         string AboutParagraph { get; }
-        string Account { get; }
         string AccountDiscardMsg { get; }
         string AddCap { get; }
         string AddDevice { get; }
@@ -26,7 +25,6 @@ namespace SellaNia.Localization
         string AssetResourceOnTripDialogTitle { get; }
         string Assets { get; }
         string AssetsCap { get; }
-        string AssetSensors { get; }
         string AssetStatus { get; }
         string AssetType { get; }
         string Assign { get; }
@@ -36,14 +34,12 @@ namespace SellaNia.Localization
         string AssignResourcePermissionMissing { get; }
         string BackCap { get; }
         string Barcode { get; }
-        string BatteryLevel { get; }
         string BreadcrumbTrail { get; }
         string BreadcrumbTrailButton { get; }
         string BusinessTrip { get; }
         string BusinessYourName { get; }
         string Cancel { get; }
         string CancelCap { get; }
-        string CCS { get; }
         string ChangePassword { get; }
         string City { get; }
         string Cluster { get; }
@@ -51,9 +47,7 @@ namespace SellaNia.Localization
         string ConnectingDevice { get; }
         string ConnectingDeviceLong { get; }
         string ConnectVehicleStep { get; }
-        string Contact { get; }
         string ContactName { get; }
-        string ContactNoResource { get; }
         string ContactResource { get; }
         string Continue { get; }
         string ContinueCap { get; }
@@ -74,7 +68,6 @@ namespace SellaNia.Localization
         string DevicesTitle { get; }
         string Direction { get; }
         string DistanceTitle { get; }
-        string Done { get; }
         string DoneCap { get; }
         string DurationTitle { get; }
         string Earth { get; }
@@ -99,7 +92,6 @@ namespace SellaNia.Localization
         string HourShort { get; }
         string HoursShort { get; }
         string Idling { get; }
-        string IdlingSince { get; }
         string Ignition { get; }
         string InitialSyncFail { get; }
         string InsertMandatoryInfo { get; }
@@ -126,7 +118,6 @@ namespace SellaNia.Localization
         string MaxDeviceReachedTitle { get; }
         string Menu { get; }
         string Mi { get; }
-        string Mileage { get; }
         string MilePerHour { get; }
         string Min { get; }
         string Moving { get; }
@@ -135,7 +126,6 @@ namespace SellaNia.Localization
         string NA { get; }
         string NextCap { get; }
         string No { get; }
-        string NoContactInfo { get; }
         string NoContactMethod { get; }
         string NoContactName { get; }
         string NoDataMsg { get; }
@@ -144,14 +134,10 @@ namespace SellaNia.Localization
         string NoNetworkAvailable { get; }
         string NoResourceAssigned { get; }
         string NoResourcesMsg { get; }
-        string NoSensorMessage { get; }
         string NoSnapshotsMessage { get; }
         string NotAvailable { get; }
         string NoTripsInstructions { get; }
         string NoTripsMessage { get; }
-        string NSCameraUsageDescription { get; }
-        string NSLocationWhenInUseUsageDescription { get; }
-        string NSPhotoLibraryUsageDescription { get; }
         string Odometer { get; }
         string Off { get; }
         string OffBreak { get; }
@@ -171,7 +157,6 @@ namespace SellaNia.Localization
         string PhoneNumber { get; }
         string PleaseEnterTheFullName { get; }
         string PoiDescriptionErrorMsg { get; }
-        string PoiDetails { get; }
         string PoiDiscardMsg { get; }
         string PoiLimitMsg { get; }
         string PoiLimitTitle { get; }
@@ -180,18 +165,14 @@ namespace SellaNia.Localization
         string PoisCap { get; }
         string PoiTitle { get; }
         string PoiTitleDescription { get; }
-        string POIType { get; }
         string PostalZipCode { get; }
         string PrivacyPolicy { get; }
-        string PrivateMode { get; }
         string PrivateTrip { get; }
         string ProvinceState { get; }
         string PTO { get; }
         string Racing { get; }
         string RapidAcceleration { get; }
         string ReasonCode { get; }
-        string RecenterPin { get; }
-        string Redirecting { get; }
         string RedirectPageErrorMsg { get; }
         string RemoveDeviceErrorMsg { get; }
         string RemoveDeviceMsg { get; }
@@ -200,10 +181,7 @@ namespace SellaNia.Localization
         string ResourceAlreadyExists { get; }
         string ResourcesPageTitle { get; }
         string Road { get; }
-        string RoadMap { get; }
-        string RPM { get; }
         string Satellite { get; }
-        string SatelliteView { get; }
         string ScanInputBarcode { get; }
         string ScreenRefreshRateTitle { get; }
         string Search { get; }
@@ -222,25 +200,20 @@ namespace SellaNia.Localization
         string Speeding { get; }
         string StartProvidingInfo { get; }
         string Status { get; }
-        string StatusInfo { get; }
         string Stopped { get; }
         string StreetNumberName { get; }
-        string StreetView { get; }
         string SyncFailTitle { get; }
         string TempEmailSent { get; }
         string Terms_Eula { get; }
         string Terms_GoogleMapsEula { get; }
         string Terms_GoogleMapsTaltarioEula { get; }
         string Terms_HereEula { get; }
-        string Terms_BrirenixEula { get; }
         string TermsAndPrivacyPolicyTitle { get; }
         string Today { get; }
         string TotalDistanceTitle { get; }
-        string TotalDurationTitle { get; }
         string TotalFuelTitle { get; }
         string TotalIdling { get; }
         string TotalInfo { get; }
-        string TotalNumber { get; }
         string TotalTripsTitle { get; }
         string Tracking { get; }
         string TripListButton { get; }
@@ -249,7 +222,6 @@ namespace SellaNia.Localization
         string UnAssignResErrorMsg { get; }
         string Unit { get; }
         string UpdatedAt { get; }
-        string UpdatedBy { get; }
         string UpdateOperationFailed { get; }
         string UseMetric { get; }
         string UserAlreadyExists { get; }

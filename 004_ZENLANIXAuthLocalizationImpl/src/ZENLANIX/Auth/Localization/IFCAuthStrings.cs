@@ -14,12 +14,10 @@ namespace ZENLANIX.Auth.Localization
         string Decline { get; }
         string Email { get; }
         string EmailFormatInvalid { get; }
-        string EmailLengthInvalid { get; }
         string FailedToAuthenticate { get; }
         string ForgotPassword { get; }
         string ForgotPasswordGreeting { get; }
         string ForgotPasswordInstruction { get; }
-        string GeneralError { get; }
         string GetStarted { get; }
         string InvalidPassword { get; }
         string LoggingIn { get; }
@@ -40,7 +38,6 @@ namespace ZENLANIX.Auth.Localization
         string Password { get; }
         string PasswordChangeFailed { get; }
         string PasswordChangeSuccessful { get; }
-        string PasswordInvalidLengthErrorMessage { get; }
         string PasswordNewMustNotMatchOld { get; }
         string PasswordNoLetterErrorMessage { get; }
         string PasswordNoNumberErrorMessage { get; }
@@ -77,10 +74,8 @@ namespace ZENLANIX.Auth.Localization
         string Update { get; }
         string UpdateAppMessage { get; }
         string UpdatePasswordButtonText { get; }
-        string UserHasNoApplications { get; }
         string UserNotFound { get; }
         string Version { get; }
-        string NoUserMsg { get; }
         string UserEnteredIncorrectCredentialHeader { get; }
         string UserEnteredIncorrectCredentialBody { get; }
         string UserEnteredIncorrectCredentialAction { get; }

@@ -22,8 +22,6 @@ namespace ZENLANIX.Auth.Settings
 
         string LastDomain { get; set; }
 
-        int TermsAndConditionAcceptanceCounter { get; set; }
-
         string CurrentEmail { get; set; }
     }
 }
