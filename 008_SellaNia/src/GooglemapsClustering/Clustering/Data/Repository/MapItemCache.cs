@@ -29,7 +29,6 @@ namespace GooglemapsClustering.Clustering.Data.Repository
                 .Select(x => new MapItem
                 {
                     MarkerId = x.ID,
-                    Count = 1,
                     Lat = x.LastKnownLatitude.Value,
                     Lon = x.LastKnownLongitude.Value,
                     MapItemDetail = x,
