@@ -4,9 +4,11 @@ using SellaNia.ViewModels;
 using SellaNia.ViewModels.Infrastructure;
 using ZentaTro.SellaNia.API.Contracts.Enums;
 using System.Reactive;
+using Xamarin.Forms.Xaml;
 
 namespace SellaNia.UI.Pages
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TripListTotalInfoPage : ContentPage
     {
         /// <summary>
