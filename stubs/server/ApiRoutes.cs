@@ -57,8 +57,7 @@ namespace SellaNia.Server
                     {
                         ClientId = clientId, DataCenter = dc, TenantId = Guid.NewGuid(), CompanyName = newUser.Name, Domain = "sellania", Version = "19",
                         ProductUrl = store.Clients.FirstOrDefault()?.ProductUrl, ProductImageUrl = "", SupportEmail = newUser.Email,
-                        PoiLimit = 10, ResourceLimit = 5, DeviceLimit = 5, Branch = new GpsPosition { Latitude = place.Latitude, Longitude = place.Longitude },
-                        BranchOptions = new BranchOptionsDto { DefaultCountryCode = newUser.Country, DefaultTimeZone = TimeZoneInfo.Local.Id }
+                        PoiLimit = 10, ResourceLimit = 5, Branch = new GpsPosition { Latitude = place.Latitude, Longitude = place.Longitude }
                     });
                     var names = newUser.ContactName?.Split(' ', 2) ?? new string[0];
                     var user = new User
@@ -478,8 +477,7 @@ namespace SellaNia.Server
             OdometerEngine = new AssetOdometerEngineHoursDto
             {
                 IsOdometerMetric = a.IsOdometerMetric,
-                Odometer = (long)(a.IsOdometerMetric ? a.OdometerKm : a.OdometerKm / 1.609344),
-                OperatingSeconds = (long)(a.EngineHours * 3600)
+                Odometer = (long)(a.IsOdometerMetric ? a.OdometerKm : a.OdometerKm / 1.609344)
             },
             Sensors = a.Sensors,
             OperatingHours = (int)a.EngineHours,
@@ -594,7 +592,6 @@ namespace SellaNia.Server
                 Speed = (byte)Math.Clamp(n.Speed, 0, 255),
                 SpeedLimit = (byte)Math.Clamp(n.SpeedLimit, 0, 255),
                 SpeedLimitMI = (byte)Math.Round(n.SpeedLimit / 1.609344),
-                IsIgnitionON = !last,
                 IsValidGPS = true,
                 ReasonCode = (i == 0 ? ReasonCodeEnum.IGNITION_ON : last ? ReasonCodeEnum.IGNITION_OFF : ReasonCodeEnum.PERIODIC).ToString(),
                 AssetStatus = last ? AssetStatusEnum.Parked : AssetStatusEnum.Online,

@@ -134,14 +134,14 @@ namespace SellaNia.Server
             });
 
             // type: User (the client's users; Id is the user to impersonate) or Resource (its drivers).
-            auth.MapGet("/clients/{clientId}/users", (HttpContext c, string clientId, Guid? productId, string type) =>
+            auth.MapGet("/clients/{clientId}/users", (HttpContext c, string clientId, Guid? productId, int type) =>
             {
                 lock (store)
                 {
                     var client = store.Client(clientId);
                     if (client == null || client.DataCenter != Dc(c))
                         return Http.Status(404, "ClientNotFound");
-                    if (type == ((int)ClientUserTypeEnum.Resource).ToString() || string.Equals(type, nameof(ClientUserTypeEnum.Resource), StringComparison.OrdinalIgnoreCase))
+                    if (type == (int)ClientUserTypeEnum.Resource)
                         return Http.Json(store.Resources.Where(r => r.ClientId == clientId)
                             .Select(r => new ClientUser { Id = r.ResourceId, Name = r.Description, Email = r.Email ?? "", CanBeImpersonated = false }).ToList());
                     var app = productId ?? Guid.Empty;

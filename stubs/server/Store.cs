@@ -118,9 +118,10 @@ namespace SellaNia.Server
         public string ClientId, DataCenter, CompanyName, Domain, Version, ProductUrl, ProductImageUrl, SupportEmail;
         public Guid TenantId;
         public bool ShowLSD, ShowPatchMaps;
-        public int PoiLimit, ResourceLimit, DeviceLimit;
+        public int PoiLimit, ResourceLimit;
         public GpsPosition Branch;
-        public BranchOptionsDto BranchOptions;
+        /// <summary>The app only asks whether a client has branch options, so none are set.</summary>
+        public BranchOptionsDto BranchOptions = new();
         public Dictionary<string, bool> FeatureFlags = new();
     }
 
