@@ -1,5 +1,7 @@
 // Stand-in for Mj.AppStoreLink: opening the app's page in the store. There is no store app on
-// this host, so nothing opens.
+// this host, so each page asked for is only recorded.
+using System.Collections.Generic;
+
 namespace Mj.AppStoreLink
 {
     public interface IAppStoreLink
@@ -9,8 +11,9 @@ namespace Mj.AppStoreLink
 
     public class AppStoreLink : IAppStoreLink
     {
-        public void OpenAppStorePage(string androidPackageId, string itunesAppStoreId)
-        {
-        }
+        /// <summary>The Android package ids whose store page was asked for, oldest first.</summary>
+        public List<string> OpenedPages { get; } = new List<string>();
+
+        public void OpenAppStorePage(string androidPackageId, string itunesAppStoreId) => OpenedPages.Add(androidPackageId);
     }
 }

@@ -1,5 +1,8 @@
-// Stand-in for the Plugin.Messaging package (not served here). The device can mail, call and
-// text, but there is no mail, phone or SMS app on this host to open.
+// Stand-in for the Plugin.Messaging package (not served here). There is no mail, phone or SMS app
+// here: the device can do all three, and each mail, call or text asked for is recorded in Sent
+// instead of opening an app.
+using System.Collections.Generic;
+
 namespace Plugin.Messaging
 {
     public static class CrossMessaging
@@ -38,8 +41,35 @@ namespace Plugin.Messaging
         void SendSms(string recipient);
     }
 
-    class MessagingImplementation : IMessaging, IEmailTask, IPhoneCallTask, ISmsTask
+    /// <summary>One mail, call or text asked for: Kind is "Email", "PhoneCall" or "Sms".</summary>
+    public class SentMessage
     {
+        internal SentMessage(string kind, string to, string name)
+        {
+            Kind = kind;
+            To = to;
+            Name = name;
+        }
+
+        public string Kind { get; }
+        public string To { get; }
+        public string Name { get; }
+    }
+
+    public class MessagingImplementation : IMessaging, IEmailTask, IPhoneCallTask, ISmsTask
+    {
+        readonly List<SentMessage> _sent = new List<SentMessage>();
+
+        /// <summary>What was asked for, oldest first.</summary>
+        public IReadOnlyList<SentMessage> Sent
+        {
+            get
+            {
+                lock (_sent)
+                    return _sent.ToArray();
+            }
+        }
+
         public IEmailTask EmailMessenger => this;
         public IPhoneCallTask PhoneDialer => this;
         public ISmsTask SmsMessenger => this;
@@ -48,16 +78,14 @@ namespace Plugin.Messaging
         public bool CanMakePhoneCall => true;
         public bool CanSendSms => true;
 
-        public void SendEmail(string to)
-        {
-        }
+        public void SendEmail(string to) => Record("Email", to, null);
+        public void MakePhoneCall(string number, string name = null) => Record("PhoneCall", number, name);
+        public void SendSms(string recipient) => Record("Sms", recipient, null);
 
-        public void MakePhoneCall(string number, string name = null)
+        void Record(string kind, string to, string name)
         {
-        }
-
-        public void SendSms(string recipient)
-        {
+            lock (_sent)
+                _sent.Add(new SentMessage(kind, to, name));
         }
     }
 }
