@@ -1,6 +1,6 @@
 // Stand-in for Acr.UserDialogs' platform implementation: records each dialog asked for in Shown,
-// answers at once, and lets a test set how the next prompt or action sheet is answered, as the user
-// would. Alerts close with OK; confirms, and prompts and action sheets given no answer, are cancelled.
+// answers at once, and lets a test or the host set how the next confirm, prompt or action sheet is
+// answered, as the user would. Alerts close with OK; anything given no answer is cancelled.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +26,7 @@ namespace Acr.UserDialogs
     {
         readonly object _locker = new object();
         readonly List<ShownDialog> _shown = new List<ShownDialog>();
+        readonly Queue<bool> _confirmAnswers = new Queue<bool>();
         readonly Queue<string> _promptAnswers = new Queue<string>();
         readonly Queue<string> _actionSheetAnswers = new Queue<string>();
 
@@ -34,6 +35,9 @@ namespace Acr.UserDialogs
         {
             get { lock (_locker) return _shown.ToList(); }
         }
+
+        /// <summary>The next confirm is answered with OK (true) or Cancel (false).</summary>
+        public void AnswerNextConfirm(bool ok) { lock (_locker) _confirmAnswers.Enqueue(ok); }
 
         /// <summary>The next prompt is answered with this text and OK; null cancels it.</summary>
         public void AnswerNextPrompt(string text) { lock (_locker) _promptAnswers.Enqueue(text); }
@@ -63,7 +67,8 @@ namespace Acr.UserDialogs
         public Task<bool> ConfirmAsync(ConfirmConfig config, CancellationToken? cancelToken = null)
         {
             Record("Confirm", config.Message);
-            return Task.FromResult(false);
+            lock (_locker)
+                return Task.FromResult(_confirmAnswers.Count > 0 && _confirmAnswers.Dequeue());
         }
 
         public Task<PromptResult> PromptAsync(PromptConfig config, CancellationToken? cancelToken = null)
