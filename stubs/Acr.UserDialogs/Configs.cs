@@ -6,9 +6,7 @@ namespace Acr.UserDialogs
 {
     public class AlertConfig
     {
-        public string Title { get; set; }
         public string Message { get; set; }
-        public string OkText { get; set; }
         /// <summary>Runs when the OK button closes the alert.</summary>
         public Action OnAction { get; set; }
     }
@@ -105,13 +103,9 @@ namespace Acr.UserDialogs
         }
 
         public string Message { get; }
-        public TimeSpan? Duration { get; set; }
 
-        public ToastConfig SetDuration(TimeSpan duration)
-        {
-            Duration = duration;
-            return this;
-        }
+        /// <summary>How long the toast shows; nothing is shown here.</summary>
+        public ToastConfig SetDuration(TimeSpan duration) => this;
     }
 
     public static class ProgressDialogConfig

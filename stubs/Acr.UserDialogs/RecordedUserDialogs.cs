@@ -1,6 +1,6 @@
 // Stand-in for Acr.UserDialogs' platform implementation: records each dialog asked for in Shown,
 // answers at once, and lets a test or the host set how the next confirm, prompt or action sheet is
-// answered. Unset: alerts close with OK; confirms, prompts and action sheets are cancelled.
+// answered, as the user would. Alerts close with OK; anything given no answer is cancelled.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,21 +9,17 @@ using System.Threading.Tasks;
 
 namespace Acr.UserDialogs
 {
-    /// <summary>One dialog that was asked for: its kind (Alert, Confirm, Prompt, ActionSheet, Toast, Loading) and texts.</summary>
+    /// <summary>One dialog that was asked for: its kind (Alert, Confirm, Prompt, ActionSheet, Toast, Loading) and message.</summary>
     public class ShownDialog
     {
-        public ShownDialog(string kind, string title, string message, object config)
+        public ShownDialog(string kind, string message)
         {
             Kind = kind;
-            Title = title;
             Message = message;
-            Config = config;
         }
 
         public string Kind { get; }
-        public string Title { get; }
         public string Message { get; }
-        public object Config { get; }
     }
 
     public class RecordedUserDialogs : IUserDialogs
@@ -50,11 +46,11 @@ namespace Acr.UserDialogs
         public void AnswerNextActionSheet(string optionText) { lock (_locker) _actionSheetAnswers.Enqueue(optionText); }
 
         public IDisposable Alert(string message, string title = null, string okText = null)
-            => Alert(new AlertConfig { Message = message, Title = title, OkText = okText });
+            => Alert(new AlertConfig { Message = message });
 
         public IDisposable Alert(AlertConfig config)
         {
-            Record("Alert", config.Title, config.Message, config);
+            Record("Alert", config.Message);
             config.OnAction?.Invoke();
             return new Closed();
         }
@@ -70,14 +66,14 @@ namespace Acr.UserDialogs
 
         public Task<bool> ConfirmAsync(ConfirmConfig config, CancellationToken? cancelToken = null)
         {
-            Record("Confirm", config.Title, config.Message, config);
+            Record("Confirm", config.Message);
             lock (_locker)
                 return Task.FromResult(_confirmAnswers.Count > 0 && _confirmAnswers.Dequeue());
         }
 
         public Task<PromptResult> PromptAsync(PromptConfig config, CancellationToken? cancelToken = null)
         {
-            Record("Prompt", config.Title, config.Message, config);
+            Record("Prompt", config.Message);
             string text;
             lock (_locker)
                 text = _promptAnswers.Count > 0 ? _promptAnswers.Dequeue() : null;
@@ -91,7 +87,7 @@ namespace Acr.UserDialogs
 
         public IDisposable ActionSheet(ActionSheetConfig config)
         {
-            Record("ActionSheet", config.Title, string.Join("|", config.Options.Select(x => x.Text)), config);
+            Record("ActionSheet", string.Join("|", config.Options.Select(x => x.Text)));
             string answer;
             lock (_locker)
                 answer = _actionSheetAnswers.Count > 0 ? _actionSheetAnswers.Dequeue() : null;
@@ -102,45 +98,34 @@ namespace Acr.UserDialogs
 
         public IProgressDialog Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true)
         {
-            var dialog = new ProgressDialog(title ?? ProgressDialogConfig.DefaultTitle, show);
-            Record("Loading", dialog.Title, null, dialog);
-            return dialog;
-        }
-
-        public IDisposable Toast(string title, TimeSpan? dismissTimer = null)
-            => Toast(new ToastConfig(title) { Duration = dismissTimer });
-
-        public IDisposable Toast(ToastConfig config)
-        {
-            Record("Toast", null, config.Message, config);
+            Record("Loading", title ?? ProgressDialogConfig.DefaultTitle);
             return new Closed();
         }
 
-        void Record(string kind, string title, string message, object config)
+        public IDisposable Toast(string title, TimeSpan? dismissTimer = null)
+            => Toast(new ToastConfig(title));
+
+        public IDisposable Toast(ToastConfig config)
         {
-            lock (_locker)
-                _shown.Add(new ShownDialog(kind, title, message, config));
+            Record("Toast", config.Message);
+            return new Closed();
         }
 
-        class Closed : IDisposable
+        void Record(string kind, string message)
         {
+            lock (_locker)
+                _shown.Add(new ShownDialog(kind, message));
+        }
+
+        class Closed : IProgressDialog
+        {
+            public void Hide()
+            {
+            }
+
             public void Dispose()
             {
             }
-        }
-
-        class ProgressDialog : IProgressDialog
-        {
-            public ProgressDialog(string title, bool show)
-            {
-                Title = title;
-                IsShowing = show;
-            }
-
-            public string Title { get; }
-            public bool IsShowing { get; private set; }
-            public void Hide() => IsShowing = false;
-            public void Dispose() => Hide();
         }
     }
 }

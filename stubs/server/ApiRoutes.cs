@@ -52,13 +52,12 @@ namespace SellaNia.Server
                         return Http.Status(409, "UserAlreadyExists");
                     var dc = (string)c.Request.RouteValues["dc"];
                     var clientId = (store.Clients.Select(x => int.TryParse(x.ClientId, out var n) ? n : 0).DefaultIfEmpty(10000).Max() + 1).ToString(CultureInfo.InvariantCulture);
-                    var place = store.Places.FirstOrDefault(p => p.CountryCode == newUser.Country && p.City == newUser.City) ?? store.Places[0];
+                    var place = store.Places.FirstOrDefault(p => p.CountryCode3 == newUser.Country && p.City == newUser.City) ?? store.Places[0];
                     store.Clients.Add(new Client
                     {
                         ClientId = clientId, DataCenter = dc, TenantId = Guid.NewGuid(), CompanyName = newUser.Name, Domain = "sellania", Version = "19",
                         ProductUrl = store.Clients.FirstOrDefault()?.ProductUrl, ProductImageUrl = "", SupportEmail = newUser.Email,
-                        PoiLimit = 10, ResourceLimit = 5, DeviceLimit = 5, Branch = new GpsPosition { Latitude = place.Latitude, Longitude = place.Longitude },
-                        BranchOptions = new BranchOptionsDto { DefaultCountryCode = newUser.Country, DefaultTimeZone = TimeZoneInfo.Local.Id }
+                        PoiLimit = 10, ResourceLimit = 5, Branch = new GpsPosition { Latitude = place.Latitude, Longitude = place.Longitude }
                     });
                     var names = newUser.ContactName?.Split(' ', 2) ?? new string[0];
                     var user = new User
@@ -102,8 +101,6 @@ namespace SellaNia.Server
             Asset AssetOf(Session s, Guid? id) => store.Assets.FirstOrDefault(a => a.ClientId == s.ClientId && a.AssetId == id);
             IEnumerable<Asset> Assets(Session s) => store.Assets.Where(a => a.ClientId == s.ClientId);
 
-            Get("/settings", (c, s) => Http.Json(store.CcmSettings));
-
             Get("/featureFlag/getFeatureFlagByTenantAndKey", (c, s) =>
             {
                 var tenant = Guid.TryParse(Q(c, "tenantId"), out var id) ? id : Guid.Empty;
@@ -117,8 +114,6 @@ namespace SellaNia.Server
                 var asset = AssetOf(s, Guid.TryParse(R(c, "assetId"), out var id) ? id : null);
                 return asset == null ? Http.Status(404, "AssetNotFound") : Http.Json(ToDto(store, asset));
             });
-            Send<List<Guid>>("POST", "/asset/detail/byAssetIdList", (c, s, ids) =>
-                Http.Json(Assets(s).Where(a => ids?.Contains(a.AssetId) == true).Select(a => ToDto(store, a)).ToList()));
             Get("/asset/detail/byDevice/{deviceId}", (c, s) =>
             {
                 var asset = Assets(s).FirstOrDefault(a => a.DeviceId == R(c, "deviceId"));
@@ -296,7 +291,8 @@ namespace SellaNia.Server
                 return Http.Json(poi.PoiId);
             });
 
-            // Redirect: the dashboard web page, which takes the app's token link.
+            // Redirect: the address of the data center's dashboard web page, which the app's web view
+            // opens with its token link (no web view loads pages on this host, so it is not served).
             Get("/redirect/page", (c, s) => Http.Json(new RedirectResult
             {
                 BaseUrl = $"{c.Request.Scheme}://{c.Request.Host}/{s.DataCenter}/web",
@@ -321,7 +317,6 @@ namespace SellaNia.Server
                 }
                 return Http.Json(s.Account.MapSettings);
             });
-            Get("/user/branchOptions", (c, s) => Http.Json(store.Client(s.ClientId).BranchOptions));
             Get("/user/branchLocation", (c, s) => Http.Json(new SellaNia.Models.GeoLocation { Latitude = store.Client(s.ClientId).Branch.Latitude, Longitude = store.Client(s.ClientId).Branch.Longitude }));
             Get("/sync/initial", (c, s) => Q(c, "userId") != s.Account.ApplicationUserId.ToString()
                 ? Http.Status(404, "UserNotFound")
@@ -413,21 +408,19 @@ namespace SellaNia.Server
         }
 
         /// <summary>
-        /// Street, city, postal code and a known country code are required; the postal code must
-        /// have the country's form where it is known.
+        /// Street, city, postal code and a known three-letter country code (the app's country list
+        /// is keyed by them: CAN, USA) are required; the postal code must have the country's form
+        /// where it is known.
         /// </summary>
         static bool IsAddressValid(R.FCAddress a)
         {
-            var country = a?.Country?.Trim().ToUpperInvariant() ?? "";
-            // The app's country list is keyed by three-letter codes (CAN, USA): checked in their two-letter form.
-            if (country.Length == 3)
-                country = CultureInfo.GetCultures(CultureTypes.SpecificCultures).Select(c => new RegionInfo(c.Name))
-                    .FirstOrDefault(r => r.ThreeLetterISORegionName == country)?.TwoLetterISORegionName ?? "";
+            var country = a?.Country?.Trim().ToUpperInvariant();
+            var region = CultureInfo.GetCultures(CultureTypes.SpecificCultures).Select(c => new RegionInfo(c.Name))
+                .FirstOrDefault(r => r.ThreeLetterISORegionName == country);
             var postalCode = a?.PostalCode?.Trim() ?? "";
-            if (string.IsNullOrWhiteSpace(a?.Street) || string.IsNullOrWhiteSpace(a.City) || postalCode == "" || country.Length != 2)
+            if (string.IsNullOrWhiteSpace(a?.Street) || string.IsNullOrWhiteSpace(a.City) || postalCode == "" || region == null)
                 return false;
-            try { _ = new RegionInfo(country); } catch (ArgumentException) { return false; }
-            var form = country switch
+            var form = region.TwoLetterISORegionName switch
             {
                 "US" => @"^\d{5}(-\d{4})?$", "CA" => @"^[A-Za-z]\d[A-Za-z] ?\d[A-Za-z]\d$", "MX" or "DE" or "FR" or "ES" or "IT" => @"^\d{5}$",
                 "AU" or "NZ" => @"^\d{4}$", "GB" => @"^[A-Za-z]{1,2}\d[A-Za-z\d]? ?\d[A-Za-z]{2}$", _ => ".+"
@@ -484,8 +477,7 @@ namespace SellaNia.Server
             OdometerEngine = new AssetOdometerEngineHoursDto
             {
                 IsOdometerMetric = a.IsOdometerMetric,
-                Odometer = (long)(a.IsOdometerMetric ? a.OdometerKm : a.OdometerKm / 1.609344),
-                OperatingSeconds = (long)(a.EngineHours * 3600)
+                Odometer = (long)(a.IsOdometerMetric ? a.OdometerKm : a.OdometerKm / 1.609344)
             },
             Sensors = a.Sensors,
             OperatingHours = (int)a.EngineHours,
@@ -499,7 +491,7 @@ namespace SellaNia.Server
             return new R.FCAddress
             {
                 Street = p.StreetLine, Street2 = "", City = p.City, Province = p.Province, ProvinceCode = p.ProvinceCode,
-                Country = p.Country, CountryCode = p.CountryCode, PostalCode = p.PostalCode
+                Country = p.Country, CountryCode = p.CountryCode3, PostalCode = p.PostalCode
             };
         }
 
@@ -600,7 +592,6 @@ namespace SellaNia.Server
                 Speed = (byte)Math.Clamp(n.Speed, 0, 255),
                 SpeedLimit = (byte)Math.Clamp(n.SpeedLimit, 0, 255),
                 SpeedLimitMI = (byte)Math.Round(n.SpeedLimit / 1.609344),
-                IsIgnitionON = !last,
                 IsValidGPS = true,
                 ReasonCode = (i == 0 ? ReasonCodeEnum.IGNITION_ON : last ? ReasonCodeEnum.IGNITION_OFF : ReasonCodeEnum.PERIODIC).ToString(),
                 AssetStatus = last ? AssetStatusEnum.Parked : AssetStatusEnum.Online,

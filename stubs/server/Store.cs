@@ -13,7 +13,6 @@ namespace SellaNia.Server
     public class Store
     {
         public Dictionary<string, int> Version;
-        public Dictionary<string, string> CcmSettings;
         /// <summary>Application (product) ids by name; a user's account grants some of them.</summary>
         public Dictionary<string, Guid> Applications;
         public List<string> ExpressAccountApplications;
@@ -91,11 +90,17 @@ namespace SellaNia.Server
             account.Applications.Any(name => Applications.TryGetValue(name, out var id) && id == applicationId);
     }
 
-    /// <summary>A known street address; the geocoder answers with these, and every position's address is the nearest one.</summary>
+    /// <summary>
+    /// A known street address; the geocoder answers with these, and every position's address is
+    /// the nearest one. CountryCode is the two-letter code Google's geocoder gives.
+    /// </summary>
     public class Place
     {
         public string Number, Street, City, Province, ProvinceCode, Country, CountryCode, PostalCode;
         public double Latitude, Longitude;
+
+        /// <summary>The three-letter code (CAN, USA) that the app's address forms use and send, and the API's addresses carry.</summary>
+        public string CountryCode3 => new System.Globalization.RegionInfo(CountryCode).ThreeLetterISORegionName;
 
         /// <summary>The house number goes first in North America and Australia, after the street elsewhere.</summary>
         public string StreetLine => CountryCode is "US" or "CA" or "AU" ? $"{Number} {Street}" : $"{Street} {Number}";
@@ -104,7 +109,7 @@ namespace SellaNia.Server
 
         public AddressDto ToAddress() => new AddressDto
         {
-            Street = StreetLine, Street2 = "", City = City, PostalCode = PostalCode, ProvinceCode = ProvinceCode, CountryCode = CountryCode
+            Street = StreetLine, Street2 = "", City = City, PostalCode = PostalCode, ProvinceCode = ProvinceCode, CountryCode = CountryCode3
         };
     }
 
@@ -113,9 +118,10 @@ namespace SellaNia.Server
         public string ClientId, DataCenter, CompanyName, Domain, Version, ProductUrl, ProductImageUrl, SupportEmail;
         public Guid TenantId;
         public bool ShowLSD, ShowPatchMaps;
-        public int PoiLimit, ResourceLimit, DeviceLimit;
+        public int PoiLimit, ResourceLimit;
         public GpsPosition Branch;
-        public BranchOptionsDto BranchOptions;
+        /// <summary>The app only asks whether a client has branch options, so none are set.</summary>
+        public BranchOptionsDto BranchOptions = new();
         public Dictionary<string, bool> FeatureFlags = new();
     }
 
