@@ -10,7 +10,8 @@ namespace Xamarin.Forms.GoogleMaps
     /// A Google map as a Forms view. Nothing is drawn: the map keeps its pins, shapes and tile
     /// layers, its selected pin and its camera, works out the region the camera shows (Web
     /// Mercator, 256-unit tiles, from the view's size), and raises the events a map raises when
-    /// the camera moves. No user taps it here, so its click events are never raised.
+    /// the camera moves or the user taps a pin or holds the map (the Send* methods are what the
+    /// platform calls then; a tap on the map's background is never made here).
     /// Like a map that loads once its page is on screen, it loads on the main loop after it is
     /// created: it then takes InitialCameraUpdate, unless the camera was moved before, and
     /// reports the camera idle.
@@ -70,11 +71,11 @@ namespace Xamarin.Forms.GoogleMaps
 
         public event EventHandler<SelectedPinChangedEventArgs> SelectedPinChanged;
 
-        public event EventHandler<PinClickedEventArgs> PinClicked { add { } remove { } }
+        public event EventHandler<PinClickedEventArgs> PinClicked;
 
         public event EventHandler<MapClickedEventArgs> MapClicked { add { } remove { } }
 
-        public event EventHandler<MapLongClickedEventArgs> MapLongClicked { add { } remove { } }
+        public event EventHandler<MapLongClickedEventArgs> MapLongClicked;
 
         public IList<Pin> Pins { get; }
 
@@ -182,6 +183,19 @@ namespace Xamarin.Forms.GoogleMaps
         public Task AnimateCamera(CameraUpdate cameraUpdate, TimeSpan? duration = null)
         {
             return MoveCamera(cameraUpdate);
+        }
+
+        /// <summary>The user tapped the pin (what the platform calls): raises PinClicked, then selects the pin.</summary>
+        public void SendPinClicked(Pin pin)
+        {
+            PinClicked?.Invoke(this, new PinClickedEventArgs { Pin = pin });
+            SelectedPin = pin;
+        }
+
+        /// <summary>The user pressed and held the map at the point (what the platform calls).</summary>
+        public void SendMapLongClicked(Position point)
+        {
+            MapLongClicked?.Invoke(this, new MapLongClickedEventArgs { Point = point });
         }
 
         /// <summary>A new size shows a different region around the same camera.</summary>

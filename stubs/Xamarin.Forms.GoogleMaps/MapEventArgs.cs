@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms.GoogleMaps' event arguments of the Map's camera, pin and click events
-// (no click is made here, so the click events' arguments are never created).
+// (no tap on the map's background is made here, so its arguments are never created).
 using System;
 
 namespace Xamarin.Forms.GoogleMaps
@@ -41,7 +41,7 @@ namespace Xamarin.Forms.GoogleMaps
 
     public sealed class PinClickedEventArgs : EventArgs
     {
-        public Pin Pin { get; }
+        public Pin Pin { get; internal set; }
     }
 
     public sealed class MapClickedEventArgs : EventArgs
@@ -51,6 +51,6 @@ namespace Xamarin.Forms.GoogleMaps
 
     public sealed class MapLongClickedEventArgs : EventArgs
     {
-        public Position Point { get; }
+        public Position Point { get; internal set; }
     }
 }
