@@ -33,7 +33,6 @@ namespace SellaNia.Tests
         {
             var navigator = RecordedCalls.For<IViewModelNavigator>();
             using var container = await TheApp.SignedIn(b => b.RegisterInstance(navigator).As<IViewModelNavigator>());
-            await container.Resolve<IAssetPoiService>().GetAllMapItems();
             var picked = new List<SearchNavArgs>();
             using var subscription = container.Resolve<ICommonStateService>().WhenDidSelectedNavigationMapItem.Subscribe(picked.Add);
             var search = container.Resolve<SearchViewModel>();

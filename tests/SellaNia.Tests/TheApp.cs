@@ -254,7 +254,7 @@ namespace SellaNia.Tests
         /// <summary>
         /// Build's container with Omar of Northwind (client 10021, around Chicago) signed in as App
         /// signs a user in after the sign-in screens: with the tokens the auth API of his data
-        /// center issued.
+        /// center issued, and his client's map items loaded.
         /// </summary>
         internal static async Task<IContainer> SignedIn(Action<ContainerBuilder> alsoRegister = null)
         {
@@ -266,6 +266,9 @@ namespace SellaNia.Tests
             {
                 UserId = user.UserId, Email = user.Email, FirstName = user.FirstName, LastName = user.LastName, AuthenticationCode = user.AuthenticationCode
             }, false);
+            // What the sign-in loads before the map opens (App.SetupInitialStateAsync): the
+            // client's assets and POIs, kept on the phone for the next start.
+            await container.Resolve<SellaNia.Services.IAssetPoiService>().GetAllMapItems();
             return container;
         }
     }
