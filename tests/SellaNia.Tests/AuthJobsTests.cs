@@ -23,7 +23,7 @@ namespace SellaNia.Tests
         static IFCAuthStrings Strings => TheApp.Container.Resolve<IFCAuthStrings>();
 
         [Fact]
-        public Task SignInShowsEachTermThenTheMapOfTheUsersClient() => TheApp.Run(signedIn: false, async () =>
+        public Task SignInShowsEachTermThenTheMapOfTheUsersClient() => TheApp.Run(signIn: false, async () =>
         {
             // Of the four data centers asked, only Australia knows Jack.
             await TheApp.SignIn("jack@harbour.test", "Harbour2024!");
@@ -36,7 +36,7 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task LoginIsEnabledOnceBothFieldsAreFilledAndAWrongPasswordOrALockedAccountIsToldSo() => TheApp.Run(signedIn: false, async () =>
+        public Task LoginIsEnabledOnceBothFieldsAreFilledAndAWrongPasswordOrALockedAccountIsToldSo() => TheApp.Run(signIn: false, async () =>
         {
             var login = await TheApp.Current<LoginPage>();
             var email = login.FindByName<Entry>("EmailEntry");
@@ -60,7 +60,7 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task DecliningATermGoesBackToLoginAndTermsOnceAcceptedAreNotAskedAgain() => TheApp.Run(signedIn: false, async () =>
+        public Task DecliningATermGoesBackToLoginAndTermsOnceAcceptedAreNotAskedAgain() => TheApp.Run(signIn: false, async () =>
         {
             await TheApp.SignIn("lena@rheinwerk.test", "Koeln2024!");
             (await TheApp.Current<TermsPage>()).FindByName<Button>("DeclineButton").SendClicked();
@@ -78,7 +78,7 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task ForgotPasswordChecksTheEmailAndSendsTheResetMail() => TheApp.Run(signedIn: false, async () =>
+        public Task ForgotPasswordChecksTheEmailAndSendsTheResetMail() => TheApp.Run(signIn: false, async () =>
         {
             var login = await TheApp.Current<LoginPage>();
             login.FindByName<Entry>("EmailEntry").Text = "dana@northwind";
@@ -109,7 +109,7 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task ANewHireChangesThePasswordAtTheFirstSignInAndIsSignedInWithTheNewOne() => TheApp.Run(signedIn: false, async () =>
+        public Task ANewHireChangesThePasswordAtTheFirstSignInAndIsSignedInWithTheNewOne() => TheApp.Run(signIn: false, async () =>
         {
             await TheApp.SignIn("newhire@northwind.test", "Welcome2024!");
             var page = await TheApp.Current<ChangePasswordPage>();
@@ -127,7 +127,7 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task SupportFindsAClientAndSignsInAsOneOfItsUsers() => TheApp.Run(signedIn: false, async () =>
+        public Task SupportFindsAClientAndSignsInAsOneOfItsUsers() => TheApp.Run(signIn: false, async () =>
         {
             await TheApp.SignIn("support@vendor.example", "Support2024!");
             var support = await TheApp.Current<SupportLoginPage>();
@@ -144,7 +144,7 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task TenTapsOnTheLogoSwitchTheEnvironmentWhoseUsersThenSignIn() => TheApp.Run(signedIn: false, async () =>
+        public Task TenTapsOnTheLogoSwitchTheEnvironmentWhoseUsersThenSignIn() => TheApp.Run(signIn: false, async () =>
         {
             var login = await TheApp.Current<LoginPage>();
             var logo = Views(login).Single(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());

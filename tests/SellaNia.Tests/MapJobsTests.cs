@@ -17,21 +17,24 @@ using Xunit;
 namespace SellaNia.Tests
 {
     /// <summary>
-    /// The live map of the started program, with Omar of Northwind signed in: his client's assets
-    /// and POIs are around downtown Chicago, where the user moves the map first.
+    /// The live map of the started program, once Omar of Northwind signed in: his client's assets
+    /// and POIs are around downtown Chicago.
     /// </summary>
     [Collection(TestDataDir.Collection)]
     public class MapJobsTests
     {
-        /// <summary>The map page with the map moved over downtown Chicago at the zoom, once its markers are there.</summary>
-        static async Task<(TrackingMapViewModel, FCGoogleMap)> MapOfChicago(double zoom = 13)
+        /// <summary>The map page as Omar's sign-in leaves it, over his client's assets, once their markers are there.</summary>
+        static async Task<(TrackingMapViewModel, FCGoogleMap)> TheMap()
         {
             var page = await TheApp.Current<TrackingMapPage>();
             var map = page.FindByName<FCGoogleMap>("FCMapInstance");
-            await map.MoveCamera(CameraUpdateFactory.NewCameraPosition(new CameraPosition(new Position(41.88, -87.635), zoom)));
-            await MainThread.Until(() => map.Pins.Any(p => Item(p).MapItemType == (int)MapItemTypeDbo.Asset || Item(p).MapItemType == -1), "the map's markers");
+            await MainThread.Until(() => map.Pins.Count(p => Item(p).MapItemType == (int)MapItemTypeDbo.Asset) == 4, "the client's four assets on the map");
             return ((TrackingMapViewModel)page.BindingContext, map);
         }
+
+        /// <summary>The user moves the map over downtown Chicago, at the zoom.</summary>
+        static Task MoveOverChicago(FCGoogleMap map, double zoom) =>
+            map.MoveCamera(CameraUpdateFactory.NewCameraPosition(new CameraPosition(new Position(41.88, -87.635), zoom)));
 
         static MapItemDetailDbo Item(Pin pin) => (MapItemDetailDbo)pin.Tag;
 
@@ -43,9 +46,10 @@ namespace SellaNia.Tests
         }
 
         [Fact]
-        public Task TheMapShowsEachAssetAndPoiWithItsIconAndClustersThemZoomedOut() => TheApp.Run(signedIn: true, async () =>
+        public Task TheMapShowsEachAssetAndPoiWithItsIconAndClustersThemZoomedOut() => TheApp.Run(signIn: true, async () =>
         {
-            var (_, map) = await MapOfChicago();
+            var (_, map) = await TheMap();
+            await MoveOverChicago(map, 13);
             var stored = TheApp.Container.Resolve<IAssetRepository>().GetAssets().Select(a => a.ID).Concat(TheApp.Container.Resolve<IPoiRepository>().GetItems().Select(p => p.ID));
             await MainThread.Until(() => map.Pins.Count == stored.Count(), "a marker for each asset and POI");
             Assert.Equal(stored.OrderBy(id => id), map.Pins.Select(p => Item(p).ID).OrderBy(id => id));
@@ -55,7 +59,7 @@ namespace SellaNia.Tests
             Assert.All(map.Pins, p => Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, Item(p).ImageStream.Take(4)));
 
             // Zoomed out, the items are one cluster, its icon drawn with their number.
-            await map.MoveCamera(CameraUpdateFactory.NewCameraPosition(new CameraPosition(new Position(41.88, -87.635), 5)));
+            await MoveOverChicago(map, 5);
             await MainThread.Until(() => map.Pins.Count == 1, "one cluster");
             var cluster = Item(map.Pins[0]);
             Assert.Equal((-1, $"Image?icon=bigcluster.png&text={stored.Count()}"), (cluster.MapItemType, cluster.ImageInfo));
@@ -73,9 +77,9 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task ATappedAssetShowsItsDetailsAndSensorsAndUpdatesItsStoredRecord() => TheApp.Run(signedIn: true, async () =>
+        public Task ATappedAssetShowsItsDetailsAndSensorsAndUpdatesItsStoredRecord() => TheApp.Run(signIn: true, async () =>
         {
-            var (tracking, map) = await MapOfChicago();
+            var (tracking, map) = await TheMap();
             map.SendPinClicked(await PinOf(map, "Truck 12"));
 
             await MainThread.Until(() => tracking.SelectedAssetViewModel?.Sensors?.Count > 0 && tracking.SelectedMarkerPanelTitle == "Truck 12", "the asset's details");
@@ -87,9 +91,9 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task ADriverCreatedFromAnAssetsPanelIsAssignedToItAndThenRemoved() => TheApp.Run(signedIn: true, async () =>
+        public Task ADriverCreatedFromAnAssetsPanelIsAssignedToItAndThenRemoved() => TheApp.Run(signIn: true, async () =>
         {
-            var (tracking, map) = await MapOfChicago();
+            var (tracking, map) = await TheMap();
             map.SendPinClicked(await PinOf(map, "Trailer 9"));
             await MainThread.Until(() => tracking.SelectedAssetViewModel?.CurrentAssetDetail?.Description == "Trailer 9", "the asset's details");
             var trailer = tracking.SelectedAssetViewModel;
@@ -114,9 +118,9 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task TheDriverOfATappedAssetIsCalledTextedAndMailed() => TheApp.Run(signedIn: true, async () =>
+        public Task TheDriverOfATappedAssetIsCalledTextedAndMailed() => TheApp.Run(signIn: true, async () =>
         {
-            var (tracking, map) = await MapOfChicago();
+            var (tracking, map) = await TheMap();
             map.SendPinClicked(await PinOf(map, "Truck 12"));
             await MainThread.Until(() => tracking.SelectedAssetViewModel?.CurrentResourceContactInfo != null, "the asset's driver");
             var asset = tracking.SelectedAssetViewModel;
@@ -133,9 +137,9 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task ATappedPoiShowsItsAddressAndItsBuffer() => TheApp.Run(signedIn: true, async () =>
+        public Task ATappedPoiShowsItsAddressAndItsBuffer() => TheApp.Run(signIn: true, async () =>
         {
-            var (tracking, map) = await MapOfChicago();
+            var (tracking, map) = await TheMap();
             map.SendPinClicked(await PinOf(map, "Northwind Depot"));
 
             // Its details in the panel, its buffer drawn around it.
@@ -144,9 +148,11 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task ATappedClusterListsItsAssetsAndATappedOneIsSelectedOnTheMap() => TheApp.Run(signedIn: true, async () =>
+        public Task ATappedClusterListsItsAssetsAndATappedOneIsSelectedOnTheMap() => TheApp.Run(signIn: true, async () =>
         {
-            var (tracking, map) = await MapOfChicago(zoom: 5);
+            var (tracking, map) = await TheMap();
+            await MoveOverChicago(map, 5);
+            await MainThread.Until(() => map.Pins.Count == 1, "one cluster");
             map.SendPinClicked(map.Pins.Single());
 
             await MainThread.Until(() => tracking.SelectedClusterViewModel?.ClusterItemList.Count > 0, "the cluster's list");
@@ -158,9 +164,9 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task APinDroppedOnTheMapShowsTheAddressThereAndOpensTheNewPoiForm() => TheApp.Run(signedIn: true, async () =>
+        public Task APinDroppedOnTheMapShowsTheAddressThereAndOpensTheNewPoiForm() => TheApp.Run(signIn: true, async () =>
         {
-            var (tracking, map) = await MapOfChicago();
+            var (tracking, map) = await TheMap();
             map.SendMapLongClicked(new Position(41.887093, -87.640399));
 
             await MainThread.Until(() => tracking.DroppedLocationPinViewModel?.Address != null, "the dropped pin's address");

@@ -28,7 +28,7 @@ namespace SellaNia.Tests
         }
 
         [Fact]
-        public Task UnitsChosenInTheSettingsAreSavedForTheUserAndSpeedsFollowThem() => TheApp.Run(signedIn: true, async () =>
+        public Task UnitsChosenInTheSettingsAreSavedForTheUserAndSpeedsFollowThem() => TheApp.Run(signIn: true, async () =>
         {
             var settings = await OpenSettings();
             var user = TheApp.Container.Resolve<IUserSettings>();
@@ -50,7 +50,7 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task AboutShowsTheVersionAndClientAndOpensTheTermsToRead() => TheApp.Run(signedIn: true, async () =>
+        public Task AboutShowsTheVersionAndClientAndOpensTheTermsToRead() => TheApp.Run(signIn: true, async () =>
         {
             (await OpenSettings()).NavigateToAbout.Execute(null);
             var about = (AboutViewModel)(await TheApp.Current<AboutPage>()).BindingContext;
@@ -63,7 +63,7 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task SigningOutAfterConfirmingEndsTheSessionAndShowsTheLogin() => TheApp.Run(signedIn: true, async () =>
+        public Task SigningOutAfterConfirmingEndsTheSessionAndShowsTheLogin() => TheApp.Run(signIn: true, async () =>
         {
             var settings = await OpenSettings();
             TheApp.Dialogs.AnswerNextConfirm(true);

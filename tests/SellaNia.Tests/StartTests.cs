@@ -12,8 +12,10 @@ namespace SellaNia.Tests
         [Fact]
         public async Task TheFirstPageIsTheLoginWithNoStoredSessionAndTheMapWithOne()
         {
-            await TheApp.Run(signedIn: false, async () => Assert.IsType<LoginPage>(TheApp.FirstPage));
-            await TheApp.Run(signedIn: true, async () => Assert.IsType<TrackingMapPage>(TheApp.FirstPage));
+            await TheApp.Run(signIn: false, async () => Assert.IsType<LoginPage>(TheApp.FirstPage));
+            // Signed in once, the session is kept for the next start.
+            await TheApp.Run(signIn: true, async () => { });
+            await TheApp.Restart(async () => Assert.IsType<TrackingMapPage>(TheApp.FirstPage));
         }
     }
 }

@@ -89,11 +89,11 @@ namespace SellaNia.Tests
 
         /// <summary>
         /// Waits, letting the main loop run, until the condition holds; fails after a deadline
-        /// long enough for a loaded machine.
+        /// long enough for a loaded machine and for the map's own 30-second refresh.
         /// </summary>
         public static async Task Until(Func<Task<bool>> condition, string what = "the app")
         {
-            var deadline = DateTime.UtcNow.AddSeconds(30);
+            var deadline = DateTime.UtcNow.AddSeconds(60);
             while (!await condition())
             {
                 Assert.True(DateTime.UtcNow < deadline, "Timed out waiting for " + what + ".");
@@ -124,14 +124,36 @@ namespace SellaNia.Tests
         public static RecordedUserDialogs Dialogs => (RecordedUserDialogs)UserDialogs.Instance;
 
         /// <summary>
-        /// Starts the program, with Omar of Northwind signed in on the phone (a stored session)
-        /// or with nobody, and what else <paramref name="stored"/> stores; runs the body, and
-        /// closes the program as the user leaves it.
+        /// Starts the program on a phone nobody has signed in on; with <paramref name="signIn"/>,
+        /// Omar of Northwind first signs in on the login page (and accepts the terms the first
+        /// time), which leaves the app on his map. Runs the body, and closes the program as the
+        /// user leaves it.
         /// </summary>
-        public static Task Run(bool signedIn, Func<Task> body, Action<IContainer> stored = null) => MainThread.Run(async () =>
+        public static Task Run(bool signIn, Func<Task> body) => MainThread.Run(async () =>
         {
-            using (var container = signedIn ? await SignedIn() : Build(signIn: false))
-                stored?.Invoke(container);
+            Build(signIn: false).Dispose();
+            await Started(async () =>
+            {
+                if (signIn)
+                {
+                    await SignIn(Email, Password);
+                    if (OnScreen is TermsPage)
+                        await AcceptTerms();
+                    await Current<SellaNia.UI.Pages.TrackingMapPage>();
+                }
+                await body();
+            });
+        });
+
+        /// <summary>Starts the program again with what the phone holds from the last run (and what <paramref name="stored"/> stores), runs the body and closes it.</summary>
+        public static Task Restart(Func<Task> body, Action stored = null) => MainThread.Run(async () =>
+        {
+            stored?.Invoke();
+            await Started(body);
+        });
+
+        static async Task Started(Func<Task> body)
+        {
             var scheduler = RxApp.MainThreadScheduler;
             FirstPage = null;
             EventHandler shown = (sender, e) => FirstPage ??= OnScreen;
@@ -148,7 +170,7 @@ namespace SellaNia.Tests
                 await Close();
                 RxApp.MainThreadScheduler = scheduler;
             }
-        });
+        }
 
         /// <summary>The first page the program put on screen.</summary>
         public static Page FirstPage { get; private set; }

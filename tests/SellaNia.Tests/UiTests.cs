@@ -48,7 +48,7 @@ namespace SellaNia.Tests
         };
 
         [Fact]
-        public Task EveryPageIsCreatedWithItsViewModelAndShown() => TheApp.Run(signedIn: true, async () =>
+        public Task EveryPageIsCreatedWithItsViewModelAndShown() => TheApp.Run(signIn: true, async () =>
         {
             await TheApp.Current<TrackingMapPage>();
             var navigator = TheApp.Container.Resolve<IViewModelNavigator>();
@@ -70,7 +70,7 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task SetRootPushAndPopKeepEachMenuScreensStack() => TheApp.Run(signedIn: true, async () =>
+        public Task SetRootPushAndPopKeepEachMenuScreensStack() => TheApp.Run(signIn: true, async () =>
         {
             await TheApp.Current<TrackingMapPage>();
             var navigator = TheApp.Container.Resolve<IViewModelNavigator>();
@@ -141,8 +141,11 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public Task TheThemeFollowsTheDomainOfTheLastSignIn() => TheApp.Run(signedIn: true, stored: c => c.Resolve<IDefaultSettings>().LastDomain = "taltario", body: async () =>
+        public async Task TheThemeFollowsTheDomainOfTheLastSignIn()
         {
+            await TheApp.Run(signIn: true, async () => { });
+            await TheApp.Restart(stored: () => Acr.Settings.CrossSettings.Current.Bind<ZENLANIX.Auth.Settings.Impl.DefaultSettings>().LastDomain = "taltario", body: async () =>
+            {
             // Started with a stored session, the app opens the map in the theme of the domain the
             // user last signed in to.
             await TheApp.Current<TrackingMapPage>();
@@ -162,7 +165,8 @@ namespace SellaNia.Tests
                 apply.Invoke(app, new object[] { domain });
                 Assert.IsType(theme, App.MainTheme.CurrentTheme);
             }
-        });
+            });
+        }
 
         static MapItemDetailDbo Marker(MapItemTypeDbo type, double lat, double lng, Guid? id = null, DateTime? updated = null) => new MapItemDetailDbo
         {
