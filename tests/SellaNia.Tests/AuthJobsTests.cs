@@ -52,7 +52,10 @@ namespace SellaNia.Tests
             button.SendClicked();
             Assert.Equal(Strings.UserEnteredIncorrectCredentialBody, (await TheApp.NextAlert(seen)).Message);
 
+            // Once the attempt has ended (its password cleared), the next one.
+            await MainThread.Until(() => string.IsNullOrEmpty(password.Text), "the attempt to end");
             (email.Text, password.Text) = ("locked@northwind.test", "Locked2024!");
+            await MainThread.Until(() => button.IsEnabled, "the login button");
             seen = TheApp.Dialogs.Shown.Count;
             button.SendClicked();
             Assert.Equal(Strings.LoginErrorMsgLocked, (await TheApp.NextAlert(seen)).Message);
@@ -102,6 +105,7 @@ namespace SellaNia.Tests
             Assert.Equal(Strings.NoEamilFound, (await TheApp.NextAlert(seen)).Message);
 
             email.Text = "dana@northwind.test";
+            await MainThread.Until(() => reset.IsEnabled, "the reset button, once the first request has ended");
             seen = TheApp.Dialogs.Shown.Count;
             reset.SendClicked();
             Assert.Equal(Strings.ResetPasswordSucces, (await TheApp.NextAlert(seen)).Message);

@@ -196,7 +196,9 @@ namespace SellaNia.Tests
             var login = await Current<LoginPage>();
             login.FindByName<Entry>("EmailEntry").Text = email;
             login.FindByName<Entry>("PasswordEntry").Text = password;
-            login.FindByName<Button>("LoginButton").SendClicked();
+            var button = login.FindByName<Button>("LoginButton");
+            await MainThread.Until(() => button.IsEnabled, "the login button");
+            button.SendClicked();
             await MainThread.Until(() => OnScreen != login, "the login page to be left");
         }
 
