@@ -137,6 +137,7 @@ namespace SellaNia.Tests
                 if (signIn)
                 {
                     await SignIn(Email, Password);
+                    await MainThread.Until(() => OnScreen is TermsPage || OnScreen is SellaNia.UI.Pages.TrackingMapPage, "the terms or the map");
                     if (OnScreen is TermsPage)
                         await AcceptTerms();
                     await Current<SellaNia.UI.Pages.TrackingMapPage>();
