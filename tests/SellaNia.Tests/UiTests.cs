@@ -44,7 +44,6 @@ namespace SellaNia.Tests
             (typeof(TripReplayViewModel), new TripReplayNavArgs { TripId = Guid.NewGuid(), TripStartTime = DateTime.Today, TripEndTime = DateTime.Now, InitialLat = 41.88, InitialLng = -87.62 }),
             (typeof(BreadcrumbTrailListViewModel), new BreadcrumbTrailNavArgs { AssetId = Guid.NewGuid() }),
             (typeof(BreadcrumbTrailMapPlayViewModel), new BreadcrumbTrailNavArgs { AssetId = Guid.NewGuid(), TripStartTime = DateTime.Today, TripEndTime = DateTime.Now, InitialLat = 41.88, InitialLng = -87.62, Breadcrumbs = new List<BreadcrumbSnapshotDto>() }),
-            (typeof(PrivacyPolicyViewModel), null),
         };
 
         [Fact]
