@@ -50,6 +50,32 @@ namespace SellaNia.Tests
         });
 
         [Fact]
+        public Task APasswordChangedFromTheSettingsTakesTheCurrentOneAndLeavesTheUserThere() => TheApp.Run(signIn: false, async () =>
+        {
+            // Dana works for two clients and picks one as she signs in.
+            TheApp.Dialogs.AnswerNextActionSheet("10021");
+            await TheApp.SignIn("dana@northwind.test", "Fleet2024!");
+            await TheApp.AcceptTerms();
+            (await OpenSettings()).ChangePasswordCommand.Execute(null);
+            var form = (ChangePasswordViewModel)(await TheApp.Current<ChangePasswordPage>()).BindingContext;
+            await MainThread.Until(() => form.PasswordPolicy != null, "the password policy");
+
+            (form.OldPassword, form.NewPassword, form.NewPasswordConfirm) = ("Wrong2024!", "Autumn2025x", "Autumn2025x");
+            await MainThread.Until(() => form.UpdatePassword.CanExecute(null), "the form to be complete");
+            form.UpdatePassword.Execute(null);
+            await MainThread.Until(() => form.OldPasswordError == form.Strings.InvalidPassword, "the wrong current password to be refused");
+
+            // Signed in again with the new password, for the same client, back on the settings.
+            TheApp.Dialogs.AnswerNextActionSheet("10021");
+            form.OldPassword = "Fleet2024!";
+            await MainThread.Until(() => form.UpdatePassword.CanExecute(null), "the form to be complete");
+            form.UpdatePassword.Execute(null);
+            await TheApp.Current<SettingsPage>();
+            Assert.Equal(("dana@northwind.test", "10021"), (TheApp.Container.Resolve<IUserSettings>().Email, TheApp.Container.Resolve<IUserSettings>().AppModel.ClientId));
+            Assert.True(RENTELIO.Secrets.SecretService.SecretManager.ValidateSecret("dana@northwind.test", "Autumn2025x"));
+        });
+
+        [Fact]
         public Task AboutShowsTheVersionAndClientAndOpensTheTermsToRead() => TheApp.Run(signIn: true, async () =>
         {
             (await OpenSettings()).NavigateToAbout.Execute(null);
