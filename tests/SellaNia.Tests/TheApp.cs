@@ -21,7 +21,6 @@ using ZENLANIX.Auth.Api.Client;
 using ZENLANIX.Auth.Settings;
 using ZENLANIX.Auth.Settings.Impl;
 using ZENLANIX.Auth.XamarinForms.Pages;
-using ZentaTro.Services.Authentication.Models;
 
 namespace SellaNia.Tests
 {
@@ -131,7 +130,7 @@ namespace SellaNia.Tests
         /// </summary>
         public static Task Run(bool signIn, Func<Task> body) => MainThread.Run(async () =>
         {
-            Build(signIn: false).Dispose();
+            NobodySignedIn();
             await Started(async () =>
             {
                 if (signIn)
@@ -238,27 +237,30 @@ namespace SellaNia.Tests
         });
 
         /// <summary>
-        /// The program's container, built from PlatformModule as FCApplication builds it, with the
-        /// addresses App sets at start, as the screens are reached; with a user signed in (a stored
-        /// session) or nobody. Its start is a first one, with no environment or data center stored
-        /// (other tests store their own), which the container's build picks as it starts the
-        /// tasks. A test may register its own recorders last, in place of the program's.
+        /// A phone nobody has signed in on, as far as the app's stored settings go: no session, no
+        /// environment or data center chosen (the container's build picks them, as at a first
+        /// start), nothing remembered on the login screen.
         /// </summary>
-        internal static IContainer Build(Action<ContainerBuilder> alsoRegister = null, bool signIn = true)
+        static void NobodySignedIn()
         {
             TestDataDir.Ensure();
             var stored = Acr.Settings.CrossSettings.Current.Bind<DefaultSettings>();
-            stored.EnvironmentDescription = null;
-            stored.ActiveDataCenter = null;
-            // The domain of Omar's client, as his sign-in stores it; none before anyone signed in.
-            stored.LastDomain = signIn ? "sellania" : null;
-            if (!signIn)
-            {
-                // Nobody has signed in on this phone yet.
-                (stored.RememberMe, stored.LastEmail) = (false, string.Empty);
-                var user = Acr.Settings.CrossSettings.Current.Bind<UserSettings>();
-                (user.Email, user.AppModel) = (null, null);
-            }
+            (stored.EnvironmentDescription, stored.ActiveDataCenter, stored.LastDomain) = (null, null, null);
+            (stored.RememberMe, stored.LastEmail) = (false, string.Empty);
+            var user = Acr.Settings.CrossSettings.Current.Bind<UserSettings>();
+            (user.Email, user.AppModel) = (null, null);
+        }
+
+        /// <summary>
+        /// The program's container, built from PlatformModule as FCApplication builds it, with the
+        /// addresses App sets at start, and Omar of Northwind (client 10021, around Chicago)
+        /// signed in as App signs a user in after the sign-in screens: with the tokens the auth
+        /// API of his data center issued, and his client's map items loaded. A test may register
+        /// its own recorders last, in place of the program's.
+        /// </summary>
+        internal static async Task<IContainer> SignedIn(Action<ContainerBuilder> alsoRegister = null)
+        {
+            NobodySignedIn();
             var builder = new ContainerBuilder();
             builder.RegisterModule<PlatformModule>();
             alsoRegister?.Invoke(builder);
@@ -270,23 +272,12 @@ namespace SellaNia.Tests
             // In the foreground, as App.OnStart leaves it: a program that a test started and
             // closed stored the background.
             settings.IsAppInBackground = false;
-            if (signIn)
-                container.Resolve<IUser>().SignIn(Email, new ApplicationModel { ApplicationId = AppConstants.SellaNiaAppId, ClientId = "10021" },
-                    new SellaNia.Settings.AuthenticationModel { Email = Email, FirstName = "Omar" }, false, false);
-            return container;
-        }
 
-        /// <summary>
-        /// Build's container with Omar of Northwind (client 10021, around Chicago) signed in as App
-        /// signs a user in after the sign-in screens: with the tokens the auth API of his data
-        /// center issued, and his client's map items loaded.
-        /// </summary>
-        internal static async Task<IContainer> SignedIn(Action<ContainerBuilder> alsoRegister = null)
-        {
-            var container = Build(alsoRegister);
-            var auth = new AuthClient(container.Resolve<IDefaultSettings>().ActiveDataCenter.Value.Value);
+            var auth = new AuthClient(defaults.ActiveDataCenter.Value.Value);
             var user = await auth.Authenticate(Email, Password);
             var app = await auth.GetApplicationToken(user.UserId, AppConstants.SellaNiaAppId, "10021", user.Email, user.AuthenticationCode);
+            // The domain of his client, as his sign-in stores it.
+            defaults.LastDomain = "sellania";
             container.Resolve<IUser>().SignIn(user.Email, app, new SellaNia.Settings.AuthenticationModel
             {
                 UserId = user.UserId, Email = user.Email, FirstName = user.FirstName, LastName = user.LastName, AuthenticationCode = user.AuthenticationCode

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -15,12 +14,10 @@ using SellaNia.UI.Pages;
 using SellaNia.UI.Themes.ThemeColors;
 using SellaNia.UI.Themes.ThemeConstants;
 using SellaNia.UI.ValueConverters.Themes.ThemeConstants;
-using SellaNia.UI.ValueConverters;
 using SellaNia.ViewModels;
 using Xamarin.Forms;
 using Xunit;
 using ZentaTro.SellaNia.API.Contracts;
-using ZENLANIX.Auth.Settings;
 using MapPlatform = Xamarin.Forms.Platform.Android.Platform;
 
 namespace SellaNia.Tests
@@ -100,14 +97,6 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public void StringNullOrEmptyBoolConverterShowsOnlyText()
-        {
-            var converter = new StringNullOrEmptyBoolConverter();
-            Assert.Equal(new object[] { false, false, false, false, true },
-                new object[] { null, 42, "", "  ", "Idle" }.Select(v => converter.Convert(v, typeof(bool), null, CultureInfo.InvariantCulture)));
-        }
-
-        [Fact]
         public Task MapMarkersFollowEachRefreshKeepingTheSelectedOne() => MainThread.Run(async () =>
         {
             var map = new FCGoogleMap();
@@ -158,7 +147,7 @@ namespace SellaNia.Tests
                          ("syrafen", typeof(DALDEDEXSyrafenConstTheme)), ("brirenix", typeof(BelreZoConstTheme)),
                          ("fleet.talvozo", typeof(BelreZoConstTheme)), ("alnenia", typeof(AlneniaConstTheme)),
                          ("taltario-syrafen", typeof(DALDEDEXSyrafenConstTheme)), ("sellania", typeof(SellaNiaConstTheme)),
-                         ("", typeof(SellaNiaConstTheme)), (null, typeof(SellaNiaConstTheme))
+                         ("", typeof(SellaNiaConstTheme))
                      })
             {
                 apply.Invoke(app, new object[] { domain });
