@@ -14,7 +14,11 @@ using SellaNia.Services;
 using SellaNia.Services.Navigation;
 using SellaNia.Settings;
 using SellaNia.StateServices;
+using SellaNia.UI.Controllers;
+using SellaNia.UI.Pages;
+using SellaNia.Utils;
 using SellaNia.ViewModels;
+using Xamarin.Forms;
 using Xunit;
 
 namespace SellaNia.Tests
@@ -74,6 +78,9 @@ namespace SellaNia.Tests
             Assert.Equal(4, rows.Count);
             Assert.Equal((2, 1), (trips.NumberOfSpeedings, trips.NumberOfHarshBreakings));
             Assert.All(rows, r => Assert.Contains("Chicago", r.TripStartText));
+            // Three business trips and the latest, a private one.
+            Assert.Equal(new[] { trips.Strings.BusinessTrip, trips.Strings.BusinessTrip, trips.Strings.BusinessTrip, trips.Strings.PrivateTrip },
+                rows.OrderBy(r => r.TripStartTime).Select(r => r.TripTypeText));
 
             var totals = container.Resolve<TripListTotalInfoViewModel>();
             totals.Init(new TotalTripInfoNavArgs { AssetId = Truck12, TripsStartDate = trips.TripsStartDate, TripsEndDate = trips.TripsEndDate });
@@ -92,6 +99,43 @@ namespace SellaNia.Tests
             Assert.Equal(Xamarin.Forms.GoogleMaps.MapType.Street, replay.MapType);
             replay.SelectMapCommand.Execute("HYBRID");
             Assert.Equal(Xamarin.Forms.GoogleMaps.MapType.Hybrid, replay.MapType);
+        });
+
+        [Fact]
+        public Task TheTripListOpenedAgainListsYesterdaysTripsAndExpandsARow() => TheApp.Run(signIn: true, async () =>
+        {
+            var map = await TheApp.Current<TrackingMapPage>();
+            var tracking = (TrackingMapViewModel)map.BindingContext;
+            var markers = map.FindByName<FCGoogleMap>("FCMapInstance");
+            async Task<(TripsListPage, TripsListViewModel)> OpenTrucksTrips()
+            {
+                await MainThread.Until(() => markers.Pins.Any(p => ((MapItemDetailDbo)p.Tag).Description == "Truck 12"), "Truck 12's marker");
+                markers.SendPinClicked(markers.Pins.First(p => ((MapItemDetailDbo)p.Tag).Description == "Truck 12"));
+                await MainThread.Until(() => tracking.SelectedMarkerPanelTitle == "Truck 12", "Truck 12's panel");
+                tracking.NavigateToTripReplayCommand.Execute(null);
+                var page = await TheApp.Current<TripsListPage>();
+                var list = (TripsListViewModel)page.BindingContext;
+                await MainThread.Until(() => list.MenuItems.Count > 0, "the trips");
+                return (page, list);
+            }
+
+            var (first, _) = await OpenTrucksTrips();
+            await first.Navigation.PopAsync();
+            await MainThread.Until(() => TheApp.OnScreen == map, "the map");
+            var (page, trips) = await OpenTrucksTrips();
+
+            // Yesterday, as the end date picker holds it: the day at midnight.
+            var yesterday = DateTime.Today.AddDays(-1);
+            TheApp.Dialogs.AnswerNextActionSheet(trips.Strings.Yesterday);
+            trips.QuickDateSelect();
+            await MainThread.Until(() => trips.IsNoTripsMessageVisible || trips.MenuItems.Count > 0 && trips.MenuItems.All(day => day.All(r => r.TripStartTime.Date == yesterday)), "yesterday's trips");
+            Assert.False(trips.IsNoTripsMessageVisible);
+
+            // A row's arrow tapped expands it.
+            var row = trips.MenuItems[0][0];
+            var cell = (ExpandCell)((ITemplatedItemsView<Cell>)page.FindByName<ListView>("lvTripReplay")).TemplatedItems.GetGroup(0)[0];
+            cell.ToggleExpandCollapseTrip(row);
+            Assert.True(row.IsExpanded);
         });
 
         [Fact]

@@ -109,12 +109,15 @@ namespace SellaNia.ViewModels
         {
             using (UserDialogs.Instance.Loading(Strings.Loading))
             {
-                NumberOfRapidAccelerations = NumberOfSpeedings = NumberOfRacings = NumberOfHarshCornerings = NumberOfHarshBreakings = NumberOfCrashes = 0;
                 // The end date is saved before the request and put back after it. A change made
-                // while the request is running does not replace the range that was queried.
+                // while the request is running does not replace the range that was queried. The
+                // end date picker holds the day at midnight, so the query runs to the end day's
+                // last moment.
                 _lastTripsEndDate = TripsEndDate;
-                var trips = await TripReplayWebRepo.GetTrips(assetId, TripsStartDate, TripsEndDate);
+                var trips = await TripReplayWebRepo.GetTrips(assetId, TripsStartDate, LastMomentOfTheDay(TripsEndDate));
                 TripsEndDate = _lastTripsEndDate;
+                // Reset after the await, so that overlapping loads each count their own trips only.
+                NumberOfRapidAccelerations = NumberOfSpeedings = NumberOfRacings = NumberOfHarshCornerings = NumberOfHarshBreakings = NumberOfCrashes = 0;
                 // Trips are grouped by local start date. A trip with no local start timestamp
                 // throws here.
                 var tripsGroupedByDate = trips

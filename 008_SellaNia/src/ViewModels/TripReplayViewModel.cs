@@ -31,11 +31,21 @@ namespace SellaNia.ViewModels
         [Reactive]
         string _localMapType { get; set; }
 
+        Maps.IMap _fcMap;
+
         /// <summary>
-        /// Gets or sets the map.
+        /// Gets or sets the map. A map handed over after the snapshots arrived gets their pins then.
         /// </summary>
         /// <value>The map.</value>
-        public Maps.IMap FCMap { get; set; }
+        public Maps.IMap FCMap
+        {
+            get => _fcMap;
+            set
+            {
+                _fcMap = value;
+                if (SnapshotItemSource != null) LoadTripReplaymapPins(SnapshotItemSource);
+            }
+        }
 
         public ICommand SelectMapCommand { get; set; }
         public ICommand DismissOverflowMenuCommand { get; set; }
@@ -213,8 +223,7 @@ namespace SellaNia.ViewModels
                         item.FromAssetSnapshotDto(x);
                         return item;
                     }).ToList ();
-                    // Without a map the snapshots stay in SnapshotItemSource but no pins are
-                    // drawn, and nothing here redraws them once a map is set.
+                    // Without a map yet, the pins are drawn when the page hands it over.
                     if (FCMap == null) return;
                     LoadTripReplaymapPins(SnapshotItemSource);
                 }

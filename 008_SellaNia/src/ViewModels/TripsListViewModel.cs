@@ -141,14 +141,17 @@ namespace SellaNia.ViewModels
                     MenuItems = new ObservableCollection<TripItemsListVm>();
                     ObservableCollection<TripItemsListVm> tempMenuItems = new ObservableCollection<TripItemsListVm>();
 
-                    NumberOfCrashes = NumberOfHarshBreakings = NumberOfHarshCornerings = NumberOfRacings = NumberOfRapidAccelerations = NumberOfSpeedings = 0;
-
                     // TripsEndDate is kept and restored across the await, because a date-change
                     // event or a quick-date action can change it while the request is in flight.
+                    // The end date picker holds the day at midnight, so the query runs to the
+                    // end day's last moment.
                     _lastTripsEndDate = TripsEndDate;
                     var assetTripList = await TripReplayWebRepo.GetTrips(assetId,
-                        TripsStartDate, TripsEndDate);
+                        TripsStartDate, LastMomentOfTheDay(TripsEndDate));
                     TripsEndDate = _lastTripsEndDate;
+                    // The counters are reset after the await, so that overlapping loads each
+                    // count their own trips only.
+                    NumberOfCrashes = NumberOfHarshBreakings = NumberOfHarshCornerings = NumberOfRacings = NumberOfRapidAccelerations = NumberOfSpeedings = 0;
                     // Trips are grouped by the local calendar date of their start point and the
                     // groups are ordered by date, so a trip that runs past midnight is listed
                     // under the day it began. Every trip must have a start timestamp, since .Value
@@ -189,7 +192,7 @@ namespace SellaNia.ViewModels
                                 TripStartTime = tripList.StartPoint.LocalTimeStamp.Value,
                                 TripEndTime = tripList.EndPoint.LocalTimeStamp.Value,
                                 TripType = tripList.TripType,
-                                TripTypeText = tripList.TripType == TripTypeEnum.BUSINESS_TRIP ? Strings.PrivateTrip : Strings.BusinessTrip,
+                                TripTypeText = tripList.TripType == TripTypeEnum.Private ? Strings.PrivateTrip : Strings.BusinessTrip,
                                 IsDropDownIconVisible = IsDropDownIconVisible,
                                 DurationValueText = FormatterHelper.GetTotalHoursAndMinutes(tripList.TotalDurationInSeconds),
                                 DistanceValueText = BreadcrumbHelper.GetDistanceValueText(tripList, UserSettings.IsMetric, Strings),

@@ -33,6 +33,14 @@ namespace SellaNia.UI.Pages
             SetBindingForElements();
         }
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            // Popped off its stack, the list stops listening to the rows of the lists opened after it.
+            if (Parent == null)
+                viewModel?.Dispose();
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();
