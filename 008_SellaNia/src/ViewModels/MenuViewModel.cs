@@ -215,7 +215,7 @@ namespace SellaNia.ViewModels
         /// <summary>
         /// A new list instance replaces the old one each time, so the Reactive property raises a
         /// change and the bound view rebuilds. Order is tracking, then dashboard only when the user
-        /// has access, then settings.
+        /// has access, then settings, then help.
         /// </summary>
         public void LoadMenuItemList()
         {
@@ -250,14 +250,13 @@ namespace SellaNia.ViewModels
             };
             this.MenuItemList.Add(settingsMenu);
 
-            // The help item is built but never added, so it does not appear in MenuItemList.
             var helpMenu = new SellaNiaMenuItem(this.Theme)
             {
                 Text = local.Help,
                 Icon = ImageSource.FromFile(Theme.HelpFileName) as FileImageSource,
                 Command = this.HelpMenuCommand
             };
-            
+            this.MenuItemList.Add(helpMenu);
 
             ApplySelectedMenuItemStyle();
         }
