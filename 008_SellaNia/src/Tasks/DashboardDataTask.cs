@@ -4,6 +4,7 @@ using Autofac;
 using SellaNia.Repositories;
 using SellaNia.Settings;
 using SellaNia.Identity;
+using SellaNia.StateServices;
 using ZentaTro.SellaNia.API.Contracts.Enums;
 
 namespace SellaNia.Tasks
@@ -17,12 +18,14 @@ namespace SellaNia.Tasks
         private readonly IAppSettings appSettings;
         private readonly IRedirectPageWebRepo redirectPageWebRepo;
         private readonly IUser user;
+        private readonly ICommonStateService commonStateService;
 
-        public DashboardDataTask(IAppSettings appSettings, IRedirectPageWebRepo redirectPageWebRepo, IUser user)
+        public DashboardDataTask(IAppSettings appSettings, IRedirectPageWebRepo redirectPageWebRepo, IUser user, ICommonStateService commonStateService)
         {
             this.appSettings = appSettings;
             this.redirectPageWebRepo = redirectPageWebRepo;
             this.user = user;
+            this.commonStateService = commonStateService;
 
             this.user.SignedIn += User_SignedIn;
         }
@@ -46,6 +49,9 @@ namespace SellaNia.Tasks
             {
                 appSettings.RedirectResult = redirects;
             }
+            // A client with a dashboard page gets the menu entry; the menu rebuilds on this signal.
+            appSettings.HasAccessToDashboard = redirects != null;
+            commonStateService.OnDidSetAllCcms();
         }
     }
 }
