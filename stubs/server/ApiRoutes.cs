@@ -292,12 +292,15 @@ namespace SellaNia.Server
             });
 
             // Redirect: the address of the data center's dashboard web page, which the app's web view
-            // opens with its token link (no web view loads pages on this host, so it is not served).
-            Get("/redirect/page", (c, s) => Http.Json(new RedirectResult
-            {
-                BaseUrl = $"{c.Request.Scheme}://{c.Request.Host}/{s.DataCenter}/web",
-                WebRedirectUrl = Q(c, "redirectEnum")
-            }));
+            // opens with its token link (no web view loads pages on this host, so it is not served);
+            // a client without a dashboard has none.
+            Get("/redirect/page", (c, s) => store.Client(s.ClientId).HasDashboard
+                ? Http.Json(new RedirectResult
+                {
+                    BaseUrl = $"{c.Request.Scheme}://{c.Request.Host}/{s.DataCenter}/web",
+                    WebRedirectUrl = Q(c, "redirectEnum")
+                })
+                : Http.Status(404, "NoRedirectPage"));
 
             // User
             Get("/user/detail/{userId}", (c, s) => R(c, "userId") != s.Account.ApplicationUserId.ToString()

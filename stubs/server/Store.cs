@@ -117,7 +117,7 @@ namespace SellaNia.Server
     {
         public string ClientId, DataCenter, CompanyName, Domain, Version, ProductUrl, ProductImageUrl, SupportEmail;
         public Guid TenantId;
-        public bool ShowLSD, ShowPatchMaps;
+        public bool ShowLSD, ShowPatchMaps, HasDashboard = true;
         public int PoiLimit, ResourceLimit;
         public GpsPosition Branch;
         /// <summary>The app only asks whether a client has branch options, so none are set.</summary>
