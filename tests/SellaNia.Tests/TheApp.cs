@@ -134,13 +134,7 @@ namespace SellaNia.Tests
             await Started(async () =>
             {
                 if (signIn)
-                {
-                    await SignIn(Email, Password);
-                    await MainThread.Until(() => OnScreen is TermsPage || OnScreen is SellaNia.UI.Pages.TrackingMapPage, "the terms or the map");
-                    if (OnScreen is TermsPage)
-                        await AcceptTerms();
-                    await Current<SellaNia.UI.Pages.TrackingMapPage>();
-                }
+                    await SignIn(Email, Password, toMap: true);
                 await body();
             });
         });
@@ -190,8 +184,11 @@ namespace SellaNia.Tests
             return alert;
         }
 
-        /// <summary>Signs in from the login screen and waits until it has been left.</summary>
-        public static async Task SignIn(string email, string password)
+        /// <summary>
+        /// Signs in from the login screen and waits until it has been left; <paramref name="toMap"/>,
+        /// until the map is on screen, accepting the terms the first time.
+        /// </summary>
+        public static async Task SignIn(string email, string password, bool toMap = false)
         {
             var login = await Current<LoginPage>();
             login.FindByName<Entry>("EmailEntry").Text = email;
@@ -200,6 +197,12 @@ namespace SellaNia.Tests
             await MainThread.Until(() => button.IsEnabled, "the login button");
             button.SendClicked();
             await MainThread.Until(() => OnScreen != login, "the login page to be left");
+            if (!toMap)
+                return;
+            await MainThread.Until(() => OnScreen is TermsPage || OnScreen is SellaNia.UI.Pages.TrackingMapPage, "the terms or the map");
+            if (OnScreen is TermsPage)
+                await AcceptTerms();
+            await Current<SellaNia.UI.Pages.TrackingMapPage>();
         }
 
         /// <summary>Accepts each term shown, until another page comes.</summary>
