@@ -41,8 +41,8 @@ namespace SellaNia.Droid
             builder.RegisterModule<AuthFormsNavigationModule>();
 
             // Exactly one brand colour theme is registered, chosen at build time by
-            // AppConstants.ThemeT. A value with no matching case registers none, so anything
-            // resolving that theme would fail.
+            // AppConstants.ThemeT; FCExpress has SellaNia's, as App.ApplyCustomerTheme gives it. A
+            // value with no matching case registers none, so anything resolving that theme would fail.
             switch (AppConstants.ThemeT)
             {
                 case ThemeType.QuarovelVisioner:
@@ -50,6 +50,7 @@ namespace SellaNia.Droid
                     break;
 
                 case ThemeType.RalvadexFleetPanoroma:
+                case ThemeType.FCExpress:
                     builder.RegisterType<SellaNiaConstTheme>().AsImplementedInterfaces().SingleInstance();
                     break;
 

@@ -590,13 +590,13 @@ namespace SellaNia.UI
 
             #region DiferentialByApp Applicattion
             // Each branded variant has its own store ids and feature set. Only FCExpress offers
-            // Help.
+            // Help and sign-up (Get started).
             if (IsFcExpress)
             {
                 manager.ApplicationId = AppConstants.FCExpressAppId;
                 manager.AndroidPackageId = AppConstants.FcExpressAndroidPackageId;
                 manager.ItunesAppStoreId = AppConstants.FcExpressItunesAppStoreId;
-                manager.Features = FeatureFlags.Help | FeatureFlags.ChangePassword | FeatureFlags.RememberMe;
+                manager.Features = FeatureFlags.Help | FeatureFlags.ChangePassword | FeatureFlags.RememberMe | FeatureFlags.GetStarted;
             }
             else if(IsMelvirixFleetIQ)
             {
