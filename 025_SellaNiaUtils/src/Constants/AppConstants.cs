@@ -9,9 +9,13 @@ namespace SellaNia.Utils.Constants
     public static class AppConstants
     {
         /// <summary>
-        /// The brand this build is for; PlatformModule registers its theme.
+        /// The brand this build is for (the build's Brand property); PlatformModule registers its theme.
         /// </summary>
+#if FCExpress
+        public const ThemeType ThemeT = ThemeType.FCExpress;
+#else
         public const ThemeType ThemeT = ThemeType.RalvadexFleetPanoroma;
+#endif
 
         /// <summary>
         /// Application ids known to the authentication service; the signed-in application model
