@@ -72,7 +72,7 @@ namespace SellaNia.Server
                         Permissions = new UserDetailDto { ManageAssets = true, ManagePOIs = true, ManageResources = true, AssignResource = true, ChangeTripType = true, ViewAllAssetTypes = true, ViewAllPoiTypes = true }
                     });
                     store.Users.Add(user);
-                    log.LogInformation("Welcome mail to {Email}: first password {Password}", user.Email, user.Password);
+                    store.Mail(log, user.Email, $"Welcome! Your first password is {user.Password}; you will change it when you first sign in.");
                     var devices = (body.Devices ?? new List<R.DeviceProvisioningDetail>())
                         .Select(d => new R.DeviceStatus { DeviceId = d.DeviceId, Status = AddDevice(store, d.DeviceId, clientId) }).ToList();
                     return Http.Json(new R.AccountCreationResponse

@@ -107,7 +107,7 @@ namespace SellaNia.Server
                 return Http.Json(true);
             });
 
-            // Stands in for the reset mail: the one-time password is written to the server's output.
+            // The reset mail: the one-time password goes to the user's mailbox.
             Post("/password/reset", (c, body) =>
             {
                 var log = c.RequestServices.GetRequiredService<ILogger<Store>>();
@@ -115,7 +115,7 @@ namespace SellaNia.Server
                 if (user == null)
                     return Http.Status(404, "UserNotFound");
                 user.TemporaryPassword = TemporaryPassword();
-                log.LogInformation("Password reset mail to {Email}: one-time password {Password}", user.Email, user.TemporaryPassword);
+                store.Mail(log, user.Email, $"Your one-time password is {user.TemporaryPassword}; you will change it when you sign in with it.");
                 return Results.Ok();
             });
 

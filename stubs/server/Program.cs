@@ -1,7 +1,8 @@
 // Stand-in for the servers the app talks to, which can't be had here: one ASP.NET Core app on
 // 127.0.0.1 that serves every data center under a path prefix (/na, /eu, ...): the auth API of
 // ZENLANIX.Auth.Api.Client (/auth/...), the SellaNia API (/SellaNia/v19/...), the map service
-// (polygons and icons), and a geocoder in the Google Geocoding shape (/maps/api/geocode/json).
+// (polygons and icons), and a geocoder in the Google Geocoding shape (/maps/api/geocode/json);
+// at the root also the mailboxes of the mails it sends and the devices' own reports.
 // Its data lives in memory, seeded from seed.json beside the program.
 // Start: dotnet run --project stubs/server -- --port 5080   (or --urls http://127.0.0.1:5080)
 using System.Text;
@@ -40,6 +41,25 @@ var api = dc.MapGroup("/SellaNia/v19");
 ApiRoutes.MapOpen(api, store);
 ApiRoutes.Map(api.MapGroup("").AddEndpointFilter(Http.RequireTokens(store)), store);
 MapRoutes.Map(dc.MapGroup("").AddEndpointFilter(Http.RequireTokens(store)), store);
+// Each addressee's mailbox: the texts of the mails sent to the address.
+app.MapGet("/mail/{email}", (string email) =>
+{
+    lock (store) return Http.Json(store.Mails.Where(m => string.Equals(m.To, email, StringComparison.OrdinalIgnoreCase)).Select(m => m.Text).ToList());
+});
+// A device's own call: it is powered on and reports its position now, on its asset if it has one.
+app.MapPost("/devices/{deviceId}/report", (string deviceId) =>
+{
+    lock (store)
+    {
+        var device = store.Devices.FirstOrDefault(d => d.DeviceId == deviceId);
+        if (device == null)
+            return Http.Status(404, "DeviceNotFound");
+        device.Powered = true;
+        foreach (var asset in store.Assets.Where(a => a.DeviceId == deviceId))
+            (asset.Status, asset.LastUpdated) = (ZentaTro.SellaNia.API.Contracts.Enums.AssetStatusEnum.Parked, Store.Now);
+        return Results.Ok();
+    }
+});
 app.MapGet("/maps/api/geocode/json", (HttpContext c) => Http.Json(Geocoder.Answer(store, c.Request.Query["address"], c.Request.Query["latlng"], c.Request.Query["location"])));
 
 app.Lifetime.ApplicationStarted.Register(() =>

@@ -29,6 +29,8 @@ namespace SellaNia.Server
         public List<Shape> Shapes;
 
         [JsonIgnore] public Dictionary<string, List<PoiDto>> PoisByClient = new();
+        /// <summary>The mails sent (first and reset passwords), oldest first: each addressee's mailbox.</summary>
+        [JsonIgnore] public List<(string To, string Text)> Mails = new();
         [JsonIgnore] public Tokens Tokens;
         [JsonIgnore] long _lastSnapshotId;
 
@@ -72,6 +74,13 @@ namespace SellaNia.Server
         }
 
         public long NextSnapshotId() => ++_lastSnapshotId;
+
+        /// <summary>Sends a mail: into the addressee's mailbox (GET /mail/{email}), and to the output.</summary>
+        public void Mail(ILogger log, string to, string text)
+        {
+            Mails.Add((to, text));
+            log.LogInformation("Mail to {Email}: {Text}", to, text);
+        }
 
         public List<PoiDto> PoisOf(string clientId) =>
             PoisByClient.TryGetValue(clientId, out var list) ? list : PoisByClient[clientId] = new List<PoiDto>();
