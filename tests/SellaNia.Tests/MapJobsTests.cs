@@ -53,6 +53,8 @@ namespace SellaNia.Tests
             var stored = TheApp.Container.Resolve<IAssetRepository>().GetAssets().Select(a => a.ID).Concat(TheApp.Container.Resolve<IPoiRepository>().GetItems().Select(p => p.ID));
             await MainThread.Until(() => map.Pins.Count == stored.Count(), "a marker for each asset and POI");
             Assert.Equal(stored.OrderBy(id => id), map.Pins.Select(p => Item(p).ID).OrderBy(id => id));
+            // Each one shows, the POIs too: Omar has POIs on.
+            Assert.All(map.Pins, p => Assert.True(p.IsVisible, Item(p).Description));
             Assert.Equal(4, map.Pins.Count(p => Item(p).MapItemType == (int)MapItemTypeDbo.Asset));
             Assert.Equal("Image32?icon=truck_blue.png", Item(await PinOf(map, "Truck 12")).ImageInfo);
             // Each marker's icon came from the map service at the data center.

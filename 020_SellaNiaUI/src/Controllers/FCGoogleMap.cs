@@ -638,8 +638,7 @@ namespace SellaNia.UI.Controllers
                 {
                     streamToUse = FCGoogleMapImage.ResizeImage(marker.ImageStream, (ImageService)imageService);
                 }
-                // POI markers start hidden (see IsPinVisible) and appear only when shown or
-                // selected.
+                // POI markers show while POIs are shown (see IsPinVisible).
                 var newPin = new Pin
                 {
                     IsVisible = IsPinVisible(marker),
@@ -1110,14 +1109,13 @@ namespace SellaNia.UI.Controllers
         }
 
         /// <summary>
-        /// POI markers are hidden by default. They are only shown explicitly through ShowPin or
-        /// while selected.
+        /// POI markers follow IsShowPoi; every other marker is visible.
         /// </summary>
         bool IsPinVisible(MapItemDetailDbo marker)
         {
             if (((MarkerType)marker.MapItemType).Equals(MarkerType.Poi))
             {
-                return false;
+                return IsShowPoi;
             }
             return true;
         }
@@ -1239,13 +1237,6 @@ namespace SellaNia.UI.Controllers
             var args = new SelectedAssetChangedEventArgs();
             if (e.SelectedPin == null)
             {
-                var detailDbo = _lastSelectedPin?.Tag as MapItemDetailDbo;
-                // A POI pin is hidden by default and only shown while selected, so it is hidden
-                // again on deselect when POIs are displayed.
-                if (IsShowPoi && detailDbo != null && !IsPinVisible(detailDbo))
-                {
-                    HidePin(detailDbo.ID);
-                }
                 args.SelectedMarker = null;
                 _isSelectedPin = false;
                 lock (lockMarkers)
