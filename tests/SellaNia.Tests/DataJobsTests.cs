@@ -160,7 +160,7 @@ namespace SellaNia.Tests
 
             form.Init(new NewPoiNavArgs { mapItem = new MapItemDbo { Description = "47 N State St, Chicago, IL 60602, United States", LastKnownLatitude = 41.8827, LastKnownLongitude = -87.6278 } });
             await MainThread.Until(() => form.CityText == "Chicago");
-            Assert.Equal(("USA", "Illinois", "47 N State St"), (form.CountryText, form.ProvinceStateText, form.StreetNumberNameText));
+            Assert.Equal(("USA", "IL", "47 N State St"), (form.CountryText, form.ProvinceStateText, form.StreetNumberNameText));
 
             form.PoiTitleText = "Northwind Depot";
             await MainThread.Until(() => form.PoiTitleDescriptionError == form.Strings.PoiDescriptionErrorMsg);

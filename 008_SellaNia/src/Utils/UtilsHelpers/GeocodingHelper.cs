@@ -31,7 +31,7 @@ namespace SellaNia.Utils.UtilsHelpers
                 Street = GetStreet(addressComponents),
                 Street2 = string.Empty,
                 City = addressComponents.Where(x => x.Types.First() == "locality")?.FirstOrDefault()?.LongName,
-                ProvinceCode = addressComponents.Where(x => x.Types.First() == "administrative_area_level_1")?.FirstOrDefault()?.LongName,
+                ProvinceCode = addressComponents.Where(x => x.Types.First() == "administrative_area_level_1")?.FirstOrDefault()?.ShortName,
                 CountryCode = addressComponents.Where(x => x.Types.First() == "country")?.FirstOrDefault()?.ShortName,
                 County = addressComponents.Where(x => x.Types.First() == "country")?.FirstOrDefault()?.LongName,
                 PostalCode = addressComponents.Where(x => x.Types.First() == "postal_code")?.FirstOrDefault()?.LongName,
