@@ -125,7 +125,8 @@ namespace SellaNia.Server
                     .OrderBy(a => a.Description, StringComparer.OrdinalIgnoreCase).ThenBy(a => a.AssetId), c)));
 
             // Assigns the resource (Guid.Empty = none) and answers with the whole asset. A resource
-            // moves from the asset it drove before; taking it off a moving asset is refused.
+            // moves from the asset it drove before; it is taken off a moving asset too, which the
+            // app asks (canAssignResourceToAsset) and has its user confirm first.
             Send<AssetDto>("POST", "/asset/assignResourceToAsset", (c, s, dto) =>
             {
                 var asset = AssetOf(s, dto?.AssetId);
@@ -133,8 +134,6 @@ namespace SellaNia.Server
                     return Http.Status(404, "AssetNotFound");
                 if (dto.ResourceId == Guid.Empty)
                 {
-                    if (asset.IsOnTrip)
-                        return Http.Status(400, "AssetResourceOnTrip");
                     asset.ResourceId = null;
                 }
                 else

@@ -120,6 +120,22 @@ namespace SellaNia.Tests
         });
 
         [Fact]
+        public Task TheDriverOfAMovingAssetIsRemovedOnceTheUserAgrees() => TheApp.Run(signIn: true, async () =>
+        {
+            var (tracking, map) = await TheMap();
+            map.SendPinClicked(await PinOf(map, "Van 7"));
+            await MainThread.Until(() => tracking.SelectedAssetViewModel?.CurrentResourceContactInfo?.Description == "Kofi Mensah", "the asset's driver");
+            var van = tracking.SelectedAssetViewModel.AssetId;
+            var seen = TheApp.Dialogs.Shown.Count;
+
+            TheApp.Dialogs.AnswerNextConfirm(true);
+            tracking.RemoveResourcesPageCommand.Execute(null);
+            await MainThread.Until(() => tracking.SelectedAssetViewModel?.CurrentResourceContactInfo == null, "the driver to be removed");
+            Assert.Contains(TheApp.Dialogs.Shown.Skip(seen), d => d.Kind == "Confirm" && d.Message.Contains("Kofi Mensah"));
+            Assert.True(string.IsNullOrEmpty((await TheApp.Container.Resolve<IAssetPoiDetailWebRepo>().GetAssetDetailByAssetId(van)).ResourceDescription));
+        });
+
+        [Fact]
         public Task TheDriverOfATappedAssetIsCalledTextedAndMailed() => TheApp.Run(signIn: true, async () =>
         {
             var (tracking, map) = await TheMap();
