@@ -468,7 +468,8 @@ namespace SellaNia.Server
             LastUpdated = a.LastUpdated,
             ResourceId = a.ResourceId ?? Guid.Empty,
             Status = a.Status,
-            SpeedMI = Math.Round(a.SpeedKmh / 1.609344, 1),
+            // What the app reads: the speed in km/h, the odometer in metres.
+            SpeedMI = a.SpeedKmh,
             Direction = a.Direction,
             Address = store.NearestPlace(a.Latitude, a.Longitude).ToAddress(),
             ImageName = $"{a.Icon}_{StatusColor(a.Status)}.png",
@@ -476,7 +477,7 @@ namespace SellaNia.Server
             OdometerEngine = new AssetOdometerEngineHoursDto
             {
                 IsOdometerMetric = a.IsOdometerMetric,
-                Odometer = (long)(a.IsOdometerMetric ? a.OdometerKm : a.OdometerKm / 1.609344)
+                Odometer = (long)(a.OdometerKm * 1000)
             },
             Sensors = a.Sensors,
             OperatingHours = (int)a.EngineHours,
