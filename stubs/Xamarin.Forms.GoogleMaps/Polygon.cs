@@ -15,11 +15,18 @@ namespace Xamarin.Forms.GoogleMaps
 
         public Color FillColor { get; set; } = Color.Transparent;
 
-        /// <summary>Only a clickable polygon reports taps; no user taps it here.</summary>
+        /// <summary>Only a clickable polygon reports taps.</summary>
         public bool IsClickable { get; set; }
 
         public object Tag { get; set; }
 
-        public event EventHandler Clicked { add { } remove { } }
+        public event EventHandler Clicked;
+
+        /// <summary>The user tapped the polygon (what the platform calls): a clickable one raises Clicked.</summary>
+        public void SendTap()
+        {
+            if (IsClickable)
+                Clicked?.Invoke(this, EventArgs.Empty);
+        }
     }
 }

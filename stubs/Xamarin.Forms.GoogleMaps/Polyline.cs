@@ -13,11 +13,18 @@ namespace Xamarin.Forms.GoogleMaps
 
         public float StrokeWidth { get; set; } = 1f;
 
-        /// <summary>Only a clickable polyline reports taps; no user taps it here.</summary>
+        /// <summary>Only a clickable polyline reports taps.</summary>
         public bool IsClickable { get; set; }
 
         public object Tag { get; set; }
 
-        public event EventHandler Clicked { add { } remove { } }
+        public event EventHandler Clicked;
+
+        /// <summary>The user tapped the polyline (what the platform calls): a clickable one raises Clicked.</summary>
+        public void SendTap()
+        {
+            if (IsClickable)
+                Clicked?.Invoke(this, EventArgs.Empty);
+        }
     }
 }

@@ -250,10 +250,11 @@ namespace SellaNia.Server
                 ? Http.Status(403, "OtherClient")
                 : Http.Json(new NewDeviceResult { NewDeviceStatus = AddDevice(store, R(c, "deviceId"), s.ClientId) }));
 
-            // POIs
+            // POIs; a geofence is a shape POI, whose details the app asks as it asks a POI's.
             Get("/poi/detail/{poiId}", (c, s) =>
             {
-                var poi = store.PoisOf(s.ClientId).FirstOrDefault(p => p.PoiId.ToString() == R(c, "poiId"));
+                var poi = store.PoisOf(s.ClientId).FirstOrDefault(p => p.PoiId.ToString() == R(c, "poiId"))
+                    ?? ShapePoi(store, store.Shapes.FirstOrDefault(x => x.ClientId == s.ClientId && x.GeofenceId.ToString() == R(c, "poiId")));
                 return poi == null ? Http.Status(404, "PoiNotFound") : Http.Json(poi);
             });
             Get("/poi/map", (c, s) => Http.Json(store.PoisOf(s.ClientId)));
@@ -484,6 +485,21 @@ namespace SellaNia.Server
             GPSOdometer = (long)(a.OdometerKm * 1000),
             DeviceType = a.DeviceType
         };
+
+        /// <summary>A geofence as a POI: at the centre of its outline, with the address of the place nearest to it.</summary>
+        static PoiDto ShapePoi(Store store, Shape shape)
+        {
+            if (shape == null)
+                return null;
+            var points = MapRoutes.Coordinates(shape.GeoData).ToList();
+            var (lat, lng) = ((points.Min(p => p.Y) + points.Max(p => p.Y)) / 2, (points.Min(p => p.X) + points.Max(p => p.X)) / 2);
+            var place = store.NearestPlace(lat, lng);
+            return new PoiDto
+            {
+                PoiId = shape.GeofenceId, Description = shape.Description, Latitude = lat, Longitude = lng, GeoData = shape.GeoData, LastUpdated = shape.LastUpdated,
+                Street = place.StreetLine, City = place.City, ProvinceCode = place.ProvinceCode, CountryCode = place.CountryCode3, PostalCode = place.PostalCode, ImageName = "poi_blue.png"
+            };
+        }
 
         static R.FCAddress Address(Store store, Node n)
         {

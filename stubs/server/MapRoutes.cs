@@ -35,7 +35,7 @@ namespace SellaNia.Server
         }
 
         /// <summary>The points of a WKT shape, X = longitude, Y = latitude.</summary>
-        static IEnumerable<(double X, double Y)> Coordinates(string wkt) =>
+        internal static IEnumerable<(double X, double Y)> Coordinates(string wkt) =>
             System.Text.RegularExpressions.Regex.Matches(wkt ?? "", @"(-?\d+(?:\.\d+)?)\s+(-?\d+(?:\.\d+)?)")
                 .Select(m => (double.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture),
                               double.Parse(m.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture)));

@@ -166,6 +166,18 @@ namespace SellaNia.Tests
         });
 
         [Fact]
+        public Task ATappedShapeShowsItsDetails() => TheApp.Run(signIn: true, async () =>
+        {
+            var (tracking, map) = await TheMap();
+            Polygon zone = null;
+            await MainThread.Until(() => (zone = map.Polygons.FirstOrDefault(p => ((PolygonMapItemDbo)p.Tag).Description == "Downtown delivery zone")) != null, "the zone's shape");
+            zone.SendTap();
+
+            await MainThread.Until(() => tracking.SelectedMarkerPanelTitle == "Downtown delivery zone", "the zone's details");
+            Assert.False(string.IsNullOrEmpty(tracking.AddressShortText));
+        });
+
+        [Fact]
         public Task ATappedClusterListsItsAssetsAndATappedOneIsSelectedOnTheMap() => TheApp.Run(signIn: true, async () =>
         {
             var (tracking, map) = await TheMap();
