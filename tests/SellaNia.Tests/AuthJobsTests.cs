@@ -27,6 +27,9 @@ namespace SellaNia.Tests
         {
             // Of the four data centers asked, only Australia knows Jack.
             await TheApp.SignIn("jack@harbour.test", "Harbour2024!");
+            // A term is passed only by accepting it: of its buttons, Decline and Accept show.
+            var terms = await TheApp.Current<TermsPage>();
+            Assert.Equal(new[] { Strings.Decline, Strings.Accept }, Views(terms).OfType<Button>().Where(b => b.IsVisible).Select(b => b.Text));
             await TheApp.AcceptTerms();
 
             await TheApp.Current<TrackingMapPage>();

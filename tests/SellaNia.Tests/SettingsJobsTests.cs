@@ -84,8 +84,9 @@ namespace SellaNia.Tests
             Assert.Contains(about.VersionName, about.AboutText);
 
             about.TermsAndPrivacyCommand.Execute(null);
-            var terms = (TermsViewModel)(await TheApp.Current<TermsPage>()).BindingContext;
-            Assert.False(terms.AcceptDeclineButtonsVisible);
+            // To read only: neither Decline nor Accept shows.
+            var terms = await TheApp.Current<TermsPage>();
+            Assert.False(terms.FindByName<Button>("DeclineButton").IsVisible || terms.FindByName<Button>("AcceptButton").IsVisible);
         });
 
         [Fact]
