@@ -54,8 +54,8 @@ namespace ZENLANIX.Auth.Http
                     if (ex is ApiException && ((ApiException)ex).StatusCode == HttpStatusCode.Unauthorized)
                     {
                         // The request is never sent; the reason phrase carries the refresh error
-                        // message.
-                        return new HttpResponseMessage(HttpStatusCode.Unauthorized) { ReasonPhrase = ex.Message };
+                        // message, and the answer its request, as callers' clients expect.
+                        return new HttpResponseMessage(HttpStatusCode.Unauthorized) { ReasonPhrase = ex.Message, RequestMessage = request };
                     }
                 }
             }

@@ -8,6 +8,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Acr.Settings;
 using Autofac;
+using Refit;
 using RENTELIO.Secrets;
 using SellaNia.Utils.Constants;
 using Xunit;
@@ -90,9 +91,11 @@ namespace SellaNia.Tests
             Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
             Assert.False(AppTokenHelper.IsTokenExpired(Assert.Single(models).ApplicationToken));
 
-            // The refresh retired the old refresh token, so a second use of it is refused.
+            // The refresh retired the old refresh token, so a second use of it is refused: a 401
+            // to the app's API clients.
             handler = new AuthHttpClientHandler(dataCenter, new ApplicationModel { ApplicationToken = expired, RefreshToken = issued.RefreshToken }, models.Add);
-            var refused = await new HttpClient(handler).GetAsync(dataCenter + "/SellaNia/v19/user/branchLocation");
+            var api = RestService.For<SellaNia.Repositories.ISellaNiaApi>(new HttpClient(handler) { BaseAddress = new Uri(dataCenter + "/SellaNia/v19") });
+            var refused = await Assert.ThrowsAsync<ApiException>(() => api.CanAssignResourceToAsset(Guid.Empty, null));
             Assert.Equal(HttpStatusCode.Unauthorized, refused.StatusCode);
             Assert.Null(models.Last());
         }
