@@ -90,25 +90,24 @@ namespace SellaNia.Tests
         });
 
         [Fact]
-        public async Task ForADomainWithAPrivacyStatementOfItsOwnTheSettingsOpenIt()
+        public Task ForADomainWithAPrivacyStatementOfItsOwnTheSettingsOpenIt() => TheApp.Run(signIn: false, async () =>
         {
-            await TheApp.Run(signIn: true, async () => { });
-            await TheApp.Restart(stored: () => Acr.Settings.CrossSettings.Current.Bind<ZENLANIX.Auth.Settings.Impl.DefaultSettings>().LastDomain = "brirenix", body: async () =>
-            {
-                var settings = await OpenSettings();
-                await MainThread.Until(() => settings.IsPrivacyPolicyOn, "the privacy statement's link");
-                settings.NavigateToPrivacyPolicy.Execute(null);
+            // Maya's client is of such a domain.
+            await TheApp.SignIn("maya@bayview.test", "Bayview2024!");
+            await TheApp.AcceptTerms();
+            var settings = await OpenSettings();
+            await MainThread.Until(() => settings.IsPrivacyPolicyOn, "the privacy statement's link");
+            settings.NavigateToPrivacyPolicy.Execute(null);
 
-                var page = await TheApp.Current<PrivacyPolicyPage>();
-                var url = ((UrlWebViewSource)page.FindByName<WebView>("PrivacyPolicyWebView").Source).Url;
-                const string assets = "file:///android_asset/";
-                Assert.StartsWith(assets, url);
-                // The statement is among the app's assets, where the web view reads it.
-                using (Android.App.Application.Context.Assets.Open(url.Substring(assets.Length)))
-                {
-                }
-            });
-        }
+            var page = await TheApp.Current<PrivacyPolicyPage>();
+            var url = ((UrlWebViewSource)page.FindByName<WebView>("PrivacyPolicyWebView").Source).Url;
+            const string assets = "file:///android_asset/";
+            Assert.StartsWith(assets, url);
+            // The statement is among the app's assets, where the web view reads it.
+            using (Android.App.Application.Context.Assets.Open(url.Substring(assets.Length)))
+            {
+            }
+        });
 
         [Fact]
         public Task SigningOutAfterConfirmingEndsTheSessionAndShowsTheLogin() => TheApp.Run(signIn: true, async () =>

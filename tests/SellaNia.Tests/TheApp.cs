@@ -237,9 +237,10 @@ namespace SellaNia.Tests
         });
 
         /// <summary>
-        /// A phone nobody has signed in on, as far as the app's stored settings go: no session, no
-        /// environment or data center chosen (the container's build picks them, as at a first
-        /// start), nothing remembered on the login screen.
+        /// A phone nobody has signed in on, as far as the app's stored settings go: no session (nor
+        /// the map's start view that a sign-out clears with it), no environment or data center
+        /// chosen (the container's build picks them, as at a first start), nothing remembered on
+        /// the login screen.
         /// </summary>
         static void NobodySignedIn()
         {
@@ -248,7 +249,7 @@ namespace SellaNia.Tests
             (stored.EnvironmentDescription, stored.ActiveDataCenter, stored.LastDomain) = (null, null, null);
             (stored.RememberMe, stored.LastEmail) = (false, string.Empty);
             var user = Acr.Settings.CrossSettings.Current.Bind<UserSettings>();
-            (user.Email, user.AppModel) = (null, null);
+            (user.Email, user.AppModel, user.InitialPosition, user.InitialMapBounds) = (null, null, null, null);
         }
 
         /// <summary>
