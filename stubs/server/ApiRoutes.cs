@@ -125,7 +125,8 @@ namespace SellaNia.Server
                     .OrderBy(a => a.Description, StringComparer.OrdinalIgnoreCase).ThenBy(a => a.AssetId), c)));
 
             // Assigns the resource (Guid.Empty = none) and answers with the whole asset. A resource
-            // moves from the asset it drove before; taking it off a moving asset is refused.
+            // moves from the asset it drove before; it is taken off a moving asset too, which the
+            // app asks (canAssignResourceToAsset) and has its user confirm first.
             Send<AssetDto>("POST", "/asset/assignResourceToAsset", (c, s, dto) =>
             {
                 var asset = AssetOf(s, dto?.AssetId);
@@ -133,8 +134,6 @@ namespace SellaNia.Server
                     return Http.Status(404, "AssetNotFound");
                 if (dto.ResourceId == Guid.Empty)
                 {
-                    if (asset.IsOnTrip)
-                        return Http.Status(400, "AssetResourceOnTrip");
                     asset.ResourceId = null;
                 }
                 else
@@ -251,10 +250,11 @@ namespace SellaNia.Server
                 ? Http.Status(403, "OtherClient")
                 : Http.Json(new NewDeviceResult { NewDeviceStatus = AddDevice(store, R(c, "deviceId"), s.ClientId) }));
 
-            // POIs
+            // POIs; a geofence is a shape POI, whose details the app asks as it asks a POI's.
             Get("/poi/detail/{poiId}", (c, s) =>
             {
-                var poi = store.PoisOf(s.ClientId).FirstOrDefault(p => p.PoiId.ToString() == R(c, "poiId"));
+                var poi = store.PoisOf(s.ClientId).FirstOrDefault(p => p.PoiId.ToString() == R(c, "poiId"))
+                    ?? ShapePoi(store, store.Shapes.FirstOrDefault(x => x.ClientId == s.ClientId && x.GeofenceId.ToString() == R(c, "poiId")));
                 return poi == null ? Http.Status(404, "PoiNotFound") : Http.Json(poi);
             });
             Get("/poi/map", (c, s) => Http.Json(store.PoisOf(s.ClientId)));
@@ -472,7 +472,8 @@ namespace SellaNia.Server
             LastUpdated = a.LastUpdated,
             ResourceId = a.ResourceId ?? Guid.Empty,
             Status = a.Status,
-            SpeedMI = Math.Round(a.SpeedKmh / 1.609344, 1),
+            // What the app reads: the speed in km/h, the odometer in metres.
+            SpeedMI = a.SpeedKmh,
             Direction = a.Direction,
             Address = store.NearestPlace(a.Latitude, a.Longitude).ToAddress(),
             ImageName = $"{a.Icon}_{StatusColor(a.Status)}.png",
@@ -480,13 +481,28 @@ namespace SellaNia.Server
             OdometerEngine = new AssetOdometerEngineHoursDto
             {
                 IsOdometerMetric = a.IsOdometerMetric,
-                Odometer = (long)(a.IsOdometerMetric ? a.OdometerKm : a.OdometerKm / 1.609344)
+                Odometer = (long)(a.OdometerKm * 1000)
             },
             Sensors = a.Sensors,
             OperatingHours = (int)a.EngineHours,
             GPSOdometer = (long)(a.OdometerKm * 1000),
             DeviceType = a.DeviceType
         };
+
+        /// <summary>A geofence as a POI: at the centre of its outline, with the address of the place nearest to it.</summary>
+        static PoiDto ShapePoi(Store store, Shape shape)
+        {
+            if (shape == null)
+                return null;
+            var points = MapRoutes.Coordinates(shape.GeoData).ToList();
+            var (lat, lng) = ((points.Min(p => p.Y) + points.Max(p => p.Y)) / 2, (points.Min(p => p.X) + points.Max(p => p.X)) / 2);
+            var place = store.NearestPlace(lat, lng);
+            return new PoiDto
+            {
+                PoiId = shape.GeofenceId, Description = shape.Description, Latitude = lat, Longitude = lng, GeoData = shape.GeoData, LastUpdated = shape.LastUpdated,
+                Street = place.StreetLine, City = place.City, ProvinceCode = place.ProvinceCode, CountryCode = place.CountryCode3, PostalCode = place.PostalCode, ImageName = "poi_blue.png"
+            };
+        }
 
         static R.FCAddress Address(Store store, Node n)
         {

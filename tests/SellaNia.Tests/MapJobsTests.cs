@@ -53,6 +53,8 @@ namespace SellaNia.Tests
             var stored = TheApp.Container.Resolve<IAssetRepository>().GetAssets().Select(a => a.ID).Concat(TheApp.Container.Resolve<IPoiRepository>().GetItems().Select(p => p.ID));
             await MainThread.Until(() => map.Pins.Count == stored.Count(), "a marker for each asset and POI");
             Assert.Equal(stored.OrderBy(id => id), map.Pins.Select(p => Item(p).ID).OrderBy(id => id));
+            // Each one shows, the POIs too: Omar has POIs on.
+            Assert.All(map.Pins, p => Assert.True(p.IsVisible, Item(p).Description));
             Assert.Equal(4, map.Pins.Count(p => Item(p).MapItemType == (int)MapItemTypeDbo.Asset));
             Assert.Equal("Image32?icon=truck_blue.png", Item(await PinOf(map, "Truck 12")).ImageInfo);
             // Each marker's icon came from the map service at the data center.
@@ -118,6 +120,22 @@ namespace SellaNia.Tests
         });
 
         [Fact]
+        public Task TheDriverOfAMovingAssetIsRemovedOnceTheUserAgrees() => TheApp.Run(signIn: true, async () =>
+        {
+            var (tracking, map) = await TheMap();
+            map.SendPinClicked(await PinOf(map, "Van 7"));
+            await MainThread.Until(() => tracking.SelectedAssetViewModel?.CurrentResourceContactInfo?.Description == "Kofi Mensah", "the asset's driver");
+            var van = tracking.SelectedAssetViewModel.AssetId;
+            var seen = TheApp.Dialogs.Shown.Count;
+
+            TheApp.Dialogs.AnswerNextConfirm(true);
+            tracking.RemoveResourcesPageCommand.Execute(null);
+            await MainThread.Until(() => tracking.SelectedAssetViewModel?.CurrentResourceContactInfo == null, "the driver to be removed");
+            Assert.Contains(TheApp.Dialogs.Shown.Skip(seen), d => d.Kind == "Confirm" && d.Message.Contains("Kofi Mensah"));
+            Assert.True(string.IsNullOrEmpty((await TheApp.Container.Resolve<IAssetPoiDetailWebRepo>().GetAssetDetailByAssetId(van)).ResourceDescription));
+        });
+
+        [Fact]
         public Task TheDriverOfATappedAssetIsCalledTextedAndMailed() => TheApp.Run(signIn: true, async () =>
         {
             var (tracking, map) = await TheMap();
@@ -145,6 +163,18 @@ namespace SellaNia.Tests
             // Its details in the panel, its buffer drawn around it.
             await MainThread.Until(() => tracking.SelectedMarkerPanelTitle == "Northwind Depot" && map.Circles.Count == 1, "the POI's details and buffer");
             Assert.Equal("10 W Madison St", tracking.AddressShortText);
+        });
+
+        [Fact]
+        public Task ATappedShapeShowsItsDetails() => TheApp.Run(signIn: true, async () =>
+        {
+            var (tracking, map) = await TheMap();
+            Polygon zone = null;
+            await MainThread.Until(() => (zone = map.Polygons.FirstOrDefault(p => ((PolygonMapItemDbo)p.Tag).Description == "Downtown delivery zone")) != null, "the zone's shape");
+            zone.SendTap();
+
+            await MainThread.Until(() => tracking.SelectedMarkerPanelTitle == "Downtown delivery zone", "the zone's details");
+            Assert.False(string.IsNullOrEmpty(tracking.AddressShortText));
         });
 
         [Fact]
