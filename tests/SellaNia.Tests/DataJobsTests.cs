@@ -14,7 +14,6 @@ using SellaNia.Services;
 using SellaNia.Services.Navigation;
 using SellaNia.Settings;
 using SellaNia.StateServices;
-using SellaNia.UI.Controllers;
 using SellaNia.UI.Pages;
 using SellaNia.Utils;
 using SellaNia.ViewModels;
@@ -104,13 +103,11 @@ namespace SellaNia.Tests
         [Fact]
         public Task TheTripListOpenedAgainListsYesterdaysTripsAndExpandsARow() => TheApp.Run(signIn: true, async () =>
         {
-            var map = await TheApp.Current<TrackingMapPage>();
-            var tracking = (TrackingMapViewModel)map.BindingContext;
-            var markers = map.FindByName<FCGoogleMap>("FCMapInstance");
+            var (tracking, markers) = await MapJobsTests.TheMap();
+            var map = TheApp.OnScreen;
             async Task<(TripsListPage, TripsListViewModel)> OpenTrucksTrips()
             {
-                await MainThread.Until(() => markers.Pins.Any(p => ((MapItemDetailDbo)p.Tag).Description == "Truck 12"), "Truck 12's marker");
-                markers.SendPinClicked(markers.Pins.First(p => ((MapItemDetailDbo)p.Tag).Description == "Truck 12"));
+                markers.SendPinClicked(await MapJobsTests.PinOf(markers, "Truck 12"));
                 await MainThread.Until(() => tracking.SelectedMarkerPanelTitle == "Truck 12", "Truck 12's panel");
                 tracking.NavigateToTripReplayCommand.Execute(null);
                 var page = await TheApp.Current<TripsListPage>();

@@ -24,7 +24,7 @@ namespace SellaNia.Tests
     public class MapJobsTests
     {
         /// <summary>The map page as Omar's sign-in leaves it, over his client's assets, once their markers are there.</summary>
-        static async Task<(TrackingMapViewModel, FCGoogleMap)> TheMap()
+        internal static async Task<(TrackingMapViewModel, FCGoogleMap)> TheMap()
         {
             var page = await TheApp.Current<TrackingMapPage>();
             var map = page.FindByName<FCGoogleMap>("FCMapInstance");
@@ -39,7 +39,7 @@ namespace SellaNia.Tests
         static MapItemDetailDbo Item(Pin pin) => (MapItemDetailDbo)pin.Tag;
 
         /// <summary>The item's marker, once the map shows it.</summary>
-        static async Task<Pin> PinOf(FCGoogleMap map, string description)
+        internal static async Task<Pin> PinOf(FCGoogleMap map, string description)
         {
             await MainThread.Until(() => map.Pins.Any(p => Item(p).Description == description), description + "'s marker");
             return map.Pins.Single(p => Item(p).Description == description);

@@ -30,13 +30,7 @@ namespace SellaNia.Tests
         {
             MenuList.SelectedItem = Item(Menu.Strings.Help);
 
-            var page = await TheApp.Current<HelpPage>();
-            var url = ((UrlWebViewSource)page.FindByName<WebView>("HelpWebView").Source).Url;
-            const string assets = "file:///android_asset/";
-            Assert.StartsWith(assets, url);
-            using (Android.App.Application.Context.Assets.Open(url.Substring(assets.Length)))
-            {
-            }
+            TheApp.ShowsAnAsset((await TheApp.Current<HelpPage>()).FindByName<WebView>("HelpWebView"));
         });
 
         [Fact]

@@ -99,14 +99,8 @@ namespace SellaNia.Tests
             await MainThread.Until(() => settings.IsPrivacyPolicyOn, "the privacy statement's link");
             settings.NavigateToPrivacyPolicy.Execute(null);
 
-            var page = await TheApp.Current<PrivacyPolicyPage>();
-            var url = ((UrlWebViewSource)page.FindByName<WebView>("PrivacyPolicyWebView").Source).Url;
-            const string assets = "file:///android_asset/";
-            Assert.StartsWith(assets, url);
             // The statement is among the app's assets, where the web view reads it.
-            using (Android.App.Application.Context.Assets.Open(url.Substring(assets.Length)))
-            {
-            }
+            TheApp.ShowsAnAsset((await TheApp.Current<PrivacyPolicyPage>()).FindByName<WebView>("PrivacyPolicyWebView"));
         });
 
         [Fact]

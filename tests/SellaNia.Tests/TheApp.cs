@@ -184,6 +184,17 @@ namespace SellaNia.Tests
             return alert;
         }
 
+        /// <summary>Asserts that the web view shows one of the app's assets, which is there to be read.</summary>
+        public static void ShowsAnAsset(WebView view)
+        {
+            var url = ((UrlWebViewSource)view.Source).Url;
+            const string assets = "file:///android_asset/";
+            Assert.StartsWith(assets, url);
+            using (Android.App.Application.Context.Assets.Open(url.Substring(assets.Length)))
+            {
+            }
+        }
+
         /// <summary>
         /// Signs in from the login screen and waits until it has been left; <paramref name="toMap"/>,
         /// until the map is on screen, accepting the terms the first time.
