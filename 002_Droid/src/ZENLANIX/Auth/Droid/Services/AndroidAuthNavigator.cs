@@ -60,7 +60,7 @@ namespace ZENLANIX.Auth.Droid.Services
 
             // SetFlags replaces any flags on the intent; ClearTask only takes effect together with
             // NewTask.
-            navigationIntent.SetFlags(ActivityFlags.ClearTask);
+            navigationIntent.SetFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
             androidActivityController.GetTopActivity().StartActivity(navigationIntent);
         }
 
