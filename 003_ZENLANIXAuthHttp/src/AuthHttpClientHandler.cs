@@ -60,8 +60,11 @@ namespace ZENLANIX.Auth.Http
                 }
             }
 
-            request.Headers.Add("AppToken", ApplicationModel.ApplicationToken);
-            request.Headers.Add("GlobalToken", ApplicationModel.GlobalToken);
+            if (ApplicationModel != null)
+            {
+                request.Headers.Add("AppToken", ApplicationModel.ApplicationToken);
+                request.Headers.Add("GlobalToken", ApplicationModel.GlobalToken);
+            }
 
             return await base.SendAsync(request, cancellationToken);
         }
