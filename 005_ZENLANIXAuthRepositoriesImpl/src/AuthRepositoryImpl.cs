@@ -81,7 +81,7 @@ namespace ZENLANIX.Auth.Repositories.Impl
             if (string.IsNullOrEmpty(region))
                 return await GetDefaultPasswordPolicyAsync();
 
-            return await ActiveDataCenterAuthClient.Value.Value.GetPasswordPolicyByRegionAsync(string.Empty);
+            return await ActiveDataCenterAuthClient.Value.Value.GetPasswordPolicyByRegionAsync(region);
         }
 
         public async Task<PasswordPolicyModel> GetDefaultPasswordPolicyAsync()
