@@ -232,7 +232,14 @@ namespace ZENLANIX.Auth.ViewModels
             this._subConnectivity = _network.WhenNetworkTypeChanged()
                 .Subscribe(async networkType =>
                 {
-                    await GetAndUpdatePasswordPolicyAsync(HasInternet());
+                    try
+                    {
+                        await GetAndUpdatePasswordPolicyAsync(HasInternet());
+                    }
+                    catch (Exception ex)
+                    {
+                        actionOnErrorOccurred?.Invoke(new ErrorDetail("Password Policy", ex));
+                    }
                 });
             
 
@@ -262,10 +269,17 @@ namespace ZENLANIX.Auth.ViewModels
 
             this._didGetPassPolicy = false;
             PasswordPolicyUpdateInProgress = true;
-            var policy = await this.Services.AuthRepository.GetPolicyByRegionAsync("");
-            // The in-progress flag is cleared only after a normal return; if the call throws, it
-            // stays true and blocks later retries.
-            PasswordPolicyUpdateInProgress = false;
+            PasswordPolicyModel policy;
+            try
+            {
+                policy = await this.Services.AuthRepository.GetPolicyByRegionAsync("");
+            }
+            finally
+            {
+                // The in-progress flag is cleared whether the call returns or throws, so later
+                // fetches can retry.
+                PasswordPolicyUpdateInProgress = false;
+            }
             // A null policy leaves _didGetPassPolicy false, so the command stays disabled until a
             // later network change fetches it again.
             if (policy == null)
