@@ -149,6 +149,8 @@ namespace ZENLANIX.Auth.ViewModels
             EmailClear = ReactiveCommand.Create(() =>
             {
                 ClearEmail();
+
+                EmailFieldNeedsClearing = false;
             });
 
             // RememberMe is set before SetEmailField, which drops the address when Remember Me is
@@ -225,8 +227,8 @@ namespace ZENLANIX.Auth.ViewModels
         {
             if (IsSecure(EmailDisplayText))
             {
-                // Clears on edit when Remember Me is off or the shown address is the stored one. A
-                // null DefaultSettings counts as not matching.
+                // Clears on edit; the stored address is wiped too only when Remember Me is off or the
+                // shown address is the stored one. A null DefaultSettings counts as not matching.
                 if (!RememberMe || DefaultSettings != null && DefaultSettings.LastEmail == Email)
                 {
                     if (EmailDisplayText.Length != Email.Length)
@@ -237,6 +239,14 @@ namespace ZENLANIX.Auth.ViewModels
 
                         return true;
                     }
+                }
+                else if (EmailDisplayText.Length != Email.Length)
+                {
+                    SetEmailField(string.Empty);
+
+                    EmailFieldNeedsClearing = false;
+
+                    return true;
                 }
             }
 
