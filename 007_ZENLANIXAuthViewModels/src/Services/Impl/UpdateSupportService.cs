@@ -72,7 +72,14 @@ namespace ZENLANIX.Auth.ViewModels.Services.Impl
             // interval.
             Action syncAction = async () =>
             {
-                await SyncAndUpdateCCMVersionsAsync(BaseUrl);
+                try
+                {
+                    await SyncAndUpdateCCMVersionsAsync(BaseUrl);
+                }
+                catch
+                {
+                    return;
+                }
                 // Emits on WhenInitialCCMSyncCompleted only for the first sync that finishes after
                 // a start with isCallBackActiveOnce set; the flag is cleared before emitting.
                 if (!IsCallBackActiveOnce)
@@ -124,6 +131,10 @@ namespace ZENLANIX.Auth.ViewModels.Services.Impl
 
                 return await AskForUpdatesAsync();
             }
+            catch (OperationCanceledException)
+            {
+                return UpdateAppStatus.UpdateNotRequired;
+            }
             catch
             {
                 if (_appStateService.IsAndroid)
@@ -136,9 +147,15 @@ namespace ZENLANIX.Auth.ViewModels.Services.Impl
                 // in iOS the user dialogs may throw exention at initial app start (not finished lunching)
                 // we wait for a few milisconds to give core time to finish his work.
                 await Task.Delay(500);
-                // Passes false so the retry does not cancel the token again; the retry is not
-                // bounded and repeats each time the dialog call throws.
-                return await CheckAppUpdateStatusAsync(false);
+                // The retry does not cancel the token again and runs only once.
+                try
+                {
+                    return await AskForUpdatesAsync();
+                }
+                catch
+                {
+                    return UpdateAppStatus.UpdateNotRequired;
+                }
             }
         }
 
@@ -201,7 +218,7 @@ namespace ZENLANIX.Auth.ViewModels.Services.Impl
         {
             // Stored versions are only loaded into the auth manager when the current values hold
             // -1.
-            if (AreCCMVersionsInvalid() && ArePreviousSavedVersionsValid() == false)
+            if (_authManager.ApplicationVersionNumber == -1 || (AreCCMVersionsInvalid() && ArePreviousSavedVersionsValid() == false))
                 return UpdateAppStatus.VersionsUnknown;
 
             // The mandatory check comes first so an app below both limits gets the forced prompt,
