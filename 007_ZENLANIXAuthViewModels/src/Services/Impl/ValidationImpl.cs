@@ -9,10 +9,10 @@ namespace ZENLANIX.Auth.ViewModels.Services.Impl
     public class ValidationImpl : IValidation
     {
         /// <summary>
-        /// Local part from word and listed symbols, dot separated; domain with a 2-4 letter final
-        /// label, or a dotted IPv4 form whose parts are not range checked.
+        /// Local part from word and listed symbols, dot separated; domain with a final label of at
+        /// least 2 letters, or a dotted IPv4 form whose parts are not range checked.
         /// </summary>
-        private readonly Regex EmailRegex = new Regex(@"^[\w!#$%&'*+\-/=?\^_`{|}~]+(\.[\w!#$%&'*+\-/=?\^_`{|}~]+)*@((([\-\w]+\.)+[a-zA-Z]{2,4})|(([0-9]{1,3}\.){3}[0-9]{1,3}))$");
+        private readonly Regex EmailRegex = new Regex(@"^[\w!#$%&'*+\-/=?\^_`{|}~]+(\.[\w!#$%&'*+\-/=?\^_`{|}~]+)*@((([\-\w]+\.)+[a-zA-Z]{2,})|(([0-9]{1,3}\.){3}[0-9]{1,3}))$");
      
         private readonly IFCAuthStrings Strings;
 
