@@ -58,7 +58,7 @@ namespace ZENLANIX.Auth.ViewModels
                     SetIsTermsAndConditionAccepted(true);
                     // With 3 documents, accepting index 1 pushes index 2, and accepting index 2
                     // signs the user in.
-                    if (AuthManager.TermsTextList().Count > TermsIndex + 1)
+                    if (AuthManager.TermsTextList()?.Count > TermsIndex + 1)
                         await Services.Navigator.Push<TermsViewModel>(new TermsViewModelNavArgs(_userData, TermsIndex + 1));
                     else Services.AuthTriggers.UserSignedIn.OnNext(_userData);
 
@@ -126,8 +126,11 @@ namespace ZENLANIX.Auth.ViewModels
         private void SetIsTermsAndConditionAccepted(bool isAccepted)
         {
             var acceptedTermsList = DefaultLocalSettings.TermsOfServicesAccepted;
-            // Assumes the list exists and covers TermsIndex; a null entry makes the cast throw.
-            var termsType = (int) AuthManager.TermsTextList()[TermsIndex]?.EULAType;
+            var termsList = AuthManager.TermsTextList();
+            // Nothing to record when the list is missing, too short for TermsIndex, or the entry is null.
+            if (termsList == null || termsList.Count <= TermsIndex || termsList[TermsIndex] == null)
+                return;
+            var termsType = (int) termsList[TermsIndex].EULAType;
             // Accepted types are stored as distinct ints; the list is written back so the setting
             // saves the change.
             if (isAccepted && !acceptedTermsList.Contains(termsType))
