@@ -106,9 +106,8 @@ namespace SellaNia.Services.AppCenter.Impl
 
         private string GetAppCenterUserIdString()
         {
-            // AppModel and AuthData are used here without null checks, and AuthData is cast. A
-            // failure here ends LogException in its catch with nothing sent.
-            var clientID = _userSettings.AppModel.ClientId;
+            // AppModel and AuthData are null before sign-in; the id then lacks those parts.
+            var clientID = _userSettings.AppModel?.ClientId;
             var email = ((AuthenticationModel)_userSettings.AuthData)?.FirstName + " " + ((AuthenticationModel)_userSettings.AuthData)?.LastName;
 
             return clientID + "_" + email;
