@@ -107,7 +107,7 @@ namespace SellaNia.Services.Impl
                 var imageFile = await GetImageFile(imageName, folderName);
                 // A null path is also cached, so later calls keep returning it without touching
                 // storage again.
-                cacheDict.Add(imageName, imageFile?.Path);
+                cacheDict[imageName] = imageFile?.Path;
 
                 return ImageSource.FromFile(imageFile?.Path);
             }
@@ -152,7 +152,7 @@ namespace SellaNia.Services.Impl
 
                 if (imageData != default(byte[]) && imageData.Count() != 0)
                 {
-                    cacheDict.Add(imageName, imageData);
+                    cacheDict[imageName] = imageData;
                 }
                 return imageData;
             }
