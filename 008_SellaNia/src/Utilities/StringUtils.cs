@@ -112,7 +112,6 @@ namespace SellaNia.Utilities
 
             stringsBettwenFilter.Each((str, n) =>
             {
-                str = Regex.Unescape(str);
                 // remainString has each found match removed, so the next search finds the next
                 // occurrence in order.
                 var index = remainString.IndexOf(filter, StringComparison.CurrentCultureIgnoreCase);
