@@ -685,12 +685,13 @@ namespace SellaNia.Utils
                 // Three Parent steps lead from the trip-type row up to the cell:
                 // EditTypeStackLayout, root StackLayout, then ViewCell. Any change to this nesting
                 // breaks the lookup.
-                var item = ((s as StackLayout).Parent.Parent.Parent as ViewCell).BindingContext as TripItemViewModel;
+                var cell = (s as StackLayout).Parent.Parent.Parent as ExpandCell;
+                var item = cell.BindingContext as TripItemViewModel;
 
                 if (item == null)
                     return;
 
-                QuickTripTypeSelect(item);
+                cell.QuickTripTypeSelect(item);
             };
             #endregion
 
@@ -946,12 +947,11 @@ namespace SellaNia.Utils
                                                        // TripType change hides the arrow and leaves no way
                                                        // to collapse the details. onlyIfExpanded=true
                                                        // limits the toggle to collapsing.
-                                                       if (IsExpanded)
+                                                       if (Height == TripListExpandedCellHeight)
                                                        {
-                                                           // IsExpanded is the bindable value, while
-                                                           // ToggleExpandCollapseTrip tracks state through
-                                                           // Height. The two can disagree after the user has
-                                                           // toggled.
+                                                           // This reads Height, as ToggleExpandCollapseTrip
+                                                           // does, because the bindable IsExpanded can
+                                                           // disagree with it after the user has toggled.
                                                            ToggleExpandCollapseTrip(item, true);
                                                        }
                                                        await item.ChangeTripTypeAsync(TripTypeEnum.Private);
@@ -971,12 +971,11 @@ namespace SellaNia.Utils
             // never updated here. A later IsExpanded binding change can therefore override what
             // the user toggled.
             var oldState = Height == TripListExpandedCellHeight;
-            // Height is flipped before the onlyIfExpanded check. When onlyIfExpanded is true and
-            // the cell is collapsed (125), the cell still grows to 260 while the details and arrow
-            // stay unchanged.
-            Height = oldState ? TripListCollapsedCellHeight : TripListExpandedCellHeight;
+            // Height is flipped after the onlyIfExpanded check, so a collapsed cell stays at 125
+            // when only collapsing is asked for.
             if (onlyIfExpanded && !oldState)
                 return;
+            Height = oldState ? TripListCollapsedCellHeight : TripListExpandedCellHeight;
 
             dockableDetailsStackLayout.IsVisible = !oldState;
 
