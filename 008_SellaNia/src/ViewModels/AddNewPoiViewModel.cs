@@ -259,6 +259,8 @@ namespace SellaNia.ViewModels
         async Task UpdateCurrentViewModelAsync()
         {
             PoiDto poiDetails = await GeocodingHelper.GetPoiDetailFromGeocodingAsync(mapItem.Description);
+            if (poiDetails == null)
+                return;
 
             PoiTitleText = string.Empty;
             StreetNumberNameText = poiDetails.Street;

@@ -11,8 +11,7 @@ namespace SellaNia.Utils.UtilsHelpers
     public static class GeocodingHelper
     {
         /// <summary>
-        /// Uses only the first geocoding match. No match passes null on, and reading its components
-        /// then throws.
+        /// Uses only the first geocoding match. No match yields no POI (null).
         /// </summary>
         public static async Task<PoiDto> GetPoiDetailFromGeocodingAsync(string description)
         {
@@ -24,6 +23,8 @@ namespace SellaNia.Utils.UtilsHelpers
 
         private static PoiDto GetPoiFromGeocodeResult(GeocodeResult result, string description)
         {
+            if (result == null)
+                return null;
             var addressComponents = result.AddressComponents;
             var poiToSend = new PoiDto
             {
