@@ -53,9 +53,10 @@ namespace SellaNia.Utils.UtilsHelpers
             if (FCMap == null || FCMap.IsReloadPolygonMapItemsRunning)
                 return;
 
-            // If the repository call throws, the flag is never reset and later reloads are all
-            // skipped.
+            // The flag is reset in the finally block, even if the repository call throws.
             FCMap.IsReloadPolygonMapItemsRunning = true;
+            try
+            {
 
             var polygonPoiMapItemList = await AssetPoiWebRepository.GetPolygonPoiMapItemList();
 
@@ -123,9 +124,13 @@ namespace SellaNia.Utils.UtilsHelpers
                 }
             }
 
+            }
+            finally
+            {
             // Reset right after the UI work is queued, not after it runs, so a new reload can
             // start while earlier updates are still pending.
             FCMap.IsReloadPolygonMapItemsRunning = false;
+            }
         }
     }
 }
