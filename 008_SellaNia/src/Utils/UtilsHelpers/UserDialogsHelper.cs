@@ -18,7 +18,7 @@ namespace SellaNia.Utils.UtilsHelpers
             LogShowDialog(services.AppCenter, services.AppSettings.IsAppInBackground);
 
             if (services.AppSettings.IsAppInBackground)
-                return null;
+                return Task.CompletedTask;
 
             return dialog.AlertAsync(alertText);
         }
@@ -38,7 +38,7 @@ namespace SellaNia.Utils.UtilsHelpers
             LogShowDialog(services.AppCenter, services.AppSettings.IsAppInBackground);
 
             if (services.AppSettings.IsAppInBackground)
-                return null;
+                return Task.CompletedTask;
 
             return dialog.AlertAsync(alertText, titleText, buttonText);
         }
@@ -78,7 +78,7 @@ namespace SellaNia.Utils.UtilsHelpers
             LogShowDialog(services.AppCenter, services.AppSettings.IsAppInBackground);
 
             if (services.AppSettings.IsAppInBackground)
-                return null;
+                return Task.FromResult(false);
 
             return dialog.ConfirmAsync(alertText, titleText, okText, noText);
         }
@@ -88,7 +88,7 @@ namespace SellaNia.Utils.UtilsHelpers
             LogShowDialog(services.AppCenter, services.AppSettings.IsAppInBackground);
 
             if (services.AppSettings.IsAppInBackground)
-                return null;
+                return Task.FromResult(false);
 
             return dialog.ConfirmAsync(config);
         }
