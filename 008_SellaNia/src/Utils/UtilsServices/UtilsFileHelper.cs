@@ -62,8 +62,8 @@ namespace SellaNia.Utils.UtilsServices
             var tempJsonObject = JObject.Parse(await GetCustomTextFromFile<BaseSimpleJsonModel>(_countriesLocationFilePath)).Properties().ToList();
             var lowerCountryCode = countryCode.ToLower();
             // Property names in the lookup file are matched exactly and must be lower case.
-            var json = tempJsonObject.FirstOrDefault(x => x.Name.Equals(lowerCountryCode)).Value.ToString();
-            if (json.IsEmpty())
+            var json = tempJsonObject.FirstOrDefault(x => x.Name.Equals(lowerCountryCode))?.Value?.ToString();
+            if (json == null || json.IsEmpty())
             {
                 return null;
             }
