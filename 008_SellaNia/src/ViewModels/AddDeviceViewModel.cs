@@ -83,6 +83,8 @@ namespace SellaNia.ViewModels
             AddCommand = ReactiveCommand.Create(async () =>
             {
                 var dialog = UserDialogsHelper.ShowLoading(services.Dialogs, Strings.Creating, _appDialogServices);
+                try
+                {
 
                 // First we need to verify that the device id exists in the DB as a valid device
                 // and not assigned to any account yet
@@ -174,6 +176,11 @@ namespace SellaNia.ViewModels
                 else
                 {
                     UserDialogsHelper.ShowAlert(services.Dialogs, Strings.InvalidDevice, _appDialogServices);
+                }
+                }
+                catch
+                {
+                    UserDialogsHelper.ShowAlert(services.Dialogs, Strings.ErrorAddingDevice, _appDialogServices);
                 }
 
                 dialog.Hide();
