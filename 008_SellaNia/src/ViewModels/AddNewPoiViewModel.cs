@@ -99,6 +99,7 @@ namespace SellaNia.ViewModels
         private MapItemDbo mapItem;
 
         private string _lastCountrySelected;
+        private string _pendingProvinceCode;
         private readonly AppDialogServices _appDialogServices;
 
         public ICommand ContinueCommand { get; set; }
@@ -177,6 +178,7 @@ namespace SellaNia.ViewModels
             if (_lastCountrySelected == selectedCountry)
                 return;
 
+            _lastCountrySelected = selectedCountry;
             ResetFieldsText();
         }
 
@@ -266,13 +268,14 @@ namespace SellaNia.ViewModels
             StreetNumberNameText = poiDetails.Street;
             CityText = poiDetails.City;
             PostalZipCodeText = poiDetails.PostalCode;
+            _pendingProvinceCode = poiDetails.ProvinceCode;
             // Setting CountrySelectedIndex fires the observer that reloads ProvinceStateModels,
-            // but without waiting for it. FindIndex below may therefore run on the previous list,
-            // or on null before any country was chosen.
+            // but without waiting for it. That reload selects the pending province code once the
+            // new list is loaded.
             GetCountryFromCode(poiDetails.CountryCode);
             ProvinceStateText = poiDetails.ProvinceCode;
 
-            int index = ProvinceStateModels.FindIndex(x => x.Key == poiDetails.ProvinceCode);
+            int index = ProvinceStateModels?.FindIndex(x => x.Key == poiDetails.ProvinceCode) ?? DEFAULT_PROVINCE_STATE_SELECTED_INDEX;
             // FindIndex returns -1 when the code is not in the list, which matches the "nothing
             // selected" default.
             ProvinceStateSelectedIndex = index;
@@ -355,8 +358,9 @@ namespace SellaNia.ViewModels
 
                 ProvinceStateItems = UtilsFileHelper.GetValuesFromBaseSimpleModel(ProvinceStateModels);
 
-                // A new list invalidates the old index, so selection is cleared.
-                ProvinceStateSelectedIndex = DEFAULT_PROVINCE_STATE_SELECTED_INDEX;
+                // A new list invalidates the old index, so the geocoded province is selected if the
+                // list has it, and selection is cleared otherwise.
+                ProvinceStateSelectedIndex = ProvinceStateModels.FindIndex(x => x.Key == _pendingProvinceCode);
             }
         }
 
@@ -399,51 +403,59 @@ namespace SellaNia.ViewModels
             }
             var loadingDialog = UserDialogsHelper.ShowLoading(_services.Dialogs, _services.Strings.Creating, _appDialogServices);
 
-            LimitResult limitResult = await _services.AssetDetailWebRepository.DidExceedPoiLimitAsync();
-            // A null limit result ends the save with no alert. The loading dialog is hidden on
-            // every exit path.
-            if (limitResult == null)
+            try
+            {
+                LimitResult limitResult = await _services.AssetDetailWebRepository.DidExceedPoiLimitAsync();
+                // A null limit result ends the save with no alert. The loading dialog is hidden on
+                // every exit path.
+                if (limitResult == null)
+                {
+                    loadingDialog.Hide();
+                    return;
+                }
+
+                if (limitResult.DidExceedLimit)
+                {
+                    loadingDialog.Hide();
+                    _services.UIAlertService.ShowPoiLimitAlert();
+                    return;
+                }
+
+                PoiDto newPoi = new PoiDto
+                {
+                    Description = PoiTitleText,
+                    Street = StreetNumberNameText,
+                    City = CityText,
+                    CountryCode = CountryText,
+                    Street2 = UnitText,
+                    ProvinceCode = IsCanadaOrUsa(CountryText) ? GetProviceCodeKey() : ProvinceStateText,
+                    PostalCode = PostalZipCodeText,
+                    Latitude = mapItem?.LastKnownLatitude ?? default(double),
+                    Longitude = mapItem?.LastKnownLongitude ?? default(double),
+                    Buffer = 100
+                };
+
+                Guid newPoiId = await _services.AssetDetailWebRepository.SetNewPoiDetailAsync(newPoi);
+                // Reads the created point back from the server, and only that result is stored
+                // locally.
+                PoiDto poiDetails = await _services.AssetDetailWebRepository.GetPoiDetailByPoiId(newPoiId);
+
+                if (poiDetails == null)
+                {
+                    loadingDialog.Hide();
+                    _services.UIAlertService.ShowAddPoiError();
+                    return;
+                }
+
+                PoiRepository.SaveOrUpdate(poiDetails.ToData());
+                loadingDialog.Hide();
+                OnBackPressed(didAddNewPoi: true);
+            }
+            catch
             {
                 loadingDialog.Hide();
-                return;
+                throw;
             }
-
-            if (limitResult.DidExceedLimit)
-            {
-                loadingDialog.Hide();
-                _services.UIAlertService.ShowPoiLimitAlert();
-                return;
-            }
-
-            PoiDto newPoi = new PoiDto
-            {
-                Description = PoiTitleText,
-                Street = StreetNumberNameText,
-                City = CityText,
-                CountryCode = CountryText,
-                Street2 = UnitText,
-                ProvinceCode = IsCanadaOrUsa(CountryText) ? GetProviceCodeKey() : ProvinceStateText,
-                PostalCode = PostalZipCodeText,
-                Latitude = mapItem?.LastKnownLatitude ?? default(double),
-                Longitude = mapItem?.LastKnownLongitude ?? default(double),
-                Buffer = 100
-            };
-
-            Guid newPoiId = await _services.AssetDetailWebRepository.SetNewPoiDetailAsync(newPoi);
-            // Reads the created point back from the server, and only that result is stored
-            // locally.
-            PoiDto poiDetails = await _services.AssetDetailWebRepository.GetPoiDetailByPoiId(newPoiId);
-
-            if (poiDetails == null)
-            {
-                loadingDialog.Hide();
-                _services.UIAlertService.ShowAddPoiError();
-                return;
-            }
-
-            PoiRepository.SaveOrUpdate(poiDetails.ToData());
-            loadingDialog.Hide();
-            OnBackPressed(didAddNewPoi: true);
         }
 
         void SetDefaultUI()
