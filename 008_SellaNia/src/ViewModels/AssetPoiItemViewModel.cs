@@ -62,10 +62,13 @@ namespace SellaNia.ViewModels
         public bool ShowUpdateDate { get; set; }
 
         /// <summary>
-        /// Initialised with an empty delegate so raising it never needs a null check. This event is
-        /// declared separately from any the base class may have.
+        /// Subscriptions are passed through to the base class event, which the reactive setters raise.
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged = delegate { };
+        public new event PropertyChangedEventHandler PropertyChanged
+        {
+            add => base.PropertyChanged += value;
+            remove => base.PropertyChanged -= value;
+        }
 
         public AssetPoiItemViewModel(ICoreServices services) : base(services)
         {
