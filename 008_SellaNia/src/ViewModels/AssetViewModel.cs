@@ -482,6 +482,8 @@ namespace SellaNia.ViewModels
                     // this method again with the new contact.
                     CurrentResourceContactInfo = await ResourceWebRepository.GetResourceContactInfo(resourceId);
                 }
+
+                EnableDisableContactButtons();
             }
 
             if (CurrentResourceContactInfo == null)
