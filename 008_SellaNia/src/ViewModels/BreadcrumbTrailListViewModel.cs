@@ -38,6 +38,8 @@ namespace SellaNia.ViewModels
 
 		private bool _isLastBatch;
 
+		private bool _isLoadingPage;
+
 		#region Properties
 
 		[Reactive]
@@ -117,11 +119,19 @@ namespace SellaNia.ViewModels
 				return;
 			}
 
-			if (!_isLastBatch)
+			if (!_isLastBatch && !_isLoadingPage)
 			{
+				_isLoadingPage = true;
 				_pageNr++;
 
-				await LoadBreadcrumbsAsync();
+				try
+				{
+					await LoadBreadcrumbsAsync();
+				}
+				finally
+				{
+					_isLoadingPage = false;
+				}
 			}
 		}
 
@@ -131,6 +141,9 @@ namespace SellaNia.ViewModels
 			{
 				return;
 			}
+
+			var targetItems = ItemsSource;
+			var targetSnapshots = _breadcrumbSnapshotDtoList;
 
 			ShowLoadingMessage(isNoData: false, isPaging: _pageNr > 0);
 
@@ -170,7 +183,7 @@ namespace SellaNia.ViewModels
 			{
 				// The raw snapshots are kept alongside the rows because map playback receives the
 				// full list.
-				_breadcrumbSnapshotDtoList.AddRange(snapshotList);
+				targetSnapshots.AddRange(snapshotList);
 
 				var itemsToBeAdded = new List<BreadcrumbItemViewModel>();
 
@@ -180,10 +193,13 @@ namespace SellaNia.ViewModels
 					itemsToBeAdded.Add(itemViewModel);
 				}
 
-				foreach(var item in itemsToBeAdded)
+				Device.BeginInvokeOnMainThread(() =>
 				{
-					ItemsSource.Add(item);
-				}
+					foreach(var item in itemsToBeAdded)
+					{
+						targetItems.Add(item);
+					}
+				});
 			}
 
 			HideLoadingMessage();
