@@ -143,7 +143,8 @@ namespace SellaNia.ViewModels
         public async Task LoadBreadcrumbTrailSnapshotsAsync()
         {
             IsLoadingVisible = true;
-
+            try
+            {
             var snapshotVms = new List<FCBreadcrumbTrailSnapshot>();
             // Snapshots are built one after another, so SnapshotItemSource keeps the order of the
             // navigation args.
@@ -162,8 +163,11 @@ namespace SellaNia.ViewModels
                 LoadBreadcrumbTrailMapPins();
             }
 
-            IsLoadingVisible = false;
-
+            }
+            finally
+            {
+                IsLoadingVisible = false;
+            }
         }
 
 
@@ -286,8 +290,8 @@ namespace SellaNia.ViewModels
             if (snapshotItem.EndTimestamp != default && snapshotItem.EndLatitude.HasValue && snapshotItem.EndLongitude.HasValue)
             {
                 position = new Position(snapshotItem.EndLatitude.Value, snapshotItem.EndLongitude.Value);
-                pin = GetSnapshotPin(snapshotItem, pinIcon, position, iconScale);
-                Device.BeginInvokeOnMainThread(() => FCMap.MapPins.Add(pin));
+                var endPin = GetSnapshotPin(snapshotItem, pinIcon, position, iconScale);
+                Device.BeginInvokeOnMainThread(() => FCMap.MapPins.Add(endPin));
             }
         }
 
