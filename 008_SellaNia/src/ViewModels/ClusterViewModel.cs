@@ -145,11 +145,10 @@ namespace SellaNia.ViewModels
             }
 
             // The user may have switched tabs while the page was loading. Its results are dropped
-            // and the list is cleared so the other tab's items never mix in. The footer spinner
+            // so the other tab's items never mix in. The footer spinner
             // stays on in this case.
             if (_lastTabSelected != type)
             {
-				ClusterItemList?.Clear();
                 return;
             }
 
@@ -283,9 +282,10 @@ namespace SellaNia.ViewModels
 
             var hasItems = UpdateTotalItemsNumberAsync(type);
 
-            // With no items the loading state stays as ShowLoadingMessage set it.
+            // With no items the no-data message is shown instead of the spinner.
             if (!hasItems)
             {
+                ShowLoadingMessage(true);
                 return;
             }
 
