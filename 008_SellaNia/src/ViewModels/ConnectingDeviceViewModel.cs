@@ -86,13 +86,13 @@ namespace SellaNia.ViewModels
                                 var isActiveAssetStatus = await assetPoiDetailWebRepo.GetIsActiveAssetStatusByDeviceId(deviceInfo.DeviceId);
                                 if (isActiveAssetStatus)
                                 {
-                                    // Every active device found in the loop triggers its own
+                                    // The first active device found in the loop triggers
                                     // navigation.
                                     Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                                     {
                                         viewModelNavigator.Push<DeviceConnectedViewModel>(_isOnSignUp, true);
                                     });
-
+                                    return;
                                 }
                             }
                         }
