@@ -108,7 +108,7 @@ namespace SellaNia.ViewModels
             var tokenEncoded = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(final));
             var customUrl = redirectResult.BaseUrl + "?token=" + tokenEncoded;
 
-            DashboardWebSource = customUrl;
+            Device.BeginInvokeOnMainThread(() => DashboardWebSource = customUrl);
 
             // Persisted so the next activation can show this link before the refresh finishes.
             _appSettings.DashboardLastUrl = customUrl;
@@ -166,7 +166,7 @@ namespace SellaNia.ViewModels
 
         private async Task RedirectAsync()
         {
-            DashboardUserAgent = AppConstants.WebViewUserAgent;
+            Device.BeginInvokeOnMainThread(() => DashboardUserAgent = AppConstants.WebViewUserAgent);
 
             // Both are dereferenced when the URL is built, so a missing value falls back to the
             // map instead of throwing.
