@@ -31,7 +31,7 @@ namespace SellaNia.ViewModels
             {
                 // A user may have at most five devices, so the add flow is blocked at that count;
                 // DevicesList is null until the first load finishes.
-                if (DevicesList.Count >= 5)
+                if (DevicesList?.Count >= 5)
                 {
                     UserDialogsHelper.ShowAlert(services.Dialogs, Strings.DevicesLimitMsg, _appDialogServices);
                     return;
@@ -65,9 +65,9 @@ namespace SellaNia.ViewModels
                 var response = await _services.ProvisioningWebRepository
                     .GetDevicesAsync();
 
-                // The whole collection is replaced and then filled, and each Add fires on a
-                // background thread.
-                DevicesList = new ObservableCollection<DeviceItemViewModel>();
+                // A new collection is filled in the background and then swapped in on the
+                // main thread.
+                var devices = new ObservableCollection<DeviceItemViewModel>();
 
                 foreach (var device in response)
                 {
@@ -75,13 +75,15 @@ namespace SellaNia.ViewModels
                     // count.
                     AssetDto assetBasic = await _services.AssetDetailWebRepository.GetAssetDetailByDeviceId(device.DeviceId);
 
-                    DevicesList.Add(new DeviceItemViewModel(Services)
+                    devices.Add(new DeviceItemViewModel(Services)
                     {
                         DeviceId = device.DeviceId,
                         AssetTitle = assetBasic?.Description == null ? string.Empty : assetBasic.Description,
                         DeviceImage = DeviceIcon
                     });
                 }
+
+                Device.BeginInvokeOnMainThread(() => DevicesList = devices);
             }
         }
     }
