@@ -209,7 +209,7 @@ namespace SellaNia.ViewModels
                 }
             }, this.WhenAny(x => x.BusinessName, x => x.ContactName, x => x.Email, x => x.StreetNumberName, x => x.City, x => x.Country, x => x.ProvinceState, x => x.PostalZipCode, (businessName, contactName, email, streetNumberName, city, country, provinceState, postalZipCode) =>
             {
-                if (!string.IsNullOrWhiteSpace(businessName.Value) && !string.IsNullOrWhiteSpace(contactName.Value) && !string.IsNullOrWhiteSpace(email.Value) && Regex.IsMatch(email.Value, @"^(?("")("".+?(?<!\\)""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))" + @"(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$") && !string.IsNullOrWhiteSpace(streetNumberName.Value) && !string.IsNullOrWhiteSpace(city.Value) && !string.IsNullOrWhiteSpace(country.Value))
+                if (!string.IsNullOrWhiteSpace(businessName.Value) && !string.IsNullOrWhiteSpace(contactName.Value) && !string.IsNullOrWhiteSpace(email.Value) && Regex.IsMatch(email.Value, @"^(?("")("".+?(?<!\\)""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))" + @"(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$", RegexOptions.IgnoreCase) && !string.IsNullOrWhiteSpace(streetNumberName.Value) && !string.IsNullOrWhiteSpace(city.Value) && !string.IsNullOrWhiteSpace(country.Value))
                 {
                     return (country.Value == CANADA_COUNTRY_STRING || country.Value == USA_COUNTRY_STRING) ? !string.IsNullOrWhiteSpace(provinceState.Value) && !string.IsNullOrWhiteSpace(postalZipCode.Value) : true;
                 }
