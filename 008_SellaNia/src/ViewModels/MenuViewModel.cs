@@ -219,7 +219,7 @@ namespace SellaNia.ViewModels
         /// </summary>
         public void LoadMenuItemList()
         {
-            this.MenuItemList = new List<SellaNiaMenuItem>();
+            var menuItemList = new List<SellaNiaMenuItem>();
             
             var local = Strings;
 
@@ -229,7 +229,7 @@ namespace SellaNia.ViewModels
                 Icon = ImageSource.FromFile(Theme.TrackingFileName) as FileImageSource,
                 Command = this.TrackingMenuCommand
             };
-            this.MenuItemList.Add(trackingMenu);
+            menuItemList.Add(trackingMenu);
 
             if (_appSettings.HasAccessToDashboard)
             {
@@ -239,7 +239,7 @@ namespace SellaNia.ViewModels
                     Icon = ImageSource.FromFile(Theme.DashboardFileName) as FileImageSource,
                     Command = this.DashboardMenuCommand
                 };
-                this.MenuItemList.Add(dashboardMenu);
+                menuItemList.Add(dashboardMenu);
             }
 
             var settingsMenu = new SellaNiaMenuItem(this.Theme)
@@ -248,7 +248,7 @@ namespace SellaNia.ViewModels
                 Icon = ImageSource.FromFile(Theme.SettingsFileName) as FileImageSource,
                 Command = this.SettingsMenuCommand
             };
-            this.MenuItemList.Add(settingsMenu);
+            menuItemList.Add(settingsMenu);
 
             var helpMenu = new SellaNiaMenuItem(this.Theme)
             {
@@ -256,7 +256,9 @@ namespace SellaNia.ViewModels
                 Icon = ImageSource.FromFile(Theme.HelpFileName) as FileImageSource,
                 Command = this.HelpMenuCommand
             };
-            this.MenuItemList.Add(helpMenu);
+            menuItemList.Add(helpMenu);
+
+            this.MenuItemList = menuItemList;
 
             ApplySelectedMenuItemStyle();
         }
