@@ -204,6 +204,7 @@ namespace SellaNia.ViewModels
                 }
                 catch (Exception)
                 {
+                    dialog.Hide();
                     ShowErrorAssigningResourceDialog();
                     return;
                 }
