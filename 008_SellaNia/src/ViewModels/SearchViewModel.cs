@@ -608,6 +608,10 @@ namespace SellaNia.ViewModels
 
         private void AddLocationsInListSource(Location location, string imageName)
         {
+            if (_locationsList.Any(x => x.Address == location.Address))
+            {
+                return;
+            }
             _locationsList.Add(location);
 
             var locationViewModel = GetAssetPoiItemViewModelAsync(location, imageName);
