@@ -595,7 +595,7 @@ namespace SellaNia.ViewModels
                             FCMap?.ClearBuffer();
                             var assetId = selectedMarker.ID;
                             var marker = FCMap.GetPin(assetId);
-                            var mapItem = marker.Tag as MapItemDetailDbo;
+                            var mapItem = marker?.Tag as MapItemDetailDbo;
 
                             switch (selectedMarker.MapItemType)
                             {
@@ -1086,7 +1086,19 @@ namespace SellaNia.ViewModels
                                 }
                             };
 
-                            await UserWebRepository.SetMapSettingsAsync(userSettings);
+                            try
+                            {
+                                await UserWebRepository.SetMapSettingsAsync(userSettings);
+                            }
+                            catch (Exception ex)
+                            {
+                                Dictionary<string, string> parameters = new Dictionary<string, string>
+                                {
+                                    {"Method", "ShowAssetAsResourceNameFirst"},
+                                    {"Info", "Something went wrong when trying to sync 'DISPLAY NAME' map setting to server"}
+                                };
+                                ex.LogException(parameters);
+                            }
 
                             // The label flag is reassigned so marker labels are rebuilt with the
                             // new asset or resource naming.
@@ -1872,8 +1884,13 @@ namespace SellaNia.ViewModels
         private async Task AssignResourcesPage()
         {
             var selectedAsset = SelectedAssetViewModel;
+            if (selectedAsset == null)
+            {
+                return;
+            }
+
             var assetDetail = await AssetPoiService.GetAssetDetail(selectedAsset.AssetId);
-            if (selectedAsset == null || assetDetail.ResourceId == Guid.Empty)
+            if (assetDetail.ResourceId == Guid.Empty)
             {
                 await ProceedAssignResource(selectedAsset, assetDetail);
             }
@@ -1904,6 +1921,11 @@ namespace SellaNia.ViewModels
         private async Task RemoveResourcesPage()
         {
             var selectedAsset = SelectedAssetViewModel;
+            if (selectedAsset == null)
+            {
+                return;
+            }
+
             var assetDetail = await AssetPoiService.GetAssetDetail(selectedAsset.AssetId);
 
             bool canUnassignResource = false;
