@@ -160,11 +160,9 @@ namespace SellaNia.ViewModels
                     }
 
                     totalNoOfTrips += oneDayTrips.Count;
-                    // The fuel-economy divisor counts every trip with a distance above zero,
-                    // including trips with no fuel economy value. Those trips pull the average
-                    // down. Example: two moving trips, one at 8 and one with no value, average to
-                    // 4.
-                    noOfTripsForFuelEconomy += oneDayTrips.Where(o => o.TotalDistanceInMeters > 0).Count();
+                    // The fuel-economy divisor counts the same trips that are added to the sum
+                    // below: those with a distance above zero and a non-zero fuel economy value.
+                    noOfTripsForFuelEconomy += oneDayTrips.Where(o => o.FuelEconomy.HasValue && o.FuelEconomy.Value != 0 && o.TotalDistanceInMeters > 0).Count();
 
                     totalFuelEconomy += oneDayTrips
                         .Where(o => o.FuelEconomy.HasValue && o.FuelEconomy.Value != 0 && o.TotalDistanceInMeters > 0)
