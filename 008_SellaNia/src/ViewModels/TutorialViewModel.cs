@@ -30,7 +30,7 @@ namespace SellaNia.ViewModels
         public TutorialViewModel(ICoreServices services)
             : base(services)
         {
-            SkipCommand = ReactiveCommand.Create(async () =>
+            SkipCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 // On sign-up there is no page to return to, so the live map becomes the new root;
                 // otherwise the tutorial was pushed and is popped.
@@ -45,7 +45,7 @@ namespace SellaNia.ViewModels
                 }
             });
 
-            DoneCommand = ReactiveCommand.Create(async () => {
+            DoneCommand = ReactiveCommand.CreateFromTask(async () => {
                 // Passes the current flag on so pairing knows whether it follows sign-up.
                 await services.ViewModelNavigator.Push<ConnectingDeviceViewModel>(_isOnSignUp);
             });
