@@ -80,7 +80,7 @@ namespace SellaNia.Droid
         public Stream AddLabelToImage(byte[] imageData, string labelText)
         {
             // Returned even on failure, so callers get an empty stream when imageData is null or
-            // empty or drawing throws. After a successful Compress the position is left at the end
+            // empty or drawing throws. After a successful Compress the position is reset to the start
             // of the PNG data.
             Stream newImageStream = new MemoryStream();
             try
@@ -142,6 +142,7 @@ namespace SellaNia.Droid
 
                     // Output the new image as bytes
                     newImage.Compress(Bitmap.CompressFormat.Png, 0, newImageStream);
+                    newImageStream.Position = 0;
                 }
             }
             catch (Exception e)
