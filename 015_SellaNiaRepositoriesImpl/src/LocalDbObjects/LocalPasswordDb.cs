@@ -16,9 +16,10 @@ namespace SellaNia.Repositories.Impl.LocalDbObjects
             get
             {
                 SecureString secure = new SecureString();
-                for (int i = 0; i < this.Array.Length; i++)
+                char[] chars = Encoding.Default.GetChars(this.Array);
+                for (int i = 0; i < chars.Length; i++)
                 {
-                    secure.AppendChar((char)this.Array[i]);
+                    secure.AppendChar(chars[i]);
                 }
                 return secure;
             }
