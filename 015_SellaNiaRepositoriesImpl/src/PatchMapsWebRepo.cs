@@ -51,6 +51,8 @@ namespace SellaNia.Repositories.Impl
 
                 var fcApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
                 var tileResponse = await fcApi.GetPatchMapsTile(zoom, y, x, version);
+                if (!tileResponse.IsSuccessStatusCode)
+                    return new byte[0];
                 return await tileResponse.Content.ReadAsByteArrayAsync();
             }
             catch(Exception)
