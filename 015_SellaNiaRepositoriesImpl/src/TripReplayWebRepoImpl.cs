@@ -71,7 +71,7 @@ namespace SellaNia.Repositories.Impl
                             LocalTimeStamp = resultItem.EndPoint.LocalTimeStamp
                         },
 
-                        FuelEconomy = resultItem.FuelEconomy.Value,
+                        FuelEconomy = resultItem.FuelEconomy,
                         MaxSpeed = resultItem.MaxSpeed,
                         TripType = resultItem.TripType,
                         TimeZone = resultItem.TimeZone,
@@ -204,7 +204,7 @@ namespace SellaNia.Repositories.Impl
                         LocalTimeStamp = resultItem.EndPoint.LocalTimeStamp
                     },
 
-                    FuelEconomy = resultItem.FuelEconomy.Value,
+                    FuelEconomy = resultItem.FuelEconomy,
                     MaxSpeed = resultItem.MaxSpeed,
                     TripType = resultItem.TripType,
                     TimeZone = resultItem.TimeZone,
@@ -222,7 +222,7 @@ namespace SellaNia.Repositories.Impl
             }
             catch (Exception)
             {
-                // Mapping errors, such as a null FuelEconomy or start point, also land here and
+                // Mapping errors, such as a missing start point, also land here and
                 // give an empty list.
                 return result;
             }
