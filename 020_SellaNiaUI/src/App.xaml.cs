@@ -213,7 +213,7 @@ namespace SellaNia.UI
 
                 if(userDetailDto != null)
                 {
-                    _userDetailRepo.Save(UserDetailHelper.ToData(userDetailDto, Guid.Empty));
+                    _userDetailRepo.Save(UserDetailHelper.ToData(userDetailDto, userId));
                 }
             }
         }
