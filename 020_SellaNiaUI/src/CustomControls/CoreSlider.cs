@@ -48,26 +48,26 @@ namespace SellaNia.UI.CustomControls
 
         #region Bindable Properties
 
-        public readonly BindableProperty ThemeStyleProperty = BindableProperty.Create(
+        public static readonly BindableProperty ThemeStyleProperty = BindableProperty.Create(
             nameof(ThemeStyle),
             typeof(FCTheme),
-            typeof(FCTheme),
+            typeof(CoreSlider<T>),
             default(FCTheme),
             BindingMode.TwoWay
         );
 
-        public readonly BindableProperty SliderPointItemSourceProperty = BindableProperty.Create(
+        public static readonly BindableProperty SliderPointItemSourceProperty = BindableProperty.Create(
             nameof(SliderPointItemSource),
             typeof(List<T>),
-            typeof(List<T>),
+            typeof(CoreSlider<T>),
             new List<T>(),
             BindingMode.TwoWay
         );
 
-        public readonly BindableProperty SelectedSliderPointIdProperty = BindableProperty.Create(
+        public static readonly BindableProperty SelectedSliderPointIdProperty = BindableProperty.Create(
             nameof(SelectedSliderPointId),
             typeof(Guid),
-            typeof(Guid),
+            typeof(CoreSlider<T>),
             Guid.Empty,
             BindingMode.TwoWay
         );
@@ -95,6 +95,7 @@ namespace SellaNia.UI.CustomControls
         bool _isSliderFirstTime { get; set; } = true;
 
         private bool _isPlaying;
+        private int _playGeneration;
 
         ColoredSlider _sliderControl { get; set; }
         StackLayout _playControlStackLayout { get; set; }
@@ -696,6 +697,7 @@ namespace SellaNia.UI.CustomControls
                 // For example, speed 1.5 gives 1000 / 1.5 = 666.67, which rounds to 667 ms. Speed
                 // 0.5 gives 2000 ms.
                 int delayInMilliseconds = (int)Math.Round((double)DEFAULT_PLAY_SPEED_IN_MILLISECONDS / _currentPlaySpeedValue);
+                var generation = ++_playGeneration;
 
                 // Pressing play at the last snapshot starts again from the first.
                 if (SliderPointItemSource.IndexOf(_currentSliderPoint) == SliderPointItemSource.Count() - 1)
@@ -713,7 +715,7 @@ namespace SellaNia.UI.CustomControls
 
                 // A stop from any button takes effect at the next check, at most one delay later.
                 // That step is not applied.
-                while (IsPlaying == true)
+                while (IsPlaying == true && generation == _playGeneration)
                 {
                     var nextSliderPoint = GetNextSliderPoint(currentSliderPoint);
 

@@ -235,9 +235,9 @@ namespace SellaNia.UI.Pages
             // than a single property.
             LblSpeedUnit.SetBinding(Label.TextProperty, new Binding() { Path = string.Empty, Converter = _assetSpeedUnitConverter });
 
-            _snapshotSlider.SetBinding(_snapshotSlider.ThemeStyleProperty, new Binding { Path = "Theme" });
+            _snapshotSlider.SetBinding(CoreSlider<FCBreadcrumbTrailSnapshot>.ThemeStyleProperty, new Binding { Path = "Theme" });
 
-            _snapshotSlider.SetBinding(_snapshotSlider.SliderPointItemSourceProperty, new Binding { Path = "SnapshotItemSource" });
+            _snapshotSlider.SetBinding(CoreSlider<FCBreadcrumbTrailSnapshot>.SliderPointItemSourceProperty, new Binding { Path = "SnapshotItemSource" });
         }
         #endregion
 

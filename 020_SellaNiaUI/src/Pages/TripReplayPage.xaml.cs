@@ -247,8 +247,8 @@ namespace SellaNia.UI.Pages
             // settings rather than from a snapshot field.
             LblSpeedUnit.SetBinding(Label.TextProperty, new Binding { Path = string.Empty, Converter = _assetSpeedUnitConverter });
 
-            _snapshotSlider.SetBinding(_snapshotSlider.ThemeStyleProperty, new Binding { Path = "Theme" });
-            _snapshotSlider.SetBinding(_snapshotSlider.SliderPointItemSourceProperty, new Binding { Path = "SnapshotItemSource" });
+            _snapshotSlider.SetBinding(CoreSlider<FCAssetSnapshot>.ThemeStyleProperty, new Binding { Path = "Theme" });
+            _snapshotSlider.SetBinding(CoreSlider<FCAssetSnapshot>.SliderPointItemSourceProperty, new Binding { Path = "SnapshotItemSource" });
         }
 
         private void ApplyTheme()
