@@ -49,7 +49,7 @@ namespace SellaNia.UI.CustomControls
 			// Fires only when the tapped-in item is the last of the last group and that group
 			// holds at least ItemsPerPage items; with ItemsPerPage 20 a final group of 12 means no
 			// more pages.
-			if(lastGroup != null && 
+			if(lastGroup != null && lastGroup.Count > 0 && 
 				e.Item == lastGroup[lastGroup.Count - 1] && 
 				lastGroup.Count >= ItemsPerPage && NextPageCommand != null && 
 				NextPageCommand.CanExecute(null))
