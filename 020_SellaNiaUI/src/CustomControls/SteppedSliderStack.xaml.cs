@@ -110,7 +110,7 @@ namespace SellaNia.UI.CustomControls
         {
             List<int> values = new List<int>();
 
-            for (int i = 1; i <= MaxValue / StepValue; i++)
+            for (int i = 0; i <= MaxValue / StepValue; i++)
             {
                 int value = i * StepValue;
 
