@@ -8,13 +8,13 @@ namespace SellaNia.UI.Helpers
     {
         /// <summary>
         /// Reads comma-separated "R:n", "G:n", "B:n", "A:n" parts in any order. Parts that are
-        /// missing or unrecognised leave their channel at 0, or at 100 for alpha. A number that
+        /// missing or unrecognised leave their channel at 0, or at 255 for alpha. A number that
         /// fails to parse sets the channel to 0. A null string throws.
         /// </summary>
         public static Color ParseColor(string rgbaString)
         {
             var rgbaArree = rgbaString.Split(',');
-            int r = 0, g = 0, b = 0, a = 100;
+            int r = 0, g = 0, b = 0, a = 255;
             foreach (string value in rgbaArree)
             {
                 if (value.Contains("R:"))
@@ -47,7 +47,7 @@ namespace SellaNia.UI.Helpers
                 }
             }
             // The values go to FromRgba as integers, so "R:255,G:0,B:0" gives opaque red with the
-            // default alpha of 100.
+            // default alpha of 255.
             return Color.FromRgba(r, g, b, a);
         }
 
