@@ -69,8 +69,9 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
 
 		public static void CreatePoiMarkerAnimation(this FCGoogleMap fcGoogleMap, PoiDbo selecteAssetDbo)
 		{
-			// Unlike the asset version, this replaces RefreshTimer without disposing the previous
-			// one.
+			// Unlike the asset version, this replaces RefreshTimer, disposing the previous one
+			// first.
+			fcGoogleMap.RemoveMarkerAnimation();
 			fcGoogleMap.RefreshTimer = Observable.Interval(TimeSpan.FromMilliseconds(MARKER_ANIMATION_REFRESH_INTERVAL))
 								 .SubscribeOn(NewThreadScheduler.Default)
 								 .Subscribe(x =>
@@ -173,8 +174,10 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
 			});
 
            
-            // This check runs on the timer thread, while the removal above is only queued, so it
+            // This check runs on the main thread, while the removal above is queued twice, so it
             // can still see the circle that removal will delete.
+            Device.BeginInvokeOnMainThread(() =>
+            {
             if (fcGoogleMap.IsMarkerAnimationOnMap() && fcGoogleMap.SelectedPin != null)
             {
                 double circleRadius = GetCircleRadiusByMapZoom(fcGoogleMap.DynamicCameraZoom, fcGoogleMap.SelectedPin.Position) * .45;
@@ -222,6 +225,7 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
 
                 });
 			}
+            });
 		}
 
         /// <summary>
@@ -240,6 +244,8 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
             });
 
 
+            Device.BeginInvokeOnMainThread(() =>
+            {
             if (fcGoogleMap.IsMarkerAnimationOnMap() && fcGoogleMap.SelectedPin != null)
             {
                 double originalCircleRadius = GetCircleRadiusByMapZoom(fcGoogleMap.DynamicCameraZoom, fcGoogleMap.SelectedPin.Position);
@@ -304,6 +310,7 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
                     AddAnimationCircleToMapCircles(fcGoogleMap, animationCircle);
                 });
             }
+            });
         }
 
         /// <summary>
