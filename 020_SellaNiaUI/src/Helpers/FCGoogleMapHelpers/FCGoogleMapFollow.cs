@@ -33,8 +33,11 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
 				var newFollowingAsset = !fcGoogleMap.IsFollowingAsset;
 				fcGoogleMap.IsFollowingAsset = true;
 
-				// Both coordinates are read with .Value, so an asset with no last known position
-				// throws.
+				// An asset with no last known position leaves the pin and camera where they are.
+				if (!mapItem.LastKnownLatitude.HasValue || !mapItem.LastKnownLongitude.HasValue)
+				{
+					return;
+				}
 				var newFollowingAssetPosition = new Position(mapItem.LastKnownLatitude.Value, mapItem.LastKnownLongitude.Value);
 				if (!newFollowingAsset && mapItem.Description == ((MapItemDbo)selectedMapItem).Description)
 				{
