@@ -41,7 +41,8 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
         /// </summary>
         private static bool IsMarkerUpdatable(List<MapItemDetailDbo> refreshedMapItems, MapItemDetailDbo pinMapItem)
         {
-            return refreshedMapItems.FirstOrDefault(x => x.ID == pinMapItem.ID &&
+            return pinMapItem != null &&
+                   refreshedMapItems.FirstOrDefault(x => x.ID == pinMapItem.ID &&
                                                          x.Description == pinMapItem.Description &&
                                                          x.LastKnownLatitude == pinMapItem.LastKnownLatitude &&
                                                          x.LastKnownLongitude == pinMapItem.LastKnownLongitude &&
