@@ -67,7 +67,7 @@ namespace SellaNia.UI.Pages
             // map as well as this page.
             _viewModel.FCMap = MapBreadcrumbTrail;
 
-            Task.Run(() => ToggleMapTypePanel(true));
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel(true));
 
             _viewModel.FCMap.WhenMapClicked += (sender, e) =>
             {
@@ -118,10 +118,10 @@ namespace SellaNia.UI.Pages
         {
             base.OnAppearing();
             MapBreadcrumbTrail.UiSettings.MyLocationButtonEnabled = false;
-            // An empty item source marks the first appearance. Loading starts in the background
+            // A slider not yet in the layout marks the first appearance. Loading starts in the background
             // and the slider is added to the layout only then, so returning to the page neither
             // reloads nor adds the slider twice.
-            if (_viewModel.SnapshotItemSource.Count == 0)
+            if (!slBreadcrumbTrail.Children.Contains(_snapshotSlider))
             {
                 Task.Run(() => _viewModel.LoadBreadcrumbTrailSnapshotsAsync());
                 slBreadcrumbTrail.Children.Add(_snapshotSlider);
@@ -337,20 +337,20 @@ namespace SellaNia.UI.Pages
             // The map type is passed to the view model's command as a plain string. Here "ROADMAP"
             // selects the road view.
             _viewModel.SelectMapCommand.Execute("ROADMAP");
-            Task.Run(() => ToggleMapTypePanel());
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel());
         }
 
         private void FrameEarthMapTypeGesture_Tapped(object sender, EventArgs e)
         {
             // "HYBRID" selects the satellite-with-labels view.
             _viewModel.SelectMapCommand.Execute("HYBRID");
-            Task.Run(() => ToggleMapTypePanel());
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel());
         }
 
         private void MapType_Clicked(object sender, EventArgs e)
         {
             // Taps on the icon, the dimmed backdrop and the close image all toggle the same panel.
-            Task.Run(() => ToggleMapTypePanel());
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel());
         }
 
         private async Task ToggleMapTypePanel(bool forceToggleOff = false)
