@@ -25,6 +25,7 @@ namespace SellaNia.UI.Pages
 
         protected override void OnAppearing()
         {
+            base.OnAppearing();
             InitToolbar();
         }
 
