@@ -34,6 +34,7 @@ namespace SellaNia.UI.Pages
 
         protected override void OnAppearing()
         {
+            base.OnAppearing();
             InitToolbar();
             // Runs on every appearance, so the list is fetched again each time the page returns
             // into view. viewModel is null until a DevicesListViewModel is assigned as
