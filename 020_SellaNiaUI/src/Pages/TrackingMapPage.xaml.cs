@@ -229,7 +229,7 @@ namespace SellaNia.UI.Pages
             ViewModel.IsOverflowMenuVisible = false;
 
             // Start map type clear animation
-            Task.Run(() => ToggleMapTypePanel(true));
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel(true));
 
             // Both subscriptions are created again in every OnAppearing, so they must be disposed
             // here or handlers would pile up on each return to the page.
@@ -641,18 +641,18 @@ namespace SellaNia.UI.Pages
         void FrameRoadMapTypeGesture_Tapped(object sender, EventArgs e)
         {
             ViewModel.SelectMapCommand.Execute("ROADMAP");
-            Task.Run(() => ToggleMapTypePanel());
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel());
         }
 
         void FrameEarthMapTypeGesture_Tapped(object sender, EventArgs e)
         {
             ViewModel.SelectMapCommand.Execute("HYBRID");
-            Task.Run(() => ToggleMapTypePanel());
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel());
         }
 
         void MapType_Clicked(object sender, EventArgs e)
         {
-            Task.Run(() => ToggleMapTypePanel());
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel());
         }
 
         /// <summary>
