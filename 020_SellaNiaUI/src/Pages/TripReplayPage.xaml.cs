@@ -74,9 +74,9 @@ namespace SellaNia.UI.Pages
             _viewModel = BindingContext as TripReplayViewModel;
             _viewModel.FCMap = MapTripReplay as Maps.IMap;
 
-            // Runs off the UI thread without awaiting, so the panel may slide away after the first
+            // Runs on the UI thread without awaiting, so the panel may slide away after the first
             // frame is drawn.
-            Task.Run(() => ToggleMapTypePanel(forceToggleOff: true));
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel(forceToggleOff: true));
 
             _viewModel.FCMap.WhenMapClicked += (sender, e) =>
             {
@@ -129,9 +129,12 @@ namespace SellaNia.UI.Pages
         {
             base.OnAppearing();
 
-            // The slider is added on every appearance. Returning to this page adds the same
-            // instance again.
-            slTripReplay.Children.Add(_snapshotSlider);
+            // The slider is added on the first appearance only. Returning to this page keeps the
+            // same instance in place.
+            if (!slTripReplay.Children.Contains(_snapshotSlider))
+            {
+                slTripReplay.Children.Add(_snapshotSlider);
+            }
 
             // Android only: reapplies the map's stored camera position when the page appears. The
             // returned task is not awaited.
@@ -341,18 +344,18 @@ namespace SellaNia.UI.Pages
         void FrameRoadMapTypeGesture_Tapped(object sender, EventArgs e)
         {
             _viewModel.SelectMapCommand.Execute("ROADMAP");
-            Task.Run(() => ToggleMapTypePanel(forceToggleOff: false));
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel(forceToggleOff: false));
         }
 
         void FrameEarthMapTypeGesture_Tapped(object sender, EventArgs e)
         {
             _viewModel.SelectMapCommand.Execute("HYBRID");
-            Task.Run(() => ToggleMapTypePanel(forceToggleOff: false));
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel(forceToggleOff: false));
         }
 
         void MapType_Clicked(object sender, EventArgs e)
         {
-            Task.Run(() => ToggleMapTypePanel(forceToggleOff: false));
+            Device.BeginInvokeOnMainThread(async () => await ToggleMapTypePanel(forceToggleOff: false));
         }
         #endregion
         /// <summary>
