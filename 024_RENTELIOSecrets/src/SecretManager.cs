@@ -1,6 +1,7 @@
 namespace RENTELIO.Secrets
 {
     using System;
+    using System.IO;
     using System.Net;
     using System.Text;
     using System.Security;
@@ -45,7 +46,7 @@ namespace RENTELIO.Secrets
             var secretKey = GenerateKey(key, salt);
 
             // Create the cipher and encrypt the password.
-            var secretBytes = Encoding.ASCII.GetBytes(secret);
+            var secretBytes = Encoding.UTF8.GetBytes(secret);
             var cipher = Cipher.GetInstance(_cipherTransformation);
 
             cipher.Init(CipherMode.EncryptMode, secretKey);
@@ -130,7 +131,7 @@ namespace RENTELIO.Secrets
                 cipher.Init(CipherMode.DecryptMode, secretKey);
                 var cipherBytes = cipher.DoFinal(wrappedKeyByte);
 
-                return Encoding.ASCII.GetString(cipherBytes);
+                return Encoding.UTF8.GetString(cipherBytes);
             }
             catch (Exception e)
             {
@@ -163,8 +164,11 @@ namespace RENTELIO.Secrets
                     {
                         var keyLength = new byte[1];
                         keyStore.Read(keyLength, 0, 1);
-                        wrappedKeyByte = new byte[keyLength[0]];
-                        keyStore.Read(wrappedKeyByte, 0, keyLength[0]);
+                        using (var rest = new MemoryStream())
+                        {
+                            keyStore.CopyTo(rest);
+                            wrappedKeyByte = rest.ToArray();
+                        }
                     }
                 }
                 catch (Exception e)
