@@ -26,7 +26,7 @@ namespace SellaNia.UI.Behaviors
         void OnEntryTextChanged(object sender, TextChangedEventArgs e)
         {
             var text = ((Entry)sender).Text;
-            var isValid = string.IsNullOrEmpty(text) || Regex.IsMatch(text, EmailPattern);
+            var isValid = string.IsNullOrEmpty(text) || Regex.IsMatch(text, EmailPattern, RegexOptions.IgnoreCase);
             ((Entry)sender).TextColor = isValid ? Color.Default : Color.Red;
         }
     }
