@@ -37,14 +37,14 @@ namespace SellaNia.ViewModels
             // leaves without pressing a button.
             settings.WasDemoDisplayed = true;
 
-            RepeatCommand = ReactiveCommand.Create(async () =>
+            RepeatCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 // Pops two pages to get back to the step before, which assumes exactly two pages
                 // sit above it on the stack.
                 await Pop(2);
             });
 
-            DoneCommand = ReactiveCommand.Create(async () =>
+            DoneCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 // Init must run before Done is pressed; otherwise the flag stays false and the
                 // user is taken back to the device list.

@@ -27,7 +27,7 @@ namespace SellaNia.ViewModels
         {
             _services = services; 
             _appDialogServices = appDialogServices;
-            AddDeviceCommand = ReactiveCommand.Create(async () =>
+            AddDeviceCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 // A user may have at most five devices, so the add flow is blocked at that count;
                 // DevicesList is null until the first load finishes.

@@ -129,7 +129,7 @@ namespace SellaNia.ViewModels
 
             // The tracking command hides the master page before the delay and the root change. The
             // other commands change the root first and hide afterwards.
-            TrackingMenuCommand = ReactiveCommand.Create(async () =>
+            TrackingMenuCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 this._selectedMenuItemText = Strings.Tracking;
                 LoadMenuItemList();
@@ -145,7 +145,7 @@ namespace SellaNia.ViewModels
                 viewModelNavigator.SetRoot<TrackingMapViewModel>();
             });
 
-            DashboardMenuCommand = ReactiveCommand.Create(async () =>
+            DashboardMenuCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 _selectedMenuItemText = Strings.DashboardTitle;
                 LoadMenuItemList();
@@ -159,7 +159,7 @@ namespace SellaNia.ViewModels
                 viewModelNavigator.HideMasterPage();
             });
 
-            SettingsMenuCommand = ReactiveCommand.Create(async () =>
+            SettingsMenuCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 this._selectedMenuItemText = Strings.Settings;
                 LoadMenuItemList();
@@ -173,7 +173,7 @@ namespace SellaNia.ViewModels
                 viewModelNavigator.HideMasterPage();
             });
 
-            HelpMenuCommand = ReactiveCommand.Create(async () =>
+            HelpMenuCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 this._selectedMenuItemText = Strings.Help;
                 LoadMenuItemList();

@@ -232,7 +232,7 @@ namespace SellaNia.ViewModels
                 await this._services.ViewModelNavigator.Pop();
             });
 
-            CancelPageCommand = ReactiveCommand.Create(async () =>
+            CancelPageCommand = ReactiveCommand.CreateFromTask(async () =>
              {
                  await CancelResourceLoading();
                  // In-flight loading is cancelled and the list cleared before popping, so a late
