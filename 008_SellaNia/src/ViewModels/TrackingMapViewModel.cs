@@ -2002,9 +2002,11 @@ namespace SellaNia.ViewModels
         /// </summary>
         private async Task NavigateToAddNewPoi()
         {
-            var dialog = UtilsHelpers.UserDialogsHelper.ShowLoading(_services.Dialogs, Strings.Loading, _appDialogServices);
-            var LimitResult = await _services.AssetDetailWebRepository.DidExceedPoiLimitAsync();
-            dialog.Hide();
+            LimitResult LimitResult;
+            using (UtilsHelpers.UserDialogsHelper.ShowLoading(_services.Dialogs, Strings.Loading, _appDialogServices))
+            {
+                LimitResult = await _services.AssetDetailWebRepository.DidExceedPoiLimitAsync();
+            }
             if (LimitResult == null)
             {
                 return;
