@@ -72,6 +72,7 @@ namespace SellaNia.UI.Pages {
         
         protected override void OnAppearing()
         {
+            base.OnAppearing();
             // This runs on every appearance, so the entries are reloaded each time the menu is
             // shown.
             viewModel.LoadMenuItemList();
