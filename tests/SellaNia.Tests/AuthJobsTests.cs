@@ -84,6 +84,29 @@ namespace SellaNia.Tests
         });
 
         [Fact]
+        public async Task ARememberedAddressShowsMaskedAndItsClearButtonLetsANewOneBeTyped()
+        {
+            await TheApp.Run(signIn: false, async () => { });
+            await TheApp.Restart(stored: () =>
+            {
+                var stored = Acr.Settings.CrossSettings.Current.Bind<ZENLANIX.Auth.Settings.Impl.DefaultSettings>();
+                (stored.RememberMe, stored.LastEmail) = (true, "dana@northwind.test");
+            }, body: async () =>
+            {
+                var login = await TheApp.Current<LoginPage>();
+                var email = login.FindByName<Entry>("EmailEntry");
+                Assert.Equal("****@northwind.test", email.Text);
+                Views(login).OfType<Button>().Single(b => b.Command == ((LoginViewModel)login.BindingContext).EmailClear).SendClicked();
+                Assert.Equal(string.Empty, email.Text);
+
+                email.Text = "o";
+                Assert.Equal("o", email.Text);
+                email.Text = "omar@northwind.test";
+                Assert.Equal("omar@northwind.test", ((LoginViewModel)login.BindingContext).Email);
+            });
+        }
+
+        [Fact]
         public Task ForgotPasswordChecksTheEmailAndSendsTheResetMail() => TheApp.Run(signIn: false, async () =>
         {
             var login = await TheApp.Current<LoginPage>();
@@ -99,6 +122,9 @@ namespace SellaNia.Tests
             Assert.True(error.IsVisible);
             Assert.Equal(Strings.EmailFormatInvalid, error.Text);
             Assert.False(reset.IsEnabled);
+            // A domain's last label may be longer than four letters.
+            email.Text = "nobody@northwind.company";
+            Assert.False(error.IsVisible);
 
             email.Text = "nobody@northwind.test";
             Assert.False(error.IsVisible);

@@ -119,6 +119,10 @@ namespace SellaNia.Tests
             Assert.True(secrets.ValidateSecret(email.ToLower(), "Pa55word!"));
             Assert.False(secrets.ValidateSecret(email, "pa55word!"));
 
+            // Letters beyond ASCII are kept too.
+            secrets.StoreSecret(email, "Päßwört€1");
+            Assert.True(secrets.ValidateSecret(email, "Päßwört€1"));
+
             secrets.RemoveSecret(email);
             Assert.False(secrets.ValidateSecret(email, "Pa55word!"));
         }

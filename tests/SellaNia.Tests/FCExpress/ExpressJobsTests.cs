@@ -49,6 +49,12 @@ namespace SellaNia.Tests
             var postalCode = (Entry)ById(info, "postalCodeField");
             postalCode.Text = "6060";
             var next = (Button)ById(info, "continueButton");
+            // An address with capitals is an email address too.
+            var email = (Entry)ById(info, "emailField");
+            email.Text = "Ann@Deliveries.test";
+            Assert.True(next.IsEnabled);
+            Assert.Equal(Color.Default, email.TextColor);
+            email.Text = "ann@deliveries.test";
             var seen = TheApp.Dialogs.Shown.Count;
             next.SendClicked();
             Assert.Equal(((EnterAccountInfoViewModel)info.BindingContext).Strings.InvalidAddress, (await TheApp.NextAlert(seen)).Message);
