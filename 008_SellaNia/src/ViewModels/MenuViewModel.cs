@@ -129,7 +129,7 @@ namespace SellaNia.ViewModels
 
             // The tracking command hides the master page before the delay and the root change. The
             // other commands change the root first and hide afterwards.
-            TrackingMenuCommand = ReactiveCommand.Create(async () =>
+            TrackingMenuCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 this._selectedMenuItemText = Strings.Tracking;
                 LoadMenuItemList();
@@ -145,7 +145,7 @@ namespace SellaNia.ViewModels
                 viewModelNavigator.SetRoot<TrackingMapViewModel>();
             });
 
-            DashboardMenuCommand = ReactiveCommand.Create(async () =>
+            DashboardMenuCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 _selectedMenuItemText = Strings.DashboardTitle;
                 LoadMenuItemList();
@@ -159,7 +159,7 @@ namespace SellaNia.ViewModels
                 viewModelNavigator.HideMasterPage();
             });
 
-            SettingsMenuCommand = ReactiveCommand.Create(async () =>
+            SettingsMenuCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 this._selectedMenuItemText = Strings.Settings;
                 LoadMenuItemList();
@@ -173,7 +173,7 @@ namespace SellaNia.ViewModels
                 viewModelNavigator.HideMasterPage();
             });
 
-            HelpMenuCommand = ReactiveCommand.Create(async () =>
+            HelpMenuCommand = ReactiveCommand.CreateFromTask(async () =>
             {
                 this._selectedMenuItemText = Strings.Help;
                 LoadMenuItemList();
@@ -219,7 +219,7 @@ namespace SellaNia.ViewModels
         /// </summary>
         public void LoadMenuItemList()
         {
-            this.MenuItemList = new List<SellaNiaMenuItem>();
+            var menuItemList = new List<SellaNiaMenuItem>();
             
             var local = Strings;
 
@@ -229,7 +229,7 @@ namespace SellaNia.ViewModels
                 Icon = ImageSource.FromFile(Theme.TrackingFileName) as FileImageSource,
                 Command = this.TrackingMenuCommand
             };
-            this.MenuItemList.Add(trackingMenu);
+            menuItemList.Add(trackingMenu);
 
             if (_appSettings.HasAccessToDashboard)
             {
@@ -239,7 +239,7 @@ namespace SellaNia.ViewModels
                     Icon = ImageSource.FromFile(Theme.DashboardFileName) as FileImageSource,
                     Command = this.DashboardMenuCommand
                 };
-                this.MenuItemList.Add(dashboardMenu);
+                menuItemList.Add(dashboardMenu);
             }
 
             var settingsMenu = new SellaNiaMenuItem(this.Theme)
@@ -248,7 +248,7 @@ namespace SellaNia.ViewModels
                 Icon = ImageSource.FromFile(Theme.SettingsFileName) as FileImageSource,
                 Command = this.SettingsMenuCommand
             };
-            this.MenuItemList.Add(settingsMenu);
+            menuItemList.Add(settingsMenu);
 
             var helpMenu = new SellaNiaMenuItem(this.Theme)
             {
@@ -256,7 +256,9 @@ namespace SellaNia.ViewModels
                 Icon = ImageSource.FromFile(Theme.HelpFileName) as FileImageSource,
                 Command = this.HelpMenuCommand
             };
-            this.MenuItemList.Add(helpMenu);
+            menuItemList.Add(helpMenu);
+
+            this.MenuItemList = menuItemList;
 
             ApplySelectedMenuItemStyle();
         }
