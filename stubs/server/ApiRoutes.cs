@@ -1,4 +1,4 @@
-// Stand-in server: the SellaNia API (014's ISellaNiaApi) under /{dc}/SellaNia/v19.
+// Stand-in server: the SellaNia API (SellaNia.Repositories's ISellaNiaApi) under /{dc}/SellaNia/v19.
 using System.Globalization;
 using System.Text.RegularExpressions;
 using ZentaTro.SellaNia.API.Contracts;
@@ -9,8 +9,8 @@ using R = SellaNia.Repositories;
 namespace SellaNia.Server
 {
     /// <summary>
-    /// Answers from the store for the session's client, in 014's and 021's shapes (R = 014's
-    /// SellaNia.Repositories, whose names partly repeat 021's). Where the app reads a bare JSON array,
+    /// Answers from the store for the session's client, in SellaNia.Repositories's and ZentaTro.SellaNia.API.Contracts's shapes (R = SellaNia.Repositories's
+    /// SellaNia.Repositories, whose names partly repeat ZentaTro.SellaNia.API.Contracts's). Where the app reads a bare JSON array,
     /// the answer is one; every object the app dereferences (addresses, work information, map
     /// bounds, sensors) is filled.
     /// </summary>

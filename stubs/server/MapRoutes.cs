@@ -1,5 +1,5 @@
-// Stand-in server: the map service at the data-center root (014's IMapServiceApi and the icon
-// requests of 015/017).
+// Stand-in server: the map service at the data-center root (SellaNia.Repositories's IMapServiceApi and the icon
+// requests of SellaNia.Repositories.Impl and SellaNia.Services.MapData.FcPolling).
 using SellaNia.Repositories;
 
 namespace SellaNia.Server

@@ -19,7 +19,7 @@ using ZentaTro.SellaNia.API.Contracts;
 namespace SellaNia.Tests
 {
     /// <summary>
-    /// Rules of 008 that the map, trip and form screens rest on, through its own classes: the
+    /// Rules of SellaNia that the map, trip and form screens rest on, through its own classes: the
     /// marker clustering, the trip row figures and the lists of the address forms.
     /// </summary>
     public class CoreRulesTests
@@ -91,7 +91,7 @@ namespace SellaNia.Tests
         }
     }
 
-    /// <summary>The phone's position, which the search and the map's start use: 016's geolocator service.</summary>
+    /// <summary>The phone's position, which the search and the map's start use: SellaNia.Services.MapData's geolocator service.</summary>
     [Collection(TestDataDir.Collection)]
     public class LocationTests
     {

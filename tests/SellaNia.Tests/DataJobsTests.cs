@@ -23,7 +23,7 @@ using Xunit;
 namespace SellaNia.Tests
 {
     /// <summary>
-    /// The jobs that rest on 015's repositories and 017's map data, through the container as the
+    /// The jobs that rest on SellaNia.Repositories.Impl's repositories and SellaNia.Services.MapData.FcPolling's map data, through the container as the
     /// app builds it, with a seeded user signed in at the server stand-in (SELLANIA_SERVER).
     /// </summary>
     [Collection(TestDataDir.Collection)]

@@ -23,7 +23,7 @@ using MapPlatform = Xamarin.Forms.Platform.Android.Platform;
 namespace SellaNia.Tests
 {
     /// <summary>
-    /// 020's pages, navigator, converters, map control and themes: in the started program where
+    /// SellaNia.UI's pages, navigator, converters, map control and themes: in the started program where
     /// they are reached through it, on the app's main thread.
     /// </summary>
     [Collection(TestDataDir.Collection)]
