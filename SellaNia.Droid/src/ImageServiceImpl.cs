@@ -190,9 +190,7 @@ namespace SellaNia.Droid
             textView.Paint.GetTextBounds(text, 0, text.Length, textBounds);
 
             int textWidth = textBounds.Width();
-            float textWidthNative = textWidth/_nativeScale;
-
-            return textWidthNative;
+            return textWidth/_nativeScale;
         }
 
         /// <summary>

@@ -35,9 +35,8 @@ namespace SellaNia.Repositories.Impl
                 // failed request.
                 return JsonConvert.DeserializeObject<RedirectResult>(await response.Content.ReadAsStringAsync());
             }
-            catch (Exception ex) 
+            catch (Exception) 
             {
-                var debug = ex.Message;
             }
 
             // Reached only after an exception, which is swallowed.

@@ -37,8 +37,7 @@ namespace SellaNia.Repositories.Impl
             var sellaNiaApi = RestService.For<ISellaNiaApi>(SellaNiaApiHttpClient, RefitSettings);
             var response = await sellaNiaApi.GetSystemOptions();
             if (!response.IsSuccessStatusCode) return null;
-            var result = JsonConvert.DeserializeObject<SystemOptions>(await response.Content.ReadAsStringAsync());
-            return result;
+            return JsonConvert.DeserializeObject<SystemOptions>(await response.Content.ReadAsStringAsync());
         }
     }
 }

@@ -70,9 +70,7 @@ namespace SellaNia.Repositories.Impl
 
             // The body is read as text and deserialized by hand because the API call returns the
             // raw response.
-            var mapSetting = JsonConvert.DeserializeObject<MapSettingsResultDto>(await res.Content.ReadAsStringAsync());
-
-            return mapSetting;
+            return JsonConvert.DeserializeObject<MapSettingsResultDto>(await res.Content.ReadAsStringAsync());
         }
 
         /// <summary>

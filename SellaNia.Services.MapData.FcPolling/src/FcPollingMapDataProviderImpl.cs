@@ -241,7 +241,7 @@ namespace SellaNia.Services.MapData.FcPolling
                             LastKnownLatitude = markerItem.Lat,
                             LastKnownLongitude = markerItem.Lon,
                             LastUpdated = DateTime.UtcNow,
-                            MapItemType = -1
+                            MapItemType = (int)MapItemTypeDbo.Cluster
                         });
                     }
                 }

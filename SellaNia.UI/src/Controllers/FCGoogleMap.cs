@@ -386,7 +386,7 @@ namespace SellaNia.UI.Controllers
                             // the same Tag, so clicking any part selects the whole item.
                             foreach (var pgon in polygons)
                             {
-                                pgon.StrokeWidth = (float)polygonMapItem.Thickness;
+                                pgon.StrokeWidth = polygonMapItem.Thickness;
                                 pgon.Tag = polygonMapItem;
                                 // Visibility is applied before the shape is added, so the shape
                                 // appears already matching IsShowPoi.
@@ -403,7 +403,7 @@ namespace SellaNia.UI.Controllers
                             var polylines = ParseGeodataToPolylines(geoData, dataGeo);
                             foreach (var pyln in polylines)
                             {
-                                pyln.StrokeWidth = (float)polygonMapItem.Thickness;
+                                pyln.StrokeWidth = polygonMapItem.Thickness;
                                 pyln.Tag = polygonMapItem;
                                 TogglePolyline(pyln);
                                 pyln.Clicked += (sender, e) =>
@@ -742,7 +742,7 @@ namespace SellaNia.UI.Controllers
                         Radius = radius,
                         StrokeColor = strokeColor,
                         FillColor = fillColor,
-                        StrokeWidth = (float)poiDetail.BufferLineWeight,
+                        StrokeWidth = poiDetail.BufferLineWeight,
                         Center = new Position(poiDetail.Latitude, poiDetail.Longitude)
                     };
                     Circles.Add(circle);

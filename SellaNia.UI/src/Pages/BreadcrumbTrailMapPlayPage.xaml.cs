@@ -50,7 +50,7 @@ namespace SellaNia.UI.Pages
             _snapshotSlider = new BreadcrumbTrailSnapshotSlider();
             // The tooltip starts hidden at opacity 0, which is the settled state
             // DisplaySnapshotTooltip expects before it will show the tooltip.
-            FrameSnapshotTooltip.FadeTo(0, (uint)DEFAULT_FADE_TO_LENGTH_IN_MILLISECONDS, Easing.SinInOut);
+            FrameSnapshotTooltip.FadeTo(0, DEFAULT_FADE_TO_LENGTH_IN_MILLISECONDS, Easing.SinInOut);
         }
 
         #endregion
@@ -262,7 +262,7 @@ namespace SellaNia.UI.Pages
             if ((!show && FrameSnapshotTooltip.Opacity.Equals(1)) || (show && FrameSnapshotTooltip.Opacity.Equals(0)))
             {
                 var opacity = show ? 1 : 0;
-                FrameSnapshotTooltip.FadeTo(opacity, (uint)DEFAULT_FADE_TO_LENGTH_IN_MILLISECONDS, Easing.SinInOut);
+                FrameSnapshotTooltip.FadeTo(opacity, DEFAULT_FADE_TO_LENGTH_IN_MILLISECONDS, Easing.SinInOut);
             }
         }
 

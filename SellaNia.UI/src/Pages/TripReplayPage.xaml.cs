@@ -72,7 +72,7 @@ namespace SellaNia.UI.Pages
             MapTripReplay.UiSettings.ZoomControlsEnabled = false;
 
             _viewModel = BindingContext as TripReplayViewModel;
-            _viewModel.FCMap = MapTripReplay as Maps.IMap;
+            _viewModel.FCMap = MapTripReplay;
 
             // Runs on the UI thread without awaiting, so the panel may slide away after the first
             // frame is drawn.
@@ -90,7 +90,7 @@ namespace SellaNia.UI.Pages
                 {
                     // Picking a pin moves the slider to that snapshot and stops playback, so
                     // auto-advance does not carry the map away from the tapped pin.
-                    _snapshotSlider.SelectedSliderPointId = (Guid)snapshot.SnapshotId;
+                    _snapshotSlider.SelectedSliderPointId = snapshot.SnapshotId;
 
                     _viewModel.SelectedAssetSnapshot = snapshot;
 
@@ -289,8 +289,7 @@ namespace SellaNia.UI.Pages
 
                 if (!string.IsNullOrWhiteSpace(cameralImageUniqueIdBaseUrl))
                 {
-                    Stream stream = new MemoryStream();
-                    stream = _viewModel.ResizeImage(cameralImageUniqueIdBaseUrl, iconScale);
+                    Stream stream = _viewModel.ResizeImage(cameralImageUniqueIdBaseUrl, iconScale);
                     if (stream != null && stream.Length > 0)
                     {
                         try

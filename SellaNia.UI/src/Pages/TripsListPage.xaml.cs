@@ -130,11 +130,11 @@ namespace SellaNia.UI.Pages
             // state.
             if (tripItem.IsGridVisible)
             {
-                viewCell.Height = (double)ExpandCell.TripListExpandedCellHeight;
+                viewCell.Height = ExpandCell.TripListExpandedCellHeight;
             }
             else
             {
-                viewCell.Height = (double)ExpandCell.TripListCollapsedCellHeight;
+                viewCell.Height = ExpandCell.TripListCollapsedCellHeight;
             }
         }
 

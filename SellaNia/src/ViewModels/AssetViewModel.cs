@@ -379,7 +379,6 @@ namespace SellaNia.ViewModels
             CurrentResourceContactInfo = resourceContactInfo;
 
             driverTask = services.DriverContactTask;
-            var dialogs = services.Dialogs;
             _assetTrackerHelper = new AssetTrackerHelper();
 
             // The contact buttons are enabled from the contact passed to the constructor. Call

@@ -385,7 +385,7 @@ namespace SellaNia.ViewModels
 			else
 			{
 				// The byte value is taken as km/h and converted when the user is not metric.
-				return $"{ConverterHelper.GetMilesFromKm((int)speed)}{speedUnit}";
+				return $"{ConverterHelper.GetMilesFromKm(speed)}{speedUnit}";
 			}
 		}
 		#endregion

@@ -93,7 +93,7 @@ namespace SellaNia.ViewModels
                 },
                 user = new
                 {
-                    id = ((AuthenticationModel)_userSettings.AuthData).UserId,
+                    id = _userSettings.AuthData.UserId,
                     refreshToken = _userSettings.AppModel.RefreshToken,
                     email = _userSettings.Email
                 },

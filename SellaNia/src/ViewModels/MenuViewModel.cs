@@ -278,8 +278,7 @@ namespace SellaNia.ViewModels
         {
             // The comparison is case-insensitive. A null settings object or a null LastDomain
             // makes the comparison false, so the normal logo is shown.
-            var isTheme = _fcAuthUserSettings?.LastDomain?.IndexOf("taltario", StringComparison.OrdinalIgnoreCase) > -1;
-            return isTheme;
+            return _fcAuthUserSettings?.LastDomain?.IndexOf("taltario", StringComparison.OrdinalIgnoreCase) > -1;
         }
 
         public void Dispose()

@@ -99,24 +99,21 @@ namespace SellaNia.ViewModels
           IDriverContactTask driverContactTask,
           ResourceContactInfo resourceContactInfo)
         {
-            var canCall = driverContactTask.CanPhone(resourceContactInfo);
-            return canCall;
+            return driverContactTask.CanPhone(resourceContactInfo);
         }
 
         private bool CanSendTextDriver(
           IDriverContactTask driverContactTask,
           ResourceContactInfo resourceContactInfo)
         {
-            var canCall = driverContactTask.CanText(resourceContactInfo);
-            return canCall;
+            return driverContactTask.CanText(resourceContactInfo);
         }
 
         private bool CanSendEmailDriver(
           IDriverContactTask driverContactTask,
           ResourceContactInfo resourceContactInfo)
         {
-            var canCall = driverContactTask.CanEmail(resourceContactInfo);
-            return canCall;
+            return driverContactTask.CanEmail(resourceContactInfo);
         }
 
         private void SendTextDriver(

@@ -854,12 +854,12 @@ namespace SellaNia.ViewModels
                             }
                             case (int) MarkerType.ASSET:
                             {
-                                keepSelectedItem = AssetRepository.GetAsset((Guid) SelectedMarker.ID) != null;
+                                keepSelectedItem = AssetRepository.GetAsset(SelectedMarker.ID) != null;
                                 break;
                             }
                             case (int) MarkerType.POI:
                             {
-                                keepSelectedItem = PoiRepository.GetPoi((Guid) SelectedMarker.ID) != null;
+                                keepSelectedItem = PoiRepository.GetPoi(SelectedMarker.ID) != null;
                                 break;
                             }
                         }
@@ -881,7 +881,7 @@ namespace SellaNia.ViewModels
                             {
                                 // Fetched once and shared by marker following and the banner
                                 // update, so both use the same snapshot.
-                                selectedAssetDetail = await GetAssetAsync((Guid) SelectedMarker.ID);
+                                selectedAssetDetail = await GetAssetAsync(SelectedMarker.ID);
                             }
 
                             if (_isPerformMapMarkerFollow)
@@ -1238,7 +1238,7 @@ namespace SellaNia.ViewModels
         {
             if (SelectedMarker != null && SelectedMarker.MapItemType == (int) MarkerType.ASSET)
             {
-                var assetId = (Guid) SelectedMarker.ID;
+                var assetId = SelectedMarker.ID;
                 if (assetDetail == null)
                 {
                     assetDetail = await AssetPoiService.GetAssetDetail(assetId);

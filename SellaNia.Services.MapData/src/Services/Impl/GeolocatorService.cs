@@ -43,8 +43,7 @@ namespace SellaNia.Services.MapData.Services.Impl
                 if (status == PermissionStatus.Granted)
                 {
                     // Waits at most ten seconds for a fix.
-                    var position = await _geoLocator.GetPositionAsync(TimeSpan.FromSeconds(10));
-                    return position;
+                    return await _geoLocator.GetPositionAsync(TimeSpan.FromSeconds(10));
                 }
             }
             catch (Exception)

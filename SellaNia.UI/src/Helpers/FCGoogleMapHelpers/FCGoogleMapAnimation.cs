@@ -145,7 +145,7 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
                     var selectedMapItem = fcGoogleMap.SelectedPin?.Tag as MapItemDetailDbo;
                     // A circle is added only while following, or when the selected item type is 4.
                     if ( fcGoogleMap.IsFollowingAsset 
-                        || ((MapItemDbo)selectedMapItem)?.MapItemType == 4)
+                        || selectedMapItem?.MapItemType == (int)MapItemTypeDbo.Poi)
                     {
                         if (!fcGoogleMap.IsMarkerAnimationOnMap())
                         {
@@ -204,7 +204,7 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
                     var selectedMapItem = fcGoogleMap.SelectedPin?.Tag as MapItemDetailDbo;
 
                     // Only item types 2 and 4 get a circle.
-                    if (((MapItemDbo)selectedMapItem)?.MapItemType != 2 && ((MapItemDbo)selectedMapItem)?.MapItemType != 4)
+                    if (selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Asset && selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Poi)
                         return;
 
                     double circleRadius = GetCircleRadiusByMapZoom(fcGoogleMap.DynamicCameraZoom, fcGoogleMap.SelectedPin.Position) * .45;
@@ -291,7 +291,7 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
 
                     var selectedMapItem = fcGoogleMap.SelectedPin?.Tag as MapItemDetailDbo;
 
-                    if (((MapItemDbo)selectedMapItem)?.MapItemType != 2 && ((MapItemDbo)selectedMapItem)?.MapItemType != 4)
+                    if (selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Asset && selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Poi)
                         return;
 
                     double circleRadius = GetCircleRadiusByMapZoom(fcGoogleMap.DynamicCameraZoom, fcGoogleMap.SelectedPin.Position);

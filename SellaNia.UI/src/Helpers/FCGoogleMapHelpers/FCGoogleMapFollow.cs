@@ -17,7 +17,7 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
 			{
 				fcGoogleMap.IsFollowingAsset = false;
 
-				if (mapItemType == 2)
+				if (mapItemType == (int)MapItemTypeDbo.Asset)
 				{
 					fcGoogleMap.ClearMarkerAnimation();
 				}
@@ -26,7 +26,7 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
 
 			var selectedMapItem = fcGoogleMap.SelectedPin?.Tag as MapItemDetailDbo;
 
-			if (fcGoogleMap.SelectedPin != null && ((MapItemDbo)selectedMapItem)?.MapItemType == 2)
+			if (fcGoogleMap.SelectedPin != null && selectedMapItem?.MapItemType == (int)MapItemTypeDbo.Asset)
 			{
 				// newFollowingAsset is true only on the call that starts following. The pin
 				// position is updated only on later calls, and only when descriptions match.
@@ -39,7 +39,7 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
 					return;
 				}
 				var newFollowingAssetPosition = new Position(mapItem.LastKnownLatitude.Value, mapItem.LastKnownLongitude.Value);
-				if (!newFollowingAsset && mapItem.Description == ((MapItemDbo)selectedMapItem).Description)
+				if (!newFollowingAsset && mapItem.Description == selectedMapItem.Description)
 				{
 					fcGoogleMap.SelectedPin.Position = newFollowingAssetPosition;
 				}

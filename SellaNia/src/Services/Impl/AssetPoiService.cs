@@ -48,15 +48,13 @@ namespace SellaNia.Services.Impl
         public async Task<PoiDbo> GetPoiDetail(Guid poiId)
         {
             var poi = await _assetDetailWebRepo.GetPoiDetailByPoiId(poiId);
-            var newPoi = await ComputePoi(poi);
-            return newPoi;
+            return await ComputePoi(poi);
         }
 
         public async Task<AssetDbo> GetAssetDetail(Guid assetId)
         {
             var asset = await _assetDetailWebRepo.GetAssetDetailByAssetId(assetId);
-            var newAsset = await ComputeAsset(asset);
-            return newAsset;
+            return await ComputeAsset(asset);
         }
 
         /// <summary>
@@ -102,8 +100,7 @@ namespace SellaNia.Services.Impl
 
         public async Task<bool> CanAssignResourceToAsset(Guid assetId, Guid? resourceId)
         {
-            var result = await _assetDetailWebRepo.CanAssignResourceToAsset(assetId, resourceId);
-            return result;
+            return await _assetDetailWebRepo.CanAssignResourceToAsset(assetId, resourceId);
         }
 
         /// <summary>

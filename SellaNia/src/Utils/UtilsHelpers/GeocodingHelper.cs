@@ -62,9 +62,7 @@ namespace SellaNia.Utils.UtilsHelpers
             var southWest = new Xamarin.Forms.GoogleMaps.Position(mapBounds.SouthWest.Latitude, mapBounds.SouthWest.Longitude);
             // The corner order is southwest then northeast, as the Bounds constructor expects.
             var northEst = new Xamarin.Forms.GoogleMaps.Position(mapBounds.NorthEst.Latitude, mapBounds.NorthEst.Longitude);
-            var bounds = new Xamarin.Forms.GoogleMaps.Bounds(southWest, northEst);
-
-            return bounds;
+            return new Xamarin.Forms.GoogleMaps.Bounds(southWest, northEst);
         }
 
         public static GpsPosition ToGpsPositionObj(this Position position)

@@ -177,7 +177,7 @@ namespace SellaNia.Utils.UtilsHelpers
             // True only for a selected, non-polygon map item whose type is neither PoiPowered nor
             // -1 and whose ID is missing from the fresh list. An empty list counts every such
             // selection as deleted. A null mapItemList throws once the earlier tests pass.
-            return selectedMarker != null && fcMap.IsMapItem(selectedMarker.ID) && selectedMarker.MapItemType != (int)MapItemTypeDbo.PoiPowered && selectedMarker.MapItemType != -1 
+            return selectedMarker != null && fcMap.IsMapItem(selectedMarker.ID) && selectedMarker.MapItemType != (int)MapItemTypeDbo.PoiPowered && selectedMarker.MapItemType != (int)MapItemTypeDbo.Cluster 
                 && !fcMap.IsPolyMapItem(selectedMarker.ID) && mapItemList.FirstOrDefault(x => x.ID == selectedMarker.ID) == null;
         }
 

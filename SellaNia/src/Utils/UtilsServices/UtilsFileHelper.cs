@@ -101,27 +101,21 @@ namespace SellaNia.Utils.UtilsServices
 
             provinceStateModels.AddRange(await GetModelsFromJson<BaseSimpleJsonModel>(_statesCanFilePath));
 
-            var result = provinceStateModels.OrderBy(x => x.Value).ToList();
-            
-            return result;
+            return provinceStateModels.OrderBy(x => x.Value).ToList();
         }
 
         public static async Task<List<BaseSimpleJsonModel>> GetCanadaProvinceFromJsonAsync()
         {
             var provinceStateModels = await GetModelsFromJson<BaseSimpleJsonModel>(_statesCanFilePath);
 
-            var result = provinceStateModels.OrderBy(x => x.Value).ToList();
-
-            return result;
+            return provinceStateModels.OrderBy(x => x.Value).ToList();
         }
 
         public static async Task<List<BaseSimpleJsonModel>> GetUSAStateFromJsonAsync()
         {
             var provinceStateModels = await GetModelsFromJson<BaseSimpleJsonModel>(_statesUsaFilePath);
 
-            var result = provinceStateModels.OrderBy(x => x.Value).ToList();
-
-            return result;
+            return provinceStateModels.OrderBy(x => x.Value).ToList();
         }
 
         public static List<string> GetValuesFromBaseSimpleModel(List<BaseSimpleJsonModel> baseSimpleJsonModels)

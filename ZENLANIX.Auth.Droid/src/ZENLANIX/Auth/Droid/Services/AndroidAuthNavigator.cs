@@ -30,7 +30,7 @@ namespace ZENLANIX.Auth.Droid.Services
         /// </summary>
         public Task Pop(INotifyPropertyChanged viewModel = null, bool animate = true)
         {
-            (androidActivityController.GetTopActivity() as Activity).OnBackPressed();
+            androidActivityController.GetTopActivity().OnBackPressed();
 
             return Task.CompletedTask;
         }
