@@ -122,7 +122,7 @@ namespace SellaNia.Maps
 		void ClearBuffer();
 
 		void AddAssetMarkerAnimation(AssetDbo assetDbo);
-		void AddPoiMarkerAnimation(PoiDbo assetDbo);
+		void AddPoiMarkerAnimation(PoiDbo poiDbo);
 		void ClearMarkerAnimation();
 		/// <summary>
 		/// States are passed as plain integers, so callers must use the same numbering as the

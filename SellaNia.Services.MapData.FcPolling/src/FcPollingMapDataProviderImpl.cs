@@ -179,7 +179,7 @@ namespace SellaNia.Services.MapData.FcPolling
 
                 // Clusters are recomputed from the full item list on every call, then narrowed to
                 // the viewport and zoom level.
-                _mapClusterService.ComputeMapClusters(cache);
+                _mapClusterService.SetMapItemCache(cache);
                 return _mapClusterService.GetMarkers(viewPortSettings);
             }
             catch (Exception)

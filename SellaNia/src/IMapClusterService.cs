@@ -14,6 +14,6 @@ namespace SellaNia
         IList<MapItem> GetMarkers(MapViewPortSettings input);
         IList<MapItem> GetCurrentMapMarkers();
         MapItem GetMapMarkerById (Guid clusterId);
-        void ComputeMapClusters(IMapItemCache pointsDatabase);
+        void SetMapItemCache(IMapItemCache pointsDatabase);
     }
 }

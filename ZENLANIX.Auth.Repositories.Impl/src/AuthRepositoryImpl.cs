@@ -262,8 +262,7 @@ namespace ZENLANIX.Auth.Repositories.Impl
         }
 
         /// <summary>
-        /// The interface calls the first argument userId, but here it is passed to the client as
-        /// productId, with its position changed.
+        /// The product id is passed to the client after the client id.
         /// </summary>
         public Task<IEnumerable<ClientUser>> GetClientUsers(Guid productId, string clientId, ClientUserTypeEnum type)
         {

@@ -38,7 +38,7 @@ namespace ZENLANIX.Auth.Repositories.Impl
         Task<AuthBridgeModel> DoAuthenticateBridgeV9ToV10Async(string token, Guid userId, Guid applicationId,
             string clientId, string email);
 
-        Task<IEnumerable<ClientUser>> GetClientUsers(Guid userId, string clientId, ClientUserTypeEnum type);
+        Task<IEnumerable<ClientUser>> GetClientUsers(Guid productId, string clientId, ClientUserTypeEnum type);
 
         Task<ClientDetails> GetClientDetail(Guid userId, string clientId);
 

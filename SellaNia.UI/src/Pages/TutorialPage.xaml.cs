@@ -111,9 +111,8 @@ namespace SellaNia.UI.Pages
             page2.SetBinding(BackgroundColorProperty, new Binding() { Path = "Theme.TutorialPageBackground", Converter = HexToColorConverter});
             lblPage2InstallationTutorial.SetBinding(Label.TextColorProperty, new Binding() { Path = "Theme.TutorialBodyTextColor", Converter = HexToColorConverter});
             lblPage2SimSlotStep.SetBinding(Label.TextColorProperty, new Binding() { Path = "Theme.TutorialBodyTextColor", Converter = HexToColorConverter});
-            // Despite its name this is page 2's Back button, not Skip; it takes the "previous"
-            // button color.
-            btnPage2SkipCap.SetBinding(Label.TextColorProperty, new Binding() { Path = "Theme.TutorialPrevButtonText", Converter = HexToColorConverter });
+            // Page 2's Back button takes the "previous" button color.
+            btnPage2BackCap.SetBinding(Label.TextColorProperty, new Binding() { Path = "Theme.TutorialPrevButtonText", Converter = HexToColorConverter });
             btnPage2NextCap.SetBinding(Label.TextColorProperty, new Binding() { Path = "Theme.TutorialNextButtonText", Converter = HexToColorConverter});
 
             frmPage2Step1.SetBinding(BackgroundColorProperty, new Binding() { Path = "Theme.NotSelectedPageIndicatorBackground", Converter = HexToColorConverter});

@@ -422,11 +422,7 @@ namespace SellaNia.Utils
             set { SetValue(FuelTitleProperty, value); }
         }
 
-        /// <summary>
-        /// This is registered under the name "IdlingTitle", which matches the CLR property below
-        /// even though the field is named IdleTitleProperty.
-        /// </summary>
-        public static BindableProperty IdleTitleProperty =
+        public static BindableProperty IdlingTitleProperty =
             BindableProperty.Create("IdlingTitle", typeof(string), typeof(ExpandCell), string.Empty, BindingMode.OneWay, null,
                                        (bindable, oldValue, newValue) =>
                                        {
@@ -435,8 +431,8 @@ namespace SellaNia.Utils
 
         public string IdlingTitle
         {
-            get { return (string)GetValue(IdleTitleProperty); }
-            set { SetValue(IdleTitleProperty, value); }
+            get { return (string)GetValue(IdlingTitleProperty); }
+            set { SetValue(IdlingTitleProperty, value); }
 
         }
         #endregion

@@ -252,7 +252,7 @@ namespace SellaNia.ViewModels
         async Task SetupCollections()
         {
             AddressDictionary = await UtilsFileHelper.GetAddressHelperFromFileAsync();
-            CountryModels = await UtilsFileHelper.GetCitiesFromJsonAsync();
+            CountryModels = await UtilsFileHelper.GetCountriesFromJsonAsync();
             CountryItems = UtilsFileHelper.GetValuesFromBaseSimpleModel(CountryModels);
 
             await UpdateCurrentViewModelAsync();

@@ -271,8 +271,7 @@ namespace SellaNia.ViewModels
 
         private async Task SetupCountryCollection()
         {
-            // Despite the method name, this list fills the country picker.
-            CountryModels = await UtilsFileHelper.GetCitiesFromJsonAsync();
+            CountryModels = await UtilsFileHelper.GetCountriesFromJsonAsync();
             CountryItems = UtilsFileHelper.GetValuesFromBaseSimpleModel(CountryModels);
         }
 

@@ -101,7 +101,7 @@ namespace SellaNia.ViewModels
             It.SetBinding(ExpandCell.DurationTitleProperty, "DurationTitle");
             It.SetBinding(ExpandCell.DistanceTitleProperty, "DistanceTitle");
             It.SetBinding(ExpandCell.FuelTitleProperty, "FuelTitle");
-            It.SetBinding(ExpandCell.IdleTitleProperty, "IdlingTitle");
+            It.SetBinding(ExpandCell.IdlingTitleProperty, "IdlingTitle");
             It.SetBinding(ExpandCell.CanChangeTripTypeProperty, "CanChangeTripType");
 
             Data.DataObjects.UserDetailDbo userDetail = UserDetailRepository.GetUserDetail(_currentUserId);

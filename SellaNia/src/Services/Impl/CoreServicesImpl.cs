@@ -142,7 +142,7 @@ namespace SellaNia.Services.Impl
                                 IAssetRepository assetRepository,
                                 IPoiRepository poiRepository,
                                 ISensorRepository sensorRepository,
-                                IAssetPoiService assetService,
+                                IAssetPoiService assetPoiService,
                                 ITripReplayService tripReplayService,
                                 IGoogleMapsWebRepository googleMapsWebRepository,
                                 IRedirectPageWebRepo redirectPageWebRepo,
@@ -156,7 +156,7 @@ namespace SellaNia.Services.Impl
                                 IUserLocalInfoService userLocalInfoService,
                                 IAppCenter appCenter,
                                 IPatchMapsWebRepo patchMapsWebRepo,
-                                IBreadcrumbTrailService breadcrumbService,
+                                IBreadcrumbTrailService breadcrumbTrailService,
                                 IMapClusterService mapClusterService,
                                 IImageCacheService imageCacheService,
                                 IFeatureFlageRepository featureFlageRepository)
@@ -177,8 +177,7 @@ namespace SellaNia.Services.Impl
             TripReplayWebRepo = tripReplayWebRepo;
             AssetRepository = assetRepository;
             PoiRepository = poiRepository;
-            // The parameter is named assetService but is stored as AssetPoiService.
-            AssetPoiService = assetService;
+            AssetPoiService = assetPoiService;
             TripReplayService = tripReplayService;
             ProvisioningWebRepository = provisioningWebRepo;
             UserWebRepo = userWebRepo;
@@ -199,8 +198,7 @@ namespace SellaNia.Services.Impl
             UserLocalInfoService = userLocalInfoService;
             AppCenter = appCenter;
             PatchMapsWebRepo = patchMapsWebRepo;
-            // The parameter is named breadcrumbService but is stored as BreadcrumbTrailService.
-            BreadcrumbTrailService = breadcrumbService;
+            BreadcrumbTrailService = breadcrumbTrailService;
             MapClusterService = mapClusterService;
             ImageCacheService = imageCacheService;
             FeatureFlageRepository = featureFlageRepository;

@@ -28,10 +28,9 @@ namespace SellaNia.Services.Impl
         }
 
         /// <summary>
-        /// Despite the name, this only swaps the point source; clusters are computed on the next
-        /// GetMarkers call.
+        /// Only swaps the point source; clusters are computed on the next GetMarkers call.
         /// </summary>
-        public void ComputeMapClusters(IMapItemCache pointsDatabase)
+        public void SetMapItemCache(IMapItemCache pointsDatabase)
         {
             this._pointsDatabase = pointsDatabase;
         }

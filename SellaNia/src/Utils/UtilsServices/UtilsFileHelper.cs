@@ -71,10 +71,7 @@ namespace SellaNia.Utils.UtilsServices
             return JsonConvert.DeserializeObject<GpsPosition>(json.ToString());
         }
 
-        /// <summary>
-        /// Despite the name, this returns the country list.
-        /// </summary>
-        public static async Task<List<BaseSimpleJsonModel>> GetCitiesFromJsonAsync()
+        public static async Task<List<BaseSimpleJsonModel>> GetCountriesFromJsonAsync()
         {
             return await GetModelsFromJson<BaseSimpleJsonModel>(_countriesFilePath);
         }
