@@ -85,98 +85,97 @@ namespace SellaNia.ViewModels
                 var dialog = UserDialogsHelper.ShowLoading(services.Dialogs, Strings.Creating, _appDialogServices);
                 try
                 {
+                    // First we need to verify that the device id exists in the DB as a valid device
+                    // and not assigned to any account yet
+                    var validResult = await provWebRepo.IsDeviceValid(DeviceId);
 
-                // First we need to verify that the device id exists in the DB as a valid device
-                // and not assigned to any account yet
-                var validResult = await provWebRepo.IsDeviceValid(DeviceId);
-
-                // Both the sign-up and the existing-account paths run only after the server
-                // accepts the ID. Otherwise only the InvalidDevice alert is shown.
-                if (validResult)
-                {
-                    if (IsOnSignUp)
+                    // Both the sign-up and the existing-account paths run only after the server
+                    // accepts the ID. Otherwise only the InvalidDevice alert is shown.
+                    if (validResult)
                     {
-                        try
+                        if (IsOnSignUp)
                         {
-                            var result = await provWebRepo.CreateExpressUser(newUser, DeviceId);
-                            
-                            // A false result still navigates to AccountCreatedViewModel below,
-                            // after the alert. The account is treated as created even when the
-                            // device could not be attached.
-                            if (result)
+                            try
                             {
-                                // Clearing DeviceId also disables Add through the subscription,
-                                // and makes Cancel exit without the discard prompt.
-                                DeviceId = string.Empty;
+                                var result = await provWebRepo.CreateExpressUser(newUser, DeviceId);
+                            
+                                // A false result still navigates to AccountCreatedViewModel below,
+                                // after the alert. The account is treated as created even when the
+                                // device could not be attached.
+                                if (result)
+                                {
+                                    // Clearing DeviceId also disables Add through the subscription,
+                                    // and makes Cancel exit without the discard prompt.
+                                    DeviceId = string.Empty;
+                                }
+                                else
+                                {
+                                    dialog.Hide();
+                                    await UserDialogsHelper.ShowAlertAsync(services.Dialogs,
+                                        Strings.ErrorAddingDeviceOnAccountCreation, _appDialogServices);
+                                }
+
+                                OnNavigatingAway.Invoke(this, new EventArgs());
+                                await services.ViewModelNavigator.Push<AccountCreatedViewModel>();
+  
+                            }
+                            catch
+                            {
+                                // The catch covers both the create call and the navigation after it,
+                                // so a navigation failure also shows ErrorCreatingAccount.
+                                UserDialogsHelper.ShowAlert(services.Dialogs, Strings.ErrorCreatingAccount, _appDialogServices);
+                            }
+                        }
+                        else
+                        {
+                            // Make sure the device is not in 'my devices list' already
+                            // If the device is in list already then show error
+                            // If not then add to 'my devices'
+                            var devices = await provWebRepo.GetDevicesAsync();
+
+                            // This is exact, case-sensitive string equality. An ID differing only in
+                            // case or surrounding spaces is not caught here and is left to
+                            // AddDeviceAsync.
+                            if (devices.Any(x => x.DeviceId == DeviceId))
+                            {
+                                dialog.Hide();
+                                _services.UIAlertService.ShowDeviceAlreadyExist();
+                                // The loading dialog is hidden above because this return skips the
+                                // final Hide.
+                                return;
                             }
                             else
                             {
-                                dialog.Hide();
-                                await UserDialogsHelper.ShowAlertAsync(services.Dialogs,
-                                    Strings.ErrorAddingDeviceOnAccountCreation, _appDialogServices);
+                                var result = await provWebRepo.AddDeviceAsync(DeviceId);
+                                switch (result)
+                                {
+                                    case DeviceStatusEnum.Success:
+                                        DeviceId = string.Empty;
+                                        OnNavigatingAway.Invoke(this, new EventArgs());
+                                        // Pop must come before Push, so that the tutorial sits on top
+                                        // of the device list and going back from it returns there
+                                        // rather than to this screen.
+                                        await services.ViewModelNavigator.Pop(); // goes back to account's device list
+                                        await services.ViewModelNavigator.Push<TutorialViewModel>(IsOnSignUp);
+                                        break;
+                                    // The server may still report a duplicate that the local list
+                                    // check missed, for example one added since the list was fetched.
+                                    case DeviceStatusEnum.DeviceAlreadyExists:
+                                        UserDialogsHelper.ShowAlert(services.Dialogs, Strings.DeviceAlreadyExists,
+                                            _appDialogServices);
+                                        break;
+                                    case DeviceStatusEnum.DeviceNotValid:
+                                        UserDialogsHelper.ShowAlert(services.Dialogs, Strings.ErrorAddingDevice,
+                                            _appDialogServices);
+                                        break;
+                                }
                             }
-
-                            OnNavigatingAway.Invoke(this, new EventArgs());
-                            await services.ViewModelNavigator.Push<AccountCreatedViewModel>();
-  
-                        }
-                        catch
-                        {
-                            // The catch covers both the create call and the navigation after it,
-                            // so a navigation failure also shows ErrorCreatingAccount.
-                            UserDialogsHelper.ShowAlert(services.Dialogs, Strings.ErrorCreatingAccount, _appDialogServices);
                         }
                     }
                     else
                     {
-                        // Make sure the device is not in 'my devices list' already
-                        // If the device is in list already then show error
-                        // If not then add to 'my devices'
-                        var devices = await provWebRepo.GetDevicesAsync();
-
-                        // This is exact, case-sensitive string equality. An ID differing only in
-                        // case or surrounding spaces is not caught here and is left to
-                        // AddDeviceAsync.
-                        if (devices.Any(x => x.DeviceId == DeviceId))
-                        {
-                            dialog.Hide();
-                            _services.UIAlertService.ShowDeviceAlreadyExist();
-                            // The loading dialog is hidden above because this return skips the
-                            // final Hide.
-                            return;
-                        }
-                        else
-                        {
-                            var result = await provWebRepo.AddDeviceAsync(DeviceId);
-                            switch (result)
-                            {
-                                case DeviceStatusEnum.Success:
-                                    DeviceId = string.Empty;
-                                    OnNavigatingAway.Invoke(this, new EventArgs());
-                                    // Pop must come before Push, so that the tutorial sits on top
-                                    // of the device list and going back from it returns there
-                                    // rather than to this screen.
-                                    await services.ViewModelNavigator.Pop(); // goes back to account's device list
-                                    await services.ViewModelNavigator.Push<TutorialViewModel>(IsOnSignUp);
-                                    break;
-                                // The server may still report a duplicate that the local list
-                                // check missed, for example one added since the list was fetched.
-                                case DeviceStatusEnum.DeviceAlreadyExists:
-                                    UserDialogsHelper.ShowAlert(services.Dialogs, Strings.DeviceAlreadyExists,
-                                        _appDialogServices);
-                                    break;
-                                case DeviceStatusEnum.DeviceNotValid:
-                                    UserDialogsHelper.ShowAlert(services.Dialogs, Strings.ErrorAddingDevice,
-                                        _appDialogServices);
-                                    break;
-                            }
-                        }
+                        UserDialogsHelper.ShowAlert(services.Dialogs, Strings.InvalidDevice, _appDialogServices);
                     }
-                }
-                else
-                {
-                    UserDialogsHelper.ShowAlert(services.Dialogs, Strings.InvalidDevice, _appDialogServices);
-                }
                 }
                 catch
                 {

@@ -145,24 +145,23 @@ namespace SellaNia.ViewModels
             IsLoadingVisible = true;
             try
             {
-            var snapshotVms = new List<FCBreadcrumbTrailSnapshot>();
-            // Snapshots are built one after another, so SnapshotItemSource keeps the order of the
-            // navigation args.
-            foreach (var record in _breadcrumbSnapshotDtoList)
-            {
-                var viewModel = await BuildMapPlaySnapshotItemViewModelAsync(record);
-                snapshotVms.Add(viewModel);
-            }
+                var snapshotVms = new List<FCBreadcrumbTrailSnapshot>();
+                // Snapshots are built one after another, so SnapshotItemSource keeps the order of the
+                // navigation args.
+                foreach (var record in _breadcrumbSnapshotDtoList)
+                {
+                    var viewModel = await BuildMapPlaySnapshotItemViewModelAsync(record);
+                    snapshotVms.Add(viewModel);
+                }
 
-            SnapshotItemSource = snapshotVms;
+                SnapshotItemSource = snapshotVms;
 
-            // Pins are added only when a map is attached; the snapshot list is published either
-            // way.
-            if (FCMap != null)
-            {
-                LoadBreadcrumbTrailMapPins();
-            }
-
+                // Pins are added only when a map is attached; the snapshot list is published either
+                // way.
+                if (FCMap != null)
+                {
+                    LoadBreadcrumbTrailMapPins();
+                }
             }
             finally
             {

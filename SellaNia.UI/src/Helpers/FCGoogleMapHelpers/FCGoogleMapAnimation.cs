@@ -178,53 +178,53 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
             // can still see the circle that removal will delete.
             Device.BeginInvokeOnMainThread(() =>
             {
-            if (fcGoogleMap.IsMarkerAnimationOnMap() && fcGoogleMap.SelectedPin != null)
-            {
-                double circleRadius = GetCircleRadiusByMapZoom(fcGoogleMap.DynamicCameraZoom, fcGoogleMap.SelectedPin.Position) * .45;
-
-                Distance newRadiusDistance = new Distance(circleRadius);
-
-                _bufferFillAlpha = MARKER_ANIMATION_MAX_TRANSPARENCY_ALPHA;
-                var fillColorPoint = _bufferStrokeColor.MultiplyAlpha(_bufferFillAlpha);
-                UpdateAnimationCircle(fcGoogleMap, newRadiusDistance, fillColorPoint);
-
-            }
-            else
-			{
-                _bufferFillAlpha = MARKER_ANIMATION_MAX_TRANSPARENCY_ALPHA;
-
-                Device.BeginInvokeOnMainThread(() =>
+                if (fcGoogleMap.IsMarkerAnimationOnMap() && fcGoogleMap.SelectedPin != null)
                 {
-                    if (fcGoogleMap.SelectedPin == null)
-                    {
-                        RemoveAnimationCircleFromMap(fcGoogleMap);
-                        return;
-                    }
-
-                    var selectedMapItem = fcGoogleMap.SelectedPin?.Tag as MapItemDetailDbo;
-
-                    // Only item types 2 and 4 get a circle.
-                    if (selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Asset && selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Poi)
-                        return;
-
                     double circleRadius = GetCircleRadiusByMapZoom(fcGoogleMap.DynamicCameraZoom, fcGoogleMap.SelectedPin.Position) * .45;
 
-                    Circle animationCircle = new Circle
+                    Distance newRadiusDistance = new Distance(circleRadius);
+
+                    _bufferFillAlpha = MARKER_ANIMATION_MAX_TRANSPARENCY_ALPHA;
+                    var fillColorPoint = _bufferStrokeColor.MultiplyAlpha(_bufferFillAlpha);
+                    UpdateAnimationCircle(fcGoogleMap, newRadiusDistance, fillColorPoint);
+
+                }
+                else
+                {
+                    _bufferFillAlpha = MARKER_ANIMATION_MAX_TRANSPARENCY_ALPHA;
+
+                    Device.BeginInvokeOnMainThread(() =>
                     {
-                        Tag = MARKER_ANIMATION_CIRCLE_TAG,
-                        Radius = new Distance(circleRadius)
-                    };
-                    animationCircle.StrokeColor = _bufferStrokeColor;
-					animationCircle.FillColor = _bufferStrokeColor.MultiplyAlpha(_bufferFillAlpha);
-                    animationCircle.StrokeWidth = 0;
-                    animationCircle.Center = new Position(fcGoogleMap.SelectedPin.Position.Latitude, fcGoogleMap.SelectedPin.Position.Longitude);
-                    animationCircle.ZIndex = DEFAULT_ANIMATION_PIN_Z_INDEX;
+                        if (fcGoogleMap.SelectedPin == null)
+                        {
+                            RemoveAnimationCircleFromMap(fcGoogleMap);
+                            return;
+                        }
 
-                    AddAnimationCircleToMapCircles(fcGoogleMap, animationCircle);
+                        var selectedMapItem = fcGoogleMap.SelectedPin?.Tag as MapItemDetailDbo;
+
+                        // Only item types 2 and 4 get a circle.
+                        if (selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Asset && selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Poi)
+                            return;
+
+                        double circleRadius = GetCircleRadiusByMapZoom(fcGoogleMap.DynamicCameraZoom, fcGoogleMap.SelectedPin.Position) * .45;
+
+                        Circle animationCircle = new Circle
+                        {
+                            Tag = MARKER_ANIMATION_CIRCLE_TAG,
+                            Radius = new Distance(circleRadius)
+                        };
+                        animationCircle.StrokeColor = _bufferStrokeColor;
+                        animationCircle.FillColor = _bufferStrokeColor.MultiplyAlpha(_bufferFillAlpha);
+                        animationCircle.StrokeWidth = 0;
+                        animationCircle.Center = new Position(fcGoogleMap.SelectedPin.Position.Latitude, fcGoogleMap.SelectedPin.Position.Longitude);
+                        animationCircle.ZIndex = DEFAULT_ANIMATION_PIN_Z_INDEX;
+
+                        AddAnimationCircleToMapCircles(fcGoogleMap, animationCircle);
 
 
-                });
-			}
+                    });
+                }
             });
 		}
 
@@ -246,70 +246,70 @@ namespace SellaNia.UI.Helpers.FCGoogleMapHelpers
 
             Device.BeginInvokeOnMainThread(() =>
             {
-            if (fcGoogleMap.IsMarkerAnimationOnMap() && fcGoogleMap.SelectedPin != null)
-            {
-                double originalCircleRadius = GetCircleRadiusByMapZoom(fcGoogleMap.DynamicCameraZoom, fcGoogleMap.SelectedPin.Position);
-                double circleRadius = originalCircleRadius * 0.05;
-
-                Distance newRadiusDistance = new Distance(circleRadius);
-
-                var animationCircle = fcGoogleMap.Circles.FirstOrDefault(
-                    x => x.Tag != null && x.Tag.ToString() == MARKER_ANIMATION_CIRCLE_TAG);
-                if (animationCircle != null)
+                if (fcGoogleMap.IsMarkerAnimationOnMap() && fcGoogleMap.SelectedPin != null)
                 {
+                    double originalCircleRadius = GetCircleRadiusByMapZoom(fcGoogleMap.DynamicCameraZoom, fcGoogleMap.SelectedPin.Position);
+                    double circleRadius = originalCircleRadius * 0.05;
+
+                    Distance newRadiusDistance = new Distance(circleRadius);
+
+                    var animationCircle = fcGoogleMap.Circles.FirstOrDefault(
+                        x => x.Tag != null && x.Tag.ToString() == MARKER_ANIMATION_CIRCLE_TAG);
+                    if (animationCircle != null)
+                    {
                     
-                    // While growing, the radius rises 5% per tick and alpha drops 0.0115 per tick.
-                    // From 5% of R, reaching 0.9·R takes about 60 ticks, roughly 2 s at 35 ms.
-                    // Alpha falls to about 0.31.
-                    if (animationCircle.Radius.Meters < originalCircleRadius * 0.9)
-                    {
-                        // Alpha has no floor here. It stays positive only because the radius reset
-                        // at 90% comes first.
-                        _bufferFillAlpha -= .0115;
-                        double circleIncreasedRadius = circleRadius > animationCircle.Radius.Meters ? circleRadius : animationCircle.Radius.Meters * 1.05;
-                        newRadiusDistance = new Distance(circleIncreasedRadius);
-                    }
-                    else
-                    {
-                        _bufferFillAlpha = MARKER_ANIMATION_MAX_TRANSPARENCY_ALPHA;
+                        // While growing, the radius rises 5% per tick and alpha drops 0.0115 per tick.
+                        // From 5% of R, reaching 0.9·R takes about 60 ticks, roughly 2 s at 35 ms.
+                        // Alpha falls to about 0.31.
+                        if (animationCircle.Radius.Meters < originalCircleRadius * 0.9)
+                        {
+                            // Alpha has no floor here. It stays positive only because the radius reset
+                            // at 90% comes first.
+                            _bufferFillAlpha -= .0115;
+                            double circleIncreasedRadius = circleRadius > animationCircle.Radius.Meters ? circleRadius : animationCircle.Radius.Meters * 1.05;
+                            newRadiusDistance = new Distance(circleIncreasedRadius);
+                        }
+                        else
+                        {
+                            _bufferFillAlpha = MARKER_ANIMATION_MAX_TRANSPARENCY_ALPHA;
+                        }
+
+                        UpdateAnimationCircle(fcGoogleMap, newRadiusDistance, _bufferStrokeColor.MultiplyAlpha(_bufferFillAlpha));
                     }
 
-                    UpdateAnimationCircle(fcGoogleMap, newRadiusDistance, _bufferStrokeColor.MultiplyAlpha(_bufferFillAlpha));
                 }
-
-            }
-            else
-            {
-                _bufferFillAlpha = MARKER_ANIMATION_MAX_TRANSPARENCY_ALPHA;
-                RemoveAnimationCircleFromMap(fcGoogleMap);
-                Device.BeginInvokeOnMainThread(() =>
+                else
                 {
-                    if (fcGoogleMap.SelectedPin == null)
+                    _bufferFillAlpha = MARKER_ANIMATION_MAX_TRANSPARENCY_ALPHA;
+                    RemoveAnimationCircleFromMap(fcGoogleMap);
+                    Device.BeginInvokeOnMainThread(() =>
                     {
-                        return;
-                    }
+                        if (fcGoogleMap.SelectedPin == null)
+                        {
+                            return;
+                        }
 
-                    var selectedMapItem = fcGoogleMap.SelectedPin?.Tag as MapItemDetailDbo;
+                        var selectedMapItem = fcGoogleMap.SelectedPin?.Tag as MapItemDetailDbo;
 
-                    if (selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Asset && selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Poi)
-                        return;
+                        if (selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Asset && selectedMapItem?.MapItemType != (int)MapItemTypeDbo.Poi)
+                            return;
 
-                    double circleRadius = GetCircleRadiusByMapZoom(fcGoogleMap.DynamicCameraZoom, fcGoogleMap.SelectedPin.Position);
+                        double circleRadius = GetCircleRadiusByMapZoom(fcGoogleMap.DynamicCameraZoom, fcGoogleMap.SelectedPin.Position);
 
-                    Circle animationCircle = new Circle
-                    {
-                        Tag = MARKER_ANIMATION_CIRCLE_TAG,
-                        Radius = new Distance(circleRadius * 0.005)
-                    };
-                    animationCircle.StrokeColor = _bufferStrokeColor;
-                    animationCircle.FillColor = _bufferStrokeColor.MultiplyAlpha(_bufferFillAlpha);
-                    animationCircle.StrokeWidth = 0;
-                    animationCircle.Center = new Position(fcGoogleMap.SelectedPin.Position.Latitude, fcGoogleMap.SelectedPin.Position.Longitude);
-                    animationCircle.ZIndex = DEFAULT_ANIMATION_PIN_Z_INDEX;
+                        Circle animationCircle = new Circle
+                        {
+                            Tag = MARKER_ANIMATION_CIRCLE_TAG,
+                            Radius = new Distance(circleRadius * 0.005)
+                        };
+                        animationCircle.StrokeColor = _bufferStrokeColor;
+                        animationCircle.FillColor = _bufferStrokeColor.MultiplyAlpha(_bufferFillAlpha);
+                        animationCircle.StrokeWidth = 0;
+                        animationCircle.Center = new Position(fcGoogleMap.SelectedPin.Position.Latitude, fcGoogleMap.SelectedPin.Position.Longitude);
+                        animationCircle.ZIndex = DEFAULT_ANIMATION_PIN_Z_INDEX;
 
-                    AddAnimationCircleToMapCircles(fcGoogleMap, animationCircle);
-                });
-            }
+                        AddAnimationCircleToMapCircles(fcGoogleMap, animationCircle);
+                    });
+                }
             });
         }
 

@@ -57,79 +57,77 @@ namespace SellaNia.Utils.UtilsHelpers
             FCMap.IsReloadPolygonMapItemsRunning = true;
             try
             {
+                var polygonPoiMapItemList = await AssetPoiWebRepository.GetPolygonPoiMapItemList();
 
-            var polygonPoiMapItemList = await AssetPoiWebRepository.GetPolygonPoiMapItemList();
+                HashSet<PolygonMapItemDbo> mapPolygonMapItemList = new HashSet<PolygonMapItemDbo>(polygonPoiMapItemList);
+                // SetEquals depends on PolygonMapItemDbo equality and hashing; with reference
+                // equality, freshly loaded items never match and every call redraws all shapes.
+                HashSet<PolygonMapItemDbo> bdPolygonMapItemList = new HashSet<PolygonMapItemDbo>(FCMap.PolygonMapItemList);
 
-            HashSet<PolygonMapItemDbo> mapPolygonMapItemList = new HashSet<PolygonMapItemDbo>(polygonPoiMapItemList);
-            // SetEquals depends on PolygonMapItemDbo equality and hashing; with reference
-            // equality, freshly loaded items never match and every call redraws all shapes.
-            HashSet<PolygonMapItemDbo> bdPolygonMapItemList = new HashSet<PolygonMapItemDbo>(FCMap.PolygonMapItemList);
-
-            // When the sets differ, all shapes are cleared and redrawn from the new list instead
-            // of being diffed.
-            if (!mapPolygonMapItemList.SetEquals(bdPolygonMapItemList))
-            {
-                Device.BeginInvokeOnMainThread(async () =>
-               {
-                   try
-                   {
-                        // Deselect poi if was deleted
-                        if (MapHelper.CheckIfSelectedMarkerIsPolyMapItemAndWasDeleted(polygonPoiMapItemList, SelectedMarker, FCMap))
-                       {
-                            // The selection is cleared before the shapes are replaced, so it never
-                            // points at a removed shape.
-                            await FCMap.ClearSelectedPin();
-                       }
-
-                       FCMap.RemoveAllShapes();
-                       foreach (PolygonMapItemDbo item in polygonPoiMapItemList)
-                       {
-                           FCMap.AddShape(item);
-                       }
-                   }
-                   catch (Exception e)
-                   {
-                       Dictionary<string, string> properties = new Dictionary<string, string>();
-                       properties.Add("Method", nameof(ReloadPolygonMapItemsAsync));
-                       properties.Add("Info", "Something went wrong when trying to refresh the shapes from map");
-                       AppCenter.LogException(e, properties);
-                   }
-               });
-            }
-            else
-            {
-                foreach (PolygonMapItemDbo item in mapPolygonMapItemList)
+                // When the sets differ, all shapes are cleared and redrawn from the new list instead
+                // of being diffed.
+                if (!mapPolygonMapItemList.SetEquals(bdPolygonMapItemList))
                 {
-                    // First() throws if no map item has this ID. With equal sets an ID is normally
-                    // present, so the null check below never triggers.
-                    var bdItem = bdPolygonMapItemList.Where(x => x.ID == item.ID).First();
-                    // Only shapes with a strictly newer LastChanged are redrawn.
-                    if (bdItem != null && item.LastChanged > bdItem.LastChanged)
+                    Device.BeginInvokeOnMainThread(async () =>
+                   {
+                       try
+                       {
+                            // Deselect poi if was deleted
+                            if (MapHelper.CheckIfSelectedMarkerIsPolyMapItemAndWasDeleted(polygonPoiMapItemList, SelectedMarker, FCMap))
+                           {
+                                // The selection is cleared before the shapes are replaced, so it never
+                                // points at a removed shape.
+                                await FCMap.ClearSelectedPin();
+                           }
+
+                           FCMap.RemoveAllShapes();
+                           foreach (PolygonMapItemDbo item in polygonPoiMapItemList)
+                           {
+                               FCMap.AddShape(item);
+                           }
+                       }
+                       catch (Exception e)
+                       {
+                           Dictionary<string, string> properties = new Dictionary<string, string>();
+                           properties.Add("Method", nameof(ReloadPolygonMapItemsAsync));
+                           properties.Add("Info", "Something went wrong when trying to refresh the shapes from map");
+                           AppCenter.LogException(e, properties);
+                       }
+                   });
+                }
+                else
+                {
+                    foreach (PolygonMapItemDbo item in mapPolygonMapItemList)
                     {
-                        Device.BeginInvokeOnMainThread(() =>
+                        // First() throws if no map item has this ID. With equal sets an ID is normally
+                        // present, so the null check below never triggers.
+                        var bdItem = bdPolygonMapItemList.Where(x => x.ID == item.ID).First();
+                        // Only shapes with a strictly newer LastChanged are redrawn.
+                        if (bdItem != null && item.LastChanged > bdItem.LastChanged)
                         {
-                            try
+                            Device.BeginInvokeOnMainThread(() =>
                             {
-                                FCMap.UpdateShape(bdItem, item);
-                            }
-                            catch (Exception e)
-                            {
-                                Dictionary<string, string> properties = new Dictionary<string, string>();
-                                properties.Add("Method", nameof(ReloadPolygonMapItemsAsync));
-                                properties.Add("Info", "Something went wrong when trying to update a shape");
-                                AppCenter.LogException(e, properties);
-                            }
-                        });
+                                try
+                                {
+                                    FCMap.UpdateShape(bdItem, item);
+                                }
+                                catch (Exception e)
+                                {
+                                    Dictionary<string, string> properties = new Dictionary<string, string>();
+                                    properties.Add("Method", nameof(ReloadPolygonMapItemsAsync));
+                                    properties.Add("Info", "Something went wrong when trying to update a shape");
+                                    AppCenter.LogException(e, properties);
+                                }
+                            });
+                        }
                     }
                 }
             }
-
-            }
             finally
             {
-            // Reset right after the UI work is queued, not after it runs, so a new reload can
-            // start while earlier updates are still pending.
-            FCMap.IsReloadPolygonMapItemsRunning = false;
+                // Reset right after the UI work is queued, not after it runs, so a new reload can
+                // start while earlier updates are still pending.
+                FCMap.IsReloadPolygonMapItemsRunning = false;
             }
         }
     }

@@ -67,8 +67,8 @@ namespace ZENLANIX.Auth.ViewModels.Services.Impl
             StopAppVersionUpdateScheduler();
             PromptDialogDelay = promptDialogDelay;
 
-            // Async lambda assigned to Action, so callers never await it and any exception escapes
-            // to the timer or thread pool; overlapping runs are possible if a sync outlasts the
+            // Async lambda assigned to Action, so callers never await it; a failed sync is dropped
+            // until the next tick, and overlapping runs are possible if a sync outlasts the
             // interval.
             Action syncAction = async () =>
             {
