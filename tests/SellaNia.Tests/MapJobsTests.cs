@@ -6,7 +6,9 @@ using Autofac;
 using Plugin.Messaging;
 using SellaNia.Data.DataObjects;
 using SellaNia.Repositories;
+using SellaNia.Models;
 using SellaNia.Services.MapData;
+using SellaNia.StateServices;
 using SellaNia.UI.Controllers;
 using SellaNia.UI.Pages;
 using SellaNia.ViewModels;
@@ -175,6 +177,16 @@ namespace SellaNia.Tests
 
             await MainThread.Until(() => tracking.SelectedMarkerPanelTitle == "Downtown delivery zone", "the zone's details");
             Assert.False(string.IsNullOrEmpty(tracking.AddressShortText));
+
+            // A changed shape of two parts is redrawn with no part of the old one left.
+            var old = (PolygonMapItemDbo)zone.Tag;
+            PolygonMapItemDbo Yards(string geodata) => new PolygonMapItemDbo { ID = new Guid("0d3c9a44-5e1f-4b8e-9a61-2f7b3c8d1e05"), Description = "Two yards", Geodata = geodata, FillColor = old.FillColor, StrokeColor = old.StrokeColor, Thickness = old.Thickness };
+            var before = Yards("MULTIPOLYGON (((-87.63 41.87, -87.62 41.87, -87.62 41.88, -87.63 41.87)), ((-87.61 41.87, -87.60 41.87, -87.60 41.88, -87.61 41.87)))");
+            var after = Yards("POLYGON ((-87.64 41.86, -87.63 41.86, -87.63 41.87, -87.64 41.86))");
+            map.AddShape(before);
+            Assert.Equal(2, map.Polygons.Count(p => p.Tag == before));
+            map.UpdateShape(before, after);
+            Assert.Same(after, Assert.Single(map.Polygons, p => ((PolygonMapItemDbo)p.Tag).ID == before.ID).Tag);
         });
 
         [Fact]
@@ -201,6 +213,10 @@ namespace SellaNia.Tests
 
             await MainThread.Until(() => tracking.DroppedLocationPinViewModel?.Address != null, "the dropped pin's address");
             Assert.Contains("47 N State St", tracking.DroppedLocationPinViewModel.Address);
+            // The same address picked in a search, with this pin still selected, gets a new pin.
+            var dropped = tracking.DroppedLocationPinViewModel;
+            TheApp.Container.Resolve<ICommonStateService>().OnDidSelectedNavigationMapItem(new SearchNavArgs { Latitude = 41.887093, Longitude = -87.640399, Address = dropped.Address });
+            await MainThread.Until(() => tracking.DroppedLocationPinViewModel != dropped && tracking.DroppedLocationPinViewModel?.Address == dropped.Address, "the searched address's pin");
             tracking.NavigateToAddNewPoiCommand.Execute(null);
             var form = (AddNewPoiViewModel)(await TheApp.Current<AddNewPoiPage>()).BindingContext;
             await MainThread.Until(() => form.StreetNumberNameText == "47 N State St", "the form's address");

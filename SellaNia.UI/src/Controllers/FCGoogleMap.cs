@@ -235,6 +235,10 @@ namespace SellaNia.UI.Controllers
 
                                 tcs.TrySetResult(true);
                             }
+                            else
+                            {
+                                tcs.TrySetResult(false);
+                            }
                         }
                     }
                     catch (Exception ex)
@@ -331,8 +335,8 @@ namespace SellaNia.UI.Controllers
         }
 
         /// <summary>
-        /// The old geometry type decides which collection is searched. Only the first shape tagged
-        /// with the old ID is removed before the new one is added.
+        /// The old geometry type decides which collection is searched. Every shape tagged with the
+        /// old ID (one per part of a multi-geometry) is removed before the new one is added.
         /// </summary>
         public void UpdateShape(PolygonMapItemDbo oldOne, PolygonMapItemDbo newOne)
         {
@@ -345,16 +349,14 @@ namespace SellaNia.UI.Controllers
                 {
                     case GeometryType.Polygon:
                     case GeometryType.MultiPolygon:
-                        var polygon = Polygons.Where(x => (x.Tag as PolygonMapItemDbo)?.ID == oldOne.ID).FirstOrDefault();
-                        if (polygon != null)
+                        foreach (var polygon in Polygons.Where(x => (x.Tag as PolygonMapItemDbo)?.ID == oldOne.ID).ToList())
                         {
                             Polygons.Remove(polygon);
                         }
                         break;
                     case GeometryType.LineString:
                     case GeometryType.MultiLineString:
-                        var polyline = Polylines.Where(x => (x.Tag as PolygonMapItemDbo)?.ID == oldOne.ID).FirstOrDefault();
-                        if (polyline != null)
+                        foreach (var polyline in Polylines.Where(x => (x.Tag as PolygonMapItemDbo)?.ID == oldOne.ID).ToList())
                         {
                             Polylines.Remove(polyline);
                         }
@@ -850,12 +852,13 @@ namespace SellaNia.UI.Controllers
             marker.LastKnownLatitude = lat;
             marker.LastKnownLongitude = lng;
             marker.MapItemType = (int)MapItemTypeDbo.DroppedMarker;
-            // The entry must be in MapItemList before selecting, because
-            // FCGoogleMap_SelectedPinChanged returns early when the list is empty.
-            MapItemList?.Add(marker);
             // Only one dropped pin exists at a time, so the previous one is removed before this
             // one replaces it.
             await ClearDroppedPin();
+            // The entry must be in MapItemList before selecting, because
+            // FCGoogleMap_SelectedPinChanged returns early when the list is empty. It is added
+            // after the old pin is cleared, whose deselection removes every DroppedMarker entry.
+            MapItemList?.Add(marker);
             _droppedLocationPin = new Pin
             {
                 Label = string.Empty,
@@ -922,12 +925,13 @@ namespace SellaNia.UI.Controllers
             {
                 OldPanelState = NewPanelState;
             }
-            // While a pin is selected, or before the map has a visible region, viewport refreshes
-            // are suppressed unless an asset or a non-asset marker is being followed.
+            // While a pin is selected, viewport refreshes are suppressed unless an asset or a
+            // non-asset marker is being followed. Before the map has a visible region there is no
+            // viewport to build.
             if (_isSelectedPin || VisibleRegion == null)
             {
                 //Only reset view port if not following an asset
-                if (!IsFollowingAsset && !IsNonAssetMarkerSelected)
+                if (!IsFollowingAsset && !IsNonAssetMarkerSelected || VisibleRegion == null)
                 {
                     return;
                 }
