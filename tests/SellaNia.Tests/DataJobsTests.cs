@@ -6,6 +6,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Autofac;
+using Plugin.DeviceInfo;
 using ReactiveUI;
 using SellaNia.Data.DataObjects;
 using SellaNia.Models;
@@ -98,6 +99,13 @@ namespace SellaNia.Tests
             Assert.Equal(Xamarin.Forms.GoogleMaps.MapType.Street, replay.MapType);
             replay.SelectMapCommand.Execute("HYBRID");
             Assert.Equal(Xamarin.Forms.GoogleMaps.MapType.Hybrid, replay.MapType);
+
+            // With no connection the trips can't be loaded, and the list says so.
+            using var offline = await TheApp.SignedIn(b => b.RegisterInstance(RecordedCalls.For<INetwork>()).As<INetwork>());
+            var unloaded = offline.Resolve<TripsListViewModel>();
+            unloaded.assetId = Truck12;
+            await unloaded.LoadTrips();
+            Assert.Contains(((RecordedUserDialogs)offline.Resolve<IUserDialogs>()).Shown, d => d.Message == unloaded.Strings.ErrorLoadingData);
         });
 
         [Fact]

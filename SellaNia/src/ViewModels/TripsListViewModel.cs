@@ -214,6 +214,7 @@ namespace SellaNia.ViewModels
                 }
                 catch (Exception)
                 {
+                    UserDialogsHelper.ShowAlert(Services.Dialogs, Strings.ErrorLoadingData, AppDialogServices);
                 }
             };
         }
