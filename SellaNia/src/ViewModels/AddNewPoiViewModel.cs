@@ -216,6 +216,10 @@ namespace SellaNia.ViewModels
                 {
                     await SaveNewPoiAsync();
                 }
+                catch
+                {
+                    _services.UIAlertService.ShowAddPoiError();
+                }
                 finally
                 {
                     lock (syncLock)

@@ -7,9 +7,12 @@ using System.Threading.Tasks;
 using Autofac;
 using BigGustave;
 using SellaNia.Repositories;
+using SellaNia.Settings;
+using SellaNia.UI.Controllers;
 using SellaNia.UI.Pages;
 using SellaNia.ViewModels;
 using Xamarin.Forms;
+using Xamarin.Forms.GoogleMaps;
 using Xunit;
 using ZENLANIX.Auth.ViewModels;
 using ZENLANIX.Auth.XamarinForms.Pages;
@@ -70,8 +73,30 @@ namespace SellaNia.Tests
 
             // Her device reports, so her first sign-in opens the map over it.
             await FirstSignIn("ann@deliveries.test");
-            await TheApp.Current<TrackingMapPage>();
+            var map = await TheApp.Current<TrackingMapPage>();
             Assert.Equal("AT-500001", (await TheApp.Container.Resolve<IProvisioningWebRepoImpl>().GetDevicesAsync()).Single().DeviceId);
+
+            // A POI whose save loses the connection says it was not added.
+            var tracking = (TrackingMapViewModel)map.BindingContext;
+            map.FindByName<FCGoogleMap>("FCMapInstance").SendMapLongClicked(new Position(41.887093, -87.640399));
+            await MainThread.Until(() => tracking.DroppedLocationPinViewModel?.Address != null, "the dropped pin's address");
+            tracking.NavigateToAddNewPoiCommand.Execute(null);
+            var form = (AddNewPoiViewModel)(await TheApp.Current<AddNewPoiPage>()).BindingContext;
+            form.PoiTitleText = "Ann's yard";
+            await MainThread.Until(() => form.IsContinueEnabled, "a free name");
+            var settings = TheApp.Container.Resolve<IAppSettings>();
+            var api = settings.ApiBaseUrl;
+            settings.ApiBaseUrl = "http://127.0.0.1:1";
+            try
+            {
+                seen = TheApp.Dialogs.Shown.Count;
+                form.ContinueCommand.Execute(null);
+                await MainThread.Until(() => TheApp.Dialogs.Shown.Skip(seen).Any(d => d.Message == form.Strings.AddPoiErrorMsg), "the error");
+            }
+            finally
+            {
+                settings.ApiBaseUrl = api;
+            }
         });
 
         [Fact]
