@@ -43,9 +43,9 @@ namespace SellaNia.Models
                     else
                         throw new ArgumentException("Value is not a DateTime or DateTimeOffset");
 
-                    // DateTime.MinValue marks "no date" and shows Strings.NA. That requires the
-                    // constructor taking strings, because the parameterless one leaves Strings
-                    // null.
+                    // DateTime.MinValue marks "no date" and shows Strings.NA. The parameterless
+                    // constructor leaves Strings null, so the text then comes from the resources
+                    // that Strings is filled from.
                     if (dateDate != DateTime.MinValue)
                     {
                         // Treats the value as UTC and adds the local offset. With an offset of
@@ -56,7 +56,7 @@ namespace SellaNia.Models
                     }
                     else
                     {
-                        returnString = Strings.NA;
+                        returnString = Strings?.NA ?? Localization.Impl.Resources.SellaNiaStrings.NA;
                     }
                 }
             }
